@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class LightFlashScript : MonoBehaviour {
+	public Light m_light;
+	public float range = 6;
+	int step;
+	public int time = 6;
+
+	// Use this for initialization
+	void Start () {
+		step = 0;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (step >= time) {
+			// Random float range, so the change lies between 1 - range/2 and range/2; with range 6
+			// that is -2 to 3, clamped to 0..8.
+			float num = m_light.intensity + Random.Range (1, range) - (range / 2);
+			if (num > 8) {
+				num = 8;
+			}
+			if (num < 0) {
+				num = 0;
+			}
+			m_light.intensity = num;
+			step = 0;
+		}
+		step++;
+	}
+}

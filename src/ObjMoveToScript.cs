@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Eases toward m_dest by halves each frame, then removes only this component.
+/// </summary>
+public class ObjMoveToScript : MonoBehaviour
+{
+
+    public Vector3 m_dest;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        Vector3 a = gameObject.transform.position;
+        if(Vector3.Distance(a, m_dest) > 0.001f)
+        {
+            // The Vector2 Lerp drops z, so the object ends on z = 0 and the distance check
+            // compares against m_dest's z.
+            gameObject.transform.position = Vector2.Lerp(a, m_dest, 0.5f);
+        }
+        else
+        {
+            Destroy(this);
+        }
+    }
+}
