@@ -26,9 +26,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		// skipped and only the old buttons are cleared. Destroy is deferred to the end of the
 		// frame, so the old buttons still exist while the new ones are built.
 		foreach(RectTransform c in co){
-			GameObject o = c.gameObject;
-			if(o && o!=menuRoot){
-				Destroy(o);
+			GameObject child = c.gameObject;
+			if(child && child!=menuRoot){
+				Destroy(child);
 			}
 		}
 	
