@@ -426,7 +426,7 @@ public partial class AutoMapShowScript : MonoBehaviour
                 // GetLongTime have passed since the last recorded push.
                 if (m_userObj.Get<string>("recvMsg") == "yes" && lTime - lPushTime > 3600)
                 {
-                    GDataClassScript.Instance.onPushMsg(c_str, m_userid);
+                    onPushMsg(c_str, m_userid);
                     Debug.Log("push");
                     // The first push creates the owner's "lastPush" record. Later pushes update
                     // the same row.

@@ -277,11 +277,11 @@ public partial class AutoMapShowScript : MonoBehaviour
 		}
 		// Both checks set only m_backgroundASize, and they compare width and height to the screen
 		// height.
-		if(m_backgroundASize.x * m_tiledWdith * m_width < GDataClassScript.Instance.getScreenHeightInGame()){
-			m_backgroundASize.x = GDataClassScript.Instance.getScreenHeightInGame() / (m_tiledWdith * m_width);
+		if(m_backgroundASize.x * m_tiledWdith * m_width < getScreenHeightInGame()){
+			m_backgroundASize.x = getScreenHeightInGame() / (m_tiledWdith * m_width);
 		}
-		if(m_backgroundASize.y * m_tiledHeight * m_height < GDataClassScript.Instance.getScreenHeightInGame()){
-			m_backgroundASize.y = GDataClassScript.Instance.getScreenHeightInGame() / (m_tiledHeight * m_height);
+		if(m_backgroundASize.y * m_tiledHeight * m_height < getScreenHeightInGame()){
+			m_backgroundASize.y = getScreenHeightInGame() / (m_tiledHeight * m_height);
 		}
 		float fsumWidth = 0;
 		float fsumHeight = 0;

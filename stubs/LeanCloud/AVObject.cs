@@ -75,6 +75,14 @@ namespace LeanCloud
 		/// double...), other values must already be a T (a string for Get&lt;string&gt;). A missing
 		/// key throws KeyNotFoundException, a value of another kind InvalidCastException.
 		/// </summary>
+		public bool ContainsKey(string key)
+		{
+			lock (m_mutex)
+			{
+				return m_data.ContainsKey(key);
+			}
+		}
+
 		public T Get<T>(string key)
 		{
 			object value = this[key];

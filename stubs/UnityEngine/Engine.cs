@@ -325,7 +325,8 @@ namespace UnityEngine
 		{
 			internal Queue<Task> m_queue = new Queue<Task>();
 			protected override void QueueTask(Task task) { m_queue.Enqueue(task); }
-			protected override bool TryExecuteTaskInline(Task task, bool wasQueued) { return false; }
+			// A task not queued yet (Engine.run's, through RunSynchronously) runs inline; queued ones wait for drain.
+			protected override bool TryExecuteTaskInline(Task task, bool wasQueued) { return !wasQueued && TryExecuteTask(task); }
 			protected override IEnumerable<Task> GetScheduledTasks() { return m_queue; }
 			internal void drain()
 			{
