@@ -40,7 +40,7 @@ public static class Commands
 				Engine.frames(int.Parse(rest));
 				return null;
 			case "click":
-				go = GameObject.Find(rest);
+				go = active(rest);
 				if (!go) return "no active object " + rest;
 				EventSystem.click(go);
 				Engine.frame();
@@ -93,6 +93,18 @@ public static class Commands
 			Engine.frame();
 		}
 		Engine.frame();
+	}
+
+	// "NAME" is the first active object of that name; "NAME N" the N-th (from 0), for the copies
+	// that share a name, such as the editor's "UIButton(Clone)" buttons.
+	static GameObject active(string c_name)
+	{
+		int n = 0;
+		int i = c_name.LastIndexOf(' ');
+		if (i > 0 && int.TryParse(c_name.Substring(i + 1), out n)) c_name = c_name.Substring(0, i);
+		foreach (GameObject o in Engine.objects())
+			if (o.name == c_name && o.activeInHierarchy && n-- == 0) return o;
+		return null;
 	}
 
 	// An object by name: the active one first, else an inactive one.
