@@ -40,7 +40,7 @@ public static class Scenes
 		ts.m_userNote.SetActive(false);
 		button("CloseButton", ts.m_userNote, ts.onHideNote);
 		noteLabel(canvas);
-		image("UIMask", canvas);
+		image("UIMaskA", canvas);
 	}
 
 	// The map scene: the editor, the search view, the play HUD and the menus of AutoMapShowScript.
