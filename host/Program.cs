@@ -39,6 +39,10 @@ public static class Commands
 			case "frames":
 				Engine.frames(int.Parse(rest));
 				return null;
+			case "load":
+				Engine.loadScene(rest);
+				Engine.frames(5);
+				return null;
 			case "click":
 				go = active(rest);
 				if (!go) return "no active object " + rest;
