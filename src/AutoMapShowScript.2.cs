@@ -347,9 +347,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
         GDataClassScript.Instance.m_sceneCoinsCount = 0;
         GDataClassScript.Instance.updateUI();
 
-        // A level needs at least 1 player, 1 chest ("r") and 30 coins. If it falls short, the
+        // A level needs at least 1 player, 1 chest ("rbox") and 30 coins. If it falls short, the
         // player is still put into test play, and only the note text changes.
-        if (getItemCountinScene("player") < 1 || getItemCountinScene("r") < 1 || coinsTiled < 30)
+        if (getItemCountinScene("player") < 1 || getItemCountinScene("rbox") < 1 || coinsTiled < 30)
         {
             GDataClassScript.Instance.showNote("The scene must contain at least 1 player, 1 chest (as the game end), and 30 gold coins");
         }else

@@ -203,6 +203,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
 														// becomes "42".
 														long li = long.Parse(myobj.Get<string>("value"))+1;
 														myobj["value"] = li.ToString();
+														gameItem["mapNumber"] = li;
+														gameItem.SaveAsync();
 														myobj.SaveAsync().ContinueWith(AppInfot1=>{
 															if(!AppInfot1.IsFaulted){
 																Debug.Log("updated "+added);
@@ -223,6 +225,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
 													AVObject myobj = new AVObject("AppInfo");
 													myobj["key"] = "mapCount";
 													myobj["value"] ="1";
+													gameItem["mapNumber"] = 1;
+													gameItem.SaveAsync();
 													myobj.SaveAsync().ContinueWith(AppInfot1=>{
 														if(!AppInfot1.IsFaulted){
 															Debug.Log("added "+added);

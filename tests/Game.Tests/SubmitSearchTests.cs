@@ -78,11 +78,47 @@ namespace Game.Tests
 			play();
 			Assert.Equal(2, map().m_mode);
 			Assert.Contains("note: The scene must contain at least 1 player, 1 chest (as the game end), and 30 gold coins", Engine.log);
-			System.IO.File.WriteAllText("/tmp/dbg.txt", string.Join("\n", Engine.log) + "\n" + string.Join("\n", Engine.objects().Where(o => o.GetComponent<RewardCommonScript>() || o.name=="Player").Select(o => o.name + " " + o.transform.position + " " + o.activeInHierarchy + " " + o.transform.parent)));
 			touch("rewardBox");
 			Assert.True(shown("TestSucceedMenu"));
 			Commands.run("click SubmitButton");
 			Assert.Contains(Engine.log, l => l.StartsWith("note: At least 30 gold coins"));
+
+			// 31 coins: the chest counts now; reaching it with coins left is refused.
+			Commands.run("click ToEditModeButton");
+			Engine.frames(30);
+			Assert.Equal(1, map().m_mode);
+			paint("c", coins30());
+			play();
+			Assert.Equal("note: Collect all the gold coins in the scene and find the treasure chest to submit your scene", Engine.log.Last(l => l.StartsWith("note:")));
+			touch("rewardBox");
+			Commands.run("click SubmitButton");
+			Assert.Contains(Engine.log, l => l.StartsWith("note: In the test you must obtain all the gold coins"));
+			Assert.Empty(rows("Maps"));
+
+			// Dying in the test shows the test-end menu.
+			Commands.run("click ToEditModeButton");
+			Engine.frames(30);
+			play();
+			player().transform.position = new Vector3(5, -2, 0);
+			Engine.frames(60);
+			Assert.True(shown("TestEndMenu"));
+			Commands.run("click ToEditModeButton");
+			Engine.frames(30);
+
+			// All coins, then the chest: the map is submitted with its counts and number.
+			play();
+			touch("coins");
+			Assert.Equal(31, GDataClassScript.Instance.m_sceneCoinsCount);
+			touch("rewardBox");
+			Commands.run("click SubmitButton");
+			Engine.frames(30);
+			AVObject m = Assert.Single(rows("Maps"));
+			Assert.Equal(31, m.Get<int>("coinscount"));
+			Assert.Equal("sys1", m.Get<string>("userid"));
+			Assert.Equal(1, m.Get<int>("mapNumber"));
+			Assert.Equal("1", Assert.Single(rows("AppInfo")).Get<string>("value"));
+			Assert.Equal(m.ObjectId, Assert.Single(rows("MapInfo")).Get<string>("mapid"));
+			Assert.True(shown("SubmitedMenu"));
 			Assert.Empty(Engine.exceptions);
 		}
 	}
