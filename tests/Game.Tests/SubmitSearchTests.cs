@@ -16,15 +16,15 @@ namespace Game.Tests
 		static bool shown(string c_menu) { return Engine.objects().Any(o => o.name == c_menu && o.activeInHierarchy); }
 		static AVObject[] rows(string c_class) { return new AVQuery<AVObject>(c_class).FindAsync().Result.ToArray(); }
 
-		// The debug screen: the user logs in (registered on first use) and opens the editor.
-		static void openEditor(string c_user)
+		// The debug screen: a new user registers and opens the editor, or the search (Player mode).
+		static void open(string c_user, string c_button)
 		{
 			Engine.loadScene("TestMode");
 			Engine.frames(5);
 			Commands.run("click " + c_user);
-			if (GDataClassScript.Instance.m_logined == 0 || GDataClassScript.Instance.m_curUserID != c_user) Commands.run("click RegisterButton");
-			Commands.run("click MapEditorButton");
-			Engine.frames(5);
+			Commands.run("click RegisterButton");
+			Commands.run("click " + c_button);
+			Engine.frames(30);
 		}
 
 		// Picks an item of the palette by its scene index and taps it into the cells (player cell + dx, + dy).
@@ -68,12 +68,27 @@ namespace Game.Tests
 			return c;
 		}
 
+		static string text(string c_name) { return Commands.run("text " + c_name); }
+
+		// sys1 builds a map with a chest and 31 coins, plays it through and submits it.
+		static void submitMap()
+		{
+			open("sys1", "MapEditorButton");
+			paint("rbox", -1, 0);
+			paint("c", coins30());
+			play();
+			touch("coins");
+			touch("rewardBox");
+			Commands.run("click SubmitButton");
+			Engine.frames(30);
+		}
+
 		[Fact]
 		public void TestPlayNotesDeathAndSuccessThenSubmitRefusesThenSavesTheMapWithItsNumber()
 		{
 			World.fresh();
 			Scenes.register();
-			openEditor("sys1");
+			open("sys1", "MapEditorButton");
 			paint("rbox", -1, 0);
 			play();
 			Assert.Equal(2, map().m_mode);
@@ -119,6 +134,91 @@ namespace Game.Tests
 			Assert.Equal("1", Assert.Single(rows("AppInfo")).Get<string>("value"));
 			Assert.Equal(m.ObjectId, Assert.Single(rows("MapInfo")).Get<string>("mapid"));
 			Assert.True(shown("SubmitedMenu"));
+			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
+		public void AnotherUserFindsThePlaysItAndTheOwnerIsMessagedWithAPushAtMostOnceAnHour()
+		{
+			World.fresh();
+			Scenes.register();
+			submitMap();
+			AVInstallation device = new AVInstallation();
+			device["mobileUser"] = "sys1";
+			device.SaveAsync().Wait();
+
+			open("sys2", "PlayerModeButton");
+			Assert.Equal("Player: abc1", text("SearchInfoTextUser"));
+			Assert.Equal("Coins: 31", text("SearchInfoTextA"));
+			Assert.True(GameObject.Find("Player"));
+			// The only other map: Next says so and shows it again.
+			Commands.run("click NextButton");
+			Engine.frames(30);
+			Assert.Contains("note: Now there seems to be very few online dungeons, so you can design your dungeon first, and take adventures later", Engine.log);
+			Assert.Equal("Player: abc1", text("SearchInfoTextUser"));
+
+			Commands.run("click PlayButton");
+			Engine.frames(5);
+			Assert.Equal(3, map().m_mode);
+			Assert.Equal(1, Assert.Single(rows("MapInfo")).Get<int>("trycount"));
+			AVObject msg = Assert.Single(rows("MapItems"));
+			Assert.Equal("abc2 has entered your dungeon", msg.Get<string>("str"));
+			Assert.Equal("sys1", msg.Get<string>("userid"));
+
+			// The pause menu and its Back.
+			Commands.run("click ButtonPause");
+			Engine.frames(30);
+			Assert.True(shown("GameSysMenu"));
+			Commands.run("click BackButton");
+			Engine.frames(30);
+			Assert.False(shown("GameSysMenu"));
+
+			// Dying twice: two messages, one push (the second falls within the hour).
+			for (int i = 0; i < 2; i++)
+			{
+				player().transform.position = new Vector3(5, -2, 0);
+				Engine.frames(200);
+				Assert.True(shown("GameOverMenu"));
+				Commands.run("click RetryButton");
+				Engine.frames(30);
+				Assert.Equal(3, map().m_mode);
+			}
+			AVPush push = Assert.Single(AVPush.SentPushes);
+			Assert.Equal("abc2 has lost some gold coins in your dungeon, go pick them up!", push.Alert);
+			Assert.Equal(device.ObjectId, Assert.Single(push.Reached).ObjectId);
+			Assert.Equal(3, rows("MapItems").Count(r => r.Get<string>("type") == "msg"));
+			Assert.Equal(3, AVUser.Query.WhereEqualTo("playername", "sys1").FindAsync().Result.Single().Get<int>("msgCount"));
+
+			// Next game searches again; Main menu opens the title.
+			Commands.run("click ButtonPause");
+			Engine.frames(30);
+			Commands.run("click NextGameButton");
+			Engine.frames(30);
+			Assert.Equal(0, map().m_mode);
+			Assert.Equal("Player: abc1", text("SearchInfoTextUser"));
+			Commands.run("click PlayButton");
+			Commands.run("click ButtonPause");
+			Engine.frames(30);
+			Commands.run("click MainMenuButton");
+			Engine.frames(5);
+			Assert.Equal("TilteScene", Engine.loadedLevelName);
+			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
+		public void ASearchWithNoMapOfAnotherUserSaysSoOnceAndStopsWaiting()
+		{
+			World.fresh();
+			Scenes.register();
+			submitMap();
+			open("sys1", "PlayerModeButton");
+			Engine.frames(30);
+			Assert.Contains("note: Now there seems to be very few online dungeons, so you can design your dungeon first, and take adventures later", Engine.log);
+			Assert.Single(Engine.log, "note: Search failed, you can try again later");
+			Assert.False(GameObject.Find("SearchWaitIcon"));
+			Commands.run("click BackButton");
+			Engine.frames(5);
+			Assert.Equal("TilteScene", Engine.loadedLevelName);
 			Assert.Empty(Engine.exceptions);
 		}
 	}
