@@ -50,7 +50,7 @@ namespace Game.Tests
 			Engine.frames(5);
 		}
 
-		// The player walks onto each object with that tag's reward type, one fixed step each.
+		// The player is put on each reward of that type in turn (no gravity here), a fixed step each.
 		static void touch(string c_type)
 		{
 			foreach (RewardCommonScript r in Engine.objects().Where(o => o.activeInHierarchy && o.GetComponent<RewardCommonScript>() && o.GetComponent<RewardCommonScript>().m_type == c_type).Select(o => o.GetComponent<RewardCommonScript>()).ToArray())
@@ -86,12 +86,13 @@ namespace Game.Tests
 		[Fact]
 		public void TestPlayNotesDeathAndSuccessThenSubmitRefusesThenSavesTheMapWithItsNumber()
 		{
-			World.fresh();
+			string dir = World.fresh();
 			Scenes.register();
 			open("sys1", "MapEditorButton");
 			paint("rbox", -1, 0);
 			play();
 			Assert.Equal(2, map().m_mode);
+			Assert.True(System.IO.File.Exists(dir + "/persistent/user1/map.xml"));
 			Assert.Contains("note: The scene must contain at least 1 player, 1 chest (as the game end), and 30 gold coins", Engine.log);
 			touch("rewardBox");
 			Assert.True(shown("TestSucceedMenu"));
