@@ -233,11 +233,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					xpos = screenXtoGame (xpos);
 					float ypos = mousePos.y;
 					ypos = screenYtoGame (ypos);
-					// Tile size in world units is 0.16 scaled by pixcelScale; the cast to int
-					// truncates toward zero, so a point slightly left of or below the map gives
-					// index 0 instead of -1 and still lands on the first column or row.
-					int len_x = (int)((xpos - base.gameObject.transform.position.x) / (0.16f * pixcelScale));
-					int len_y = (int)((ypos - base.gameObject.transform.position.y) / (0.16f * pixcelScale));
+					// Tile size in world units is 0.16 scaled by pixcelScale; rounded down, so a
+					// point slightly left of or below the map gives index -1 and lands nowhere.
+					int len_x = (int)System.Math.Floor((xpos - base.gameObject.transform.position.x) / (0.16f * pixcelScale));
+					int len_y = (int)System.Math.Floor((ypos - base.gameObject.transform.position.y) / (0.16f * pixcelScale));
 					if (len_x >= 0 && len_x < m_width
 						&& len_y >= 0 && len_y < m_height) {
 						// A negative resource index selects the eraser.
@@ -510,9 +509,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		DrawableItemScript drawableItemScript = curResObj.GetComponent<DrawableItemScript> ();
 		if (drawableItemScript.m_resSceneIndex == "c") {
 			int curTotalCoins = getItemCountinScene ("c");
-			// The check runs before placing, so the count can reach 101 before further coins are
-			// refused.
-			if (curTotalCoins > 100) {
+			// The check runs before placing, so the 100th coin is the last one placed.
+			if (curTotalCoins >= 100) {
 				GDataClassScript.Instance.showNote ("A maximum of 100 gold coins is allowed");
 				return;
 			}
@@ -731,11 +729,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			if (m_layerObjs [c_layer, len_x, len_y]) {
 				DrawableItemScript drawableItemScript = m_layerObjs [c_layer, len_x, len_y].GetComponent<DrawableItemScript> ();
 				if (drawableItemScript) {
-					if( drawableItemScript.m_resSceneIndex == "c")
-					{
-						GDataClassScript.Instance.m_sceneCoinsCount= getItemCountinScene ("c");
-						GDataClassScript.Instance.updateUI ();
-					}
 					if (drawableItemScript.m_holdTop > 0 || drawableItemScript.m_holdRight > 0 || drawableItemScript.m_holdLeft > 0 || drawableItemScript.m_holdBottom > 0) {
 						for (int y = len_y - drawableItemScript.m_holdBottom; y <= len_y + drawableItemScript.m_holdTop; y++) {
 							for (int x = len_x - drawableItemScript.m_holdLeft; x <= len_x + drawableItemScript.m_holdRight; x++) {
@@ -783,6 +776,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					setUse(c_layer, len_b, len_a, 5);
 				}
 			}
+			// Counted once the cells are cleared, so the erased coins are no longer in it.
+			GDataClassScript.Instance.m_sceneCoinsCount= getItemCountinScene ("c");
+			GDataClassScript.Instance.updateUI ();
 			return true;
 		}
 		return false;

@@ -235,7 +235,12 @@ namespace Game.Tests
 			GDataClassScript g = GDataClassScript.Instance;
 			g.m_gemsCount = 3;
 			click(button("tool", 2));
-			click(find("TableViewCell(Clone)", "groundAndBox"));
+			foreach (string page in new string[] { "common", "traverse", "enemy", "image", "groundAndBox" })
+			{
+				click(find("TableViewCell(Clone)", page));
+				Assert.NotNull(find("ResButton(Clone)", "tiled"));
+			}
+			Assert.Empty(Engine.exceptions);
 			click(find("ResButtonPrice(Clone)", null, "lgg5"));
 			Engine.frames(30);
 			Assert.True(map.m_ItemShowUI.activeSelf);
@@ -255,6 +260,82 @@ namespace Game.Tests
 			Assert.Equal("lgb2", map.getResInfoByIndex(map.m_curResIndex).m_lid);
 			Assert.Equal(map.m_curResIndex, map.m_curResList[map.m_curResList.Count - 1]);
 			Assert.NotNull(button("tiled", map.m_curResIndex));
+		}
+
+		// A tap within a cell's width below the map, pen size 3 at the top left corner, an erase of
+		// an empty cell.
+		[Fact]
+		public void DrawingOverTheMapsEdgeKeepsToTheMapAndErasingAnEmptyCellChangesNothing()
+		{
+			AutoMapShowScript map = open();
+			click(button("tiled", 1));
+			Camera.main.transform.position = new Vector3(0, -100, -10);
+			map.updateCameraPos();
+			Engine.frames(2);
+			Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(20.5f * 1.28f, -0.6f, 0));
+			Commands.run("tap " + (int)s.x + " " + (int)s.y);
+			Assert.Equal("lge10", lid(map, 4, 20, 0));
+			Assert.Equal("lgg1", lid(map, 3, 20, 0));
+			click(button("tool", 0));
+			Commands.run("tap " + (int)s.x + " " + (int)s.y);
+			Assert.Equal("lge10", lid(map, 4, 20, 0));
+
+			click(button("tiled", 7));
+			Camera.main.transform.position = new Vector3(0, 100, -10);
+			map.updateCameraPos();
+			Engine.frames(2);
+			for (int x = 0; x < 3; x++) for (int y = 45; y < 50; y++) map.m_layerArray[3, x, y] = -1;
+			map.setUse(3, 0, 49, 5);
+			map.updateObjArray();
+			click(button("tiled", 1));
+			click(button("penSizeAdd"));
+			click(button("penSizeAdd"));
+			tap(map, 0, 49);
+			Assert.Equal("lgg1", lid(map, 3, 1, 48));
+			Assert.Equal("", lid(map, 3, 2, 47));
+			Assert.NotNull(map.m_layerObjs[3, 0, 49]);
+			Assert.Empty(Engine.exceptions);
+
+			string[,] before = new string[100, 50];
+			for (int x = 0; x < 100; x++) for (int y = 0; y < 50; y++) before[x, y] = lid(map, 3, x, y) + lid(map, 4, x, y);
+			click(button("tool", 0));
+			tap(map, 2, 47);
+			for (int x = 0; x < 100; x++) for (int y = 0; y < 50; y++) Assert.Equal(before[x, y], lid(map, 3, x, y) + lid(map, 4, x, y));
+			Assert.Empty(Engine.exceptions);
+		}
+
+		// The coin limit counts coins hidden in boxes; the eraser takes a box's coin before the box;
+		// the HUD count follows each change.
+		[Fact]
+		public void CoinsStopAtOneHundredCountingThoseInBoxesAndTheEraserTakesTheBoxCoinFirst()
+		{
+			AutoMapShowScript map = open();
+			GDataClassScript g = GDataClassScript.Instance;
+			int[] p = player(map);
+			int x = p[0] + 9, y = p[1];
+			click(button("tiled", 5));
+			tap(map, x, y);
+			click(button("tiled", 7));
+			tap(map, x, y);
+			Assert.Equal("7", map.configGet(3, x, y, "reward"));
+			Assert.Equal(2, g.m_sceneCoinsCount);
+			for (int i = 0; i < 97; i++) map.m_layerArray[3, i, 20 + i % 2 * 20] = 7;
+			tap(map, x + 1, y);
+			Assert.Equal(100, g.m_sceneCoinsCount);
+			tap(map, x + 2, y);
+			Assert.Equal("", lid(map, 3, x + 2, y));
+			Assert.Equal(100, map.getItemCountinScene("c"));
+			Assert.Contains("note: A maximum of 100 gold coins is allowed", Engine.log);
+
+			click(button("tool", 0));
+			tap(map, x, y);
+			Assert.Null(map.configGet(3, x, y, "reward"));
+			Assert.Equal("lgb2", lid(map, 3, x, y));
+			Assert.Equal(99, g.m_sceneCoinsCount);
+			tap(map, x + 1, y);
+			Assert.Equal(98, g.m_sceneCoinsCount);
+			tap(map, x, y);
+			Assert.Equal("", lid(map, 3, x, y));
 		}
 	}
 }
