@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -28,7 +27,7 @@ namespace Game.Tests
 		static string tap(AutoMapShowScript c_map, int c_x, int c_y)
 		{
 			Vector3 p = Camera.main.WorldToScreenPoint(new Vector3((c_x + 0.5f) * 1.28f, (c_y + 0.5f) * 1.28f, 0));
-			return Commands.run("tap " + p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			return Commands.run("tap " + (int)p.x + " " + (int)p.y);
 		}
 
 		static void click(GameObject c_go)
