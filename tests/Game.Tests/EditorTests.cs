@@ -232,6 +232,7 @@ namespace Game.Tests
 		{
 			AutoMapShowScript map = open();
 			GDataClassScript g = GDataClassScript.Instance;
+			Engine.run(() => { g.m_curUserID = "buyer1"; g.m_username = "buyer1"; g.loginOrRegister(); });
 			g.m_gemsCount = 3;
 			click(button("tool", 2));
 			foreach (string page in new string[] { "common", "traverse", "enemy", "image", "groundAndBox" })
@@ -253,6 +254,11 @@ namespace Game.Tests
 			click(map.m_gameModeBuyUI.transform.Find("BuyButton").gameObject);
 			Assert.Equal(2, g.m_gemsCount);
 			Assert.Equal(1, g.getItemCount("lgg5"));
+			int rows = 0, gems = 0;
+			new LeanCloud.AVQuery<LeanCloud.AVObject>("items").WhereEqualTo("itemid", "lgg5").FindAsync().ContinueWith(t => rows = System.Linq.Enumerable.Count(t.Result)).Wait();
+			LeanCloud.AVUser.Query.WhereEqualTo("playername", "buyer1").FindAsync().ContinueWith(t => gems = System.Linq.Enumerable.First(t.Result).Get<int>("gems")).Wait();
+			Assert.Equal(1, rows);
+			Assert.Equal(2, gems);
 			Assert.Null(find("ResButtonPrice(Clone)", null, "lgg5"));
 			Assert.NotNull(find("ResButton(Clone)", null, "lgg5"));
 			click(find("ResButton(Clone)", null, "lgb2"));
