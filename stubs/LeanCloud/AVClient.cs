@@ -155,15 +155,7 @@ namespace LeanCloud
 		{
 			lock (s_lock)
 			{
-				AVRow row = findRow(c_className, c_objectId);
-				if (row == null)
-				{
-					throw new AVException(AVException.ErrorCode.ObjectNotFound, "Could not find object " + c_className + " " + c_objectId + ".");
-				}
-				if (!canWrite(row, currentUserId()))
-				{
-					throw new AVException(AVException.ErrorCode.OperationForbidden, "Forbidden to write by ACL.");
-				}
+				AVRow row = writableRow(c_className, c_objectId);
 				object name;
 				if (c_className == "_User" && c_changes.TryGetValue("username", out name) && name is string)
 				{
@@ -188,19 +180,26 @@ namespace LeanCloud
 			}
 		}
 
+		// The row the current user may write; refused when it does not exist or its ACL forbids it.
+		static AVRow writableRow(string c_className, string c_objectId)
+		{
+			AVRow row = findRow(c_className, c_objectId);
+			if (row == null)
+			{
+				throw new AVException(AVException.ErrorCode.ObjectNotFound, "Could not find object " + c_className + " " + c_objectId + ".");
+			}
+			if (!canWrite(row, currentUserId()))
+			{
+				throw new AVException(AVException.ErrorCode.OperationForbidden, "Forbidden to write by ACL.");
+			}
+			return row;
+		}
+
 		internal static void deleteRow(string c_className, string c_objectId)
 		{
 			lock (s_lock)
 			{
-				AVRow row = findRow(c_className, c_objectId);
-				if (row == null)
-				{
-					throw new AVException(AVException.ErrorCode.ObjectNotFound, "Could not find object " + c_className + " " + c_objectId + ".");
-				}
-				if (!canWrite(row, currentUserId()))
-				{
-					throw new AVException(AVException.ErrorCode.OperationForbidden, "Forbidden to write by ACL.");
-				}
+				AVRow row = writableRow(c_className, c_objectId);
 				rowsOf(c_className).Remove(row);
 			}
 		}
