@@ -1,0 +1,135 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The hand-built levels are not part of this project: each test makes the objects the
+	// scripts need, as the level scene held them, and runs frames.
+	public class LevelTests
+	{
+		// ---- the objects a level held ----
+		static CameraConMainScript camera()
+		{
+			GameObject go = new GameObject("Main Camera");
+			go.tag = "MainCamera";
+			go.transform.position = new Vector3(0, 0, -10);
+			go.AddComponent<Camera>().orthographicSize = 6;
+			return go.AddComponent<CameraConMainScript>();
+		}
+		static GameObject ui(string c_name, System.Type c_type = null)
+		{
+			GameObject go = new GameObject(c_name);
+			go.AddComponent<RectTransform>();
+			if (c_type != null) go.AddComponent(c_type);
+			return go;
+		}
+		static Text text(string c_name) { return (Text)ui(c_name, typeof(Text)).GetComponent<Text>(); }
+		static GameObject box(string c_name, string c_layer, float c_x, float c_y, float c_w, float c_h, bool c_trigger)
+		{
+			GameObject go = new GameObject(c_name);
+			if (c_layer != null) go.layer = LayerMask.NameToLayer(c_layer);
+			go.transform.position = new Vector3(c_x, c_y, 0);
+			BoxCollider2D b = go.AddComponent<BoxCollider2D>();
+			b.size = new Vector2(c_w, c_h);
+			b.isTrigger = c_trigger;
+			return go;
+		}
+		// The player: a body, a solid circle and the pickup trigger, with its sword.
+		static PlayerConScript player(float c_x, float c_y)
+		{
+			GameObject go = new GameObject("Player");
+			go.tag = "Player";
+			go.layer = LayerMask.NameToLayer("player");
+			go.transform.position = new Vector3(c_x, c_y, 0);
+			Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+			go.AddComponent<CircleCollider2D>();
+			CircleCollider2D pick = go.AddComponent<CircleCollider2D>();
+			pick.isTrigger = true; pick.radius = 0.16f;
+			PlayerConScript pc = go.AddComponent<PlayerConScript>();
+			pc.m_body = body;
+			pc.m_b_ani = go.AddComponent<Animator>();
+			GameObject sword = new GameObject("PlayerSword");
+			sword.transform.SetParent(go.transform, false);
+			sword.AddComponent<SwordScript>();
+			pc.m_gun = sword;
+			return pc;
+		}
+		static GameObject mask() { GameObject m = ui("UIMask", typeof(Image)); return m; }
+		static GameObject hud()
+		{
+			text("CoinsText"); text("PlayerHPText");
+			GameObject bar = ui("PlayerHpBar", typeof(Image));
+			bar.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(100, 10), new Rect(0, 0, 100, 10), new Vector2(0.5f, 0.5f));
+			bar.AddComponent<ProgressUIForCanvasScript>();
+			return bar;
+		}
+		// The map editor object the camera's menus read their panels from.
+		static AutoMapShowScript mapEditor()
+		{
+			AutoMapShowScript map = new GameObject("MapEditor").AddComponent<AutoMapShowScript>();
+			map.enabled = false;
+			map.m_gameGameEndUI = ui("GameOverMenu"); map.m_gameGameEndUI.SetActive(false);
+			map.m_gameModeSysMenuUI = ui("GameSysMenu"); map.m_gameModeSysMenuUI.SetActive(false);
+			return map;
+		}
+
+		[Fact]
+		public void L1PlayerMovesPicksUpAttacksJumpsTakesHitsAndDies()
+		{
+			World.fresh();
+			PlayerConScript pc = null; GameObject coin = null;
+			Engine.run(() =>
+			{
+				camera(); mask(); hud();
+				box("Ground", "ground", 0, -1.5f, 40, 1, false);
+				pc = player(0, 0);
+				coin = box("Coin", "reward", 3, 0, 1, 1, true);
+				coin.tag = "reward";
+				coin.AddComponent<RewardCommonScript>().m_type = "coins";
+			});
+			Engine.frames(2);
+			Assert.Equal("10/10", GameObject.Find("PlayerHPText").GetComponent<Text>().text);
+
+			Input.hold(KeyCode.D, 30);
+			Engine.frames(31);
+			Assert.Equal(3f, pc.transform.position.x, 2);
+			Assert.False(coin);
+			Assert.Equal(1, GDataClassScript.Instance.m_coinsCount);
+			Assert.Equal("1", GameObject.Find("CoinsText").GetComponent<Text>().text);
+			Assert.Equal(0, pc.jumping);
+
+			Input.hold(KeyCode.I, 1);
+			Engine.frames(2);
+			Assert.Equal(3, pc.m_b_ani.GetInteger("status"));
+			Assert.True(pc.m_gun.GetComponent<SwordScript>().m_time > 0);
+			Engine.frames(6);
+			Assert.Equal(LayerMask.NameToLayer("TransparentFX"), pc.m_gun.layer);
+
+			Engine.run(() => { GameObject e = box("Enemy", "enemy", 3, 0, 1, 1, false); e.tag = "enemy"; e.AddComponent<Rigidbody2D>(); });
+			Engine.frames(2);
+			Assert.Equal(9f, pc.m_hp);
+			Assert.Equal("9/10", GameObject.Find("PlayerHPText").GetComponent<Text>().text);
+			Assert.True(pc.cantRecvATK);
+
+			Input.hold(KeyCode.O, 1);
+			Engine.frames(2);
+			Assert.Equal(1, pc.jumping);
+			Assert.True(pc.transform.position.y > 0);
+
+			// At 0 HP the next hit kills: game over is messaged and its panel shown a second later.
+			AutoMapShowScript map = null;
+			Engine.run(() => map = mapEditor());
+			pc.m_hp = 0; pc.cantRecvATKCount = 1;
+			Engine.run(() => { GameObject e = box("Enemy2", "enemy", 3, pc.transform.position.y, 1, 1, false); e.tag = "enemy"; e.AddComponent<Rigidbody2D>(); });
+			Engine.frames(2);
+			Assert.Equal("killedPlayer", pc.name);
+			Assert.Equal("0/10", GameObject.Find("PlayerHPText").GetComponent<Text>().text);
+			Engine.frames(80);
+			Assert.True(map.m_gameGameEndUI.activeSelf);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Empty(Engine.exceptions);
+		}
+	}
+}
