@@ -131,5 +131,86 @@ namespace Game.Tests
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Empty(Engine.exceptions);
 		}
+
+		[Fact]
+		public void L2CameraFollowsInItsModesWithinTheLevelFrame()
+		{
+			World.fresh();
+			CameraConMainScript cam = null; GameObject t = null;
+			Engine.run(() =>
+			{
+				cam = camera();
+				box("CamFrame", null, 10, 5, 40, 20, false);
+				t = new GameObject("Target");
+				cam.targetObj = t;
+			});
+			Engine.frames(1);
+			float w = 1280f / 720f * 12f;
+			// The frame (-10,-5)..(30,15) pushes the view's left and bottom edges onto it.
+			Assert.Equal(-10 + w / 2, cam.transform.position.x, 3);
+			Assert.Equal(1f, cam.transform.position.y, 3);
+			Assert.False(GameObject.Find("CamFrame"));
+
+			// Mode 0: a player running right may lead the centre by a sixteenth of the view.
+			float x0 = cam.transform.position.x;
+			t.transform.position = new Vector3(x0 + w / 16 - 0.5f, 1, 0);
+			Engine.frames(1);
+			Assert.Equal(x0, cam.transform.position.x, 3);
+			t.transform.position = new Vector3(x0 + w / 16 + 0.03f, 1, 0);
+			Engine.frames(1);
+			Assert.Equal(x0 + 0.03f, cam.transform.position.x, 3);
+
+			// Mode 4: leaving the box latches the camera onto the player, past the frame.
+			cam.m_mode = 4;
+			t.transform.position = new Vector3(x0 + 8, 1, 0);
+			Engine.frames(1);
+			Assert.Equal(1, cam.fixedToTarget);
+			t.transform.position = new Vector3(-30, -20, 0);
+			Engine.frames(1);
+			Assert.Equal(new Vector3(-30, -20, -10), cam.transform.position);
+		}
+
+		[Fact]
+		public void L2CameraFadesShowsAndHidesPanelsPausesResumesAndShowsSuccess()
+		{
+			World.fresh();
+			CameraConMainScript cam = null; AutoMapShowScript map = null; GameObject uiMask = null;
+			Engine.run(() =>
+			{
+				cam = camera(); uiMask = mask(); map = mapEditor();
+				cam.m_pauseButton = ui("ButtonPause", typeof(Image));
+				foreach (string n in new string[] { "ButtonResume", "ButtonRestart", "ButtonQuit", "TextTitle", "CanvasSucess" }) ui(n, typeof(Image));
+				text("PlayerHPTextA"); text("CoinsTextA");
+			});
+			Engine.frames(40);
+			Assert.True(uiMask.GetComponent<Image>().color.a <= 0);
+			Assert.Equal(new Vector2(1, 1), uiMask.GetComponent<RectTransform>().sizeDelta);
+
+			EventSystem.click(cam.m_pauseButton);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.False(map.m_gameModeSysMenuUI.activeSelf);
+			Engine.frames(25);
+			Assert.True(map.m_gameModeSysMenuUI.activeSelf);
+			Engine.run(() => cam.hideThisUI(map.m_gameModeSysMenuUI));
+			Engine.frames(25);
+			Assert.False(map.m_gameModeSysMenuUI.activeSelf);
+			Assert.Equal(1f, Time.timeScale);
+
+			EventSystem.click(GameObject.Find("ButtonResume"));
+			Engine.frames(40);
+			Assert.Equal(-1000f, GameObject.Find("ButtonQuit").GetComponent<RectTransform>().anchoredPosition.x);
+			Assert.Equal(7f, cam.GetComponent<Camera>().orthographicSize);
+
+			GDataClassScript.Instance.m_coinsCount = 12;
+			Engine.run(() => cam.onButtonGameSuccess("L3"));
+			Assert.Equal("L3", GDataClassScript.Instance.curScene);
+			Engine.frames(101);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal("3", GameObject.Find("PlayerHPTextA").GetComponent<Text>().text);
+			Assert.Equal("12", GameObject.Find("CoinsTextA").GetComponent<Text>().text);
+			Engine.frames(40);
+			Assert.Equal(9f, cam.GetComponent<Camera>().orthographicSize);
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
