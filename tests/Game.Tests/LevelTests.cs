@@ -212,5 +212,48 @@ namespace Game.Tests
 			Assert.Equal(9f, cam.GetComponent<Camera>().orthographicSize);
 			Assert.Empty(Engine.exceptions);
 		}
+
+		[Fact]
+		public void L3ArenaLocksTheCameraSpawnsItsWaveAndClearingEndsTheLevel()
+		{
+			World.fresh();
+			EnemyManagerScript arena = null; ObjEnterScript wave = null; PlayerConScript pc = null;
+			Engine.registerScene("L3", () =>
+			{
+				camera(); pc = player(0, 0);
+				arena = box("Arena", null, 10, 0, 10, 10, true).AddComponent<EnemyManagerScript>();
+				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
+				wave = box("Wave", null, 12, 0, 4, 4, true).AddComponent<ObjEnterScript>();
+				wave.m_actionMode = 1; wave.m_objACount = 2;
+				wave.m_objA = box("Bat", "enemy", 100, 0, 1, 1, true);
+				wave.m_objA.tag = "enemy";
+				arena.m_enterA = wave;
+			});
+			Engine.loadScene("L3");
+			Engine.frames(2);
+			CameraConMainScript cam = Camera.main.GetComponent<CameraConMainScript>();
+			Assert.Null(cam.m_enemyCommon);
+
+			pc.transform.position = new Vector3(5.5f, 0, 0);
+			Engine.frames(4);
+			Assert.Same(arena, cam.m_enemyCommon);
+			Assert.Equal(1, wave.isAllEnter());
+			GameObject[] bats = System.Array.FindAll(Engine.objects(), o => o.name == "Bat(Clone)");
+			Assert.Equal(2, bats.Length);
+			Assert.Equal(2, arena.getEnemyCount());
+			Assert.InRange(bats[0].transform.position.x, 10f, 14f);
+
+			Engine.run(() => Object.Destroy(bats[0]));
+			Engine.frames(1);
+			Assert.Same(arena, cam.m_enemyCommon);
+			Engine.run(() => Object.Destroy(bats[1]));
+			Engine.frames(2);
+			Assert.Null(cam.m_enemyCommon);
+			Assert.Equal(0.1f, Time.timeScale, 3);
+			Assert.Equal("FixedPlayer", pc.name);
+			Assert.Equal("L4", GDataClassScript.Instance.curScene);
+			Assert.False(arena);
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
