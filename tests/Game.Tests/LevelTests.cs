@@ -255,5 +255,36 @@ namespace Game.Tests
 			Assert.False(arena);
 			Assert.Empty(Engine.exceptions);
 		}
+
+		[Fact]
+		public void L4LoadPointKeepsThePlayerFadesAndLoadsTheNextScene()
+		{
+			World.fresh();
+			PlayerConScript pc = null; GameObject uiMask = null;
+			Engine.registerScene("L1", () =>
+			{
+				camera(); uiMask = mask(); pc = player(0, 0);
+				box("ExitA", null, 2, 0, 1, 1, true).AddComponent<LoadPointScript>().m_sceneName = "L9";
+				box("ExitB", null, 8, 0, 1, 1, true).AddComponent<LoadPointScript>().m_sceneName = "L2";
+			});
+			Engine.registerScene("L2", () => { camera(); mask(); new GameObject("Player").transform.position = new Vector3(-3, 4, 0); });
+			Engine.loadScene("L1");
+			Engine.frames(40);
+			Input.hold(KeyCode.D, 15);
+			Engine.frames(16);
+			Assert.Equal("FixedPlayer", pc.name);
+			Assert.Equal("L9", Camera.main.GetComponent<CameraConMainScript>().m_nextScene);
+			Engine.frames(40);
+			Assert.True(uiMask.GetComponent<Image>().color.a >= 1);
+			Assert.Contains("Error: Scene 'L9' couldn't be loaded because it has not been added to the build settings.", Engine.log);
+			Assert.Equal("L1", Application.loadedLevelName);
+
+			pc.transform.position = new Vector3(8, 0, 0);
+			Engine.frames(3);
+			Assert.Equal("L2", Application.loadedLevelName);
+			Assert.Same(pc.gameObject, GameObject.Find("Player"));
+			Assert.Equal(new Vector3(-3, 4, 0), pc.transform.position);
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
