@@ -286,5 +286,61 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(-3, 4, 0), pc.transform.position);
 			Assert.Empty(Engine.exceptions);
 		}
+
+		static GameObject slug(string c_layer, bool c_fixed, float c_x)
+		{
+			GameObject go = box("Slug", c_layer, c_x, 2, 0.2f, 0.2f, true);
+			go.tag = "slug";
+			go.AddComponent<Rigidbody2D>();
+			SlugCommonScript s = go.AddComponent<SlugCommonScript>();
+			s.m_speed = 0; s.m_fixed = c_fixed;
+			return go;
+		}
+
+		[Fact]
+		public void L5ShipHoldsItsHeightChasesFiresTakesOnlyPlayerSlugsAndSpinsAway()
+		{
+			World.fresh();
+			EnemyShipScript ship = null; GameObject target = null;
+			Engine.run(() =>
+			{
+				camera();
+				target = new GameObject("Player");
+				target.transform.position = new Vector3(20, 0, 0);
+				GameObject go = box("Ship", "enemy", 0, 2, 2, 1, true);
+				go.tag = "enemy";
+				go.AddComponent<Rigidbody2D>().velocity = new Vector2(0, 3);
+				go.AddComponent<Animator>();
+				ship = go.AddComponent<EnemyShipScript>();
+				ship.m_target = target;
+			});
+			Engine.frames(20);
+			Assert.True(ship.transform.position.x > 1);
+			Assert.True(ship.m_body.velocity.x > 5);
+			// A free body would have risen 1.2; the ship is put back on its height every step.
+			Assert.InRange(ship.transform.position.y, 2f, 2.07f);
+
+			// Ahead of the player by its chosen distance (6 to 9) it fires.
+			ship.m_body.velocity = Vector2.zero;
+			ship.transform.position = new Vector3(27.5f, 2, 0);
+			Engine.frames(1);
+			Assert.True(ship.GetComponent<Animator>().GetBool("attack"));
+
+			Engine.run(() => { slug("Default", false, 27.5f); slug("playerSlug", true, 27.5f); });
+			Engine.frames(2);
+			Assert.Equal(3f, ship.m_hp);
+			Engine.run(() => slug("playerSlug", false, 27.5f));
+			Engine.frames(2);
+			Assert.Equal(2f, ship.m_hp);
+
+			ship.m_hp = 1;
+			Engine.run(() => slug("playerSlug", false, 27.5f));
+			Engine.frames(3);
+			Assert.NotNull(ship.GetComponent<AutoRotateScript>());
+			Assert.NotEqual(0f, ship.transform.eulerAngles.z);
+			Engine.frames(50);
+			Assert.False(ship);
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
