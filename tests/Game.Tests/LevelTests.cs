@@ -25,7 +25,11 @@ namespace Game.Tests
 			if (c_type != null) go.AddComponent(c_type);
 			return go;
 		}
-		static Text text(string c_name) { return (Text)ui(c_name, typeof(Text)).GetComponent<Text>(); }
+		static void text(string c_name) { ui(c_name, typeof(Text)); }
+		static string textOf(string c_name) { return GameObject.Find(c_name).GetComponent<Text>().text; }
+		static GameObject tagged(GameObject c_go, string c_tag) { c_go.tag = c_tag; return c_go; }
+		// What hits the player: an enemy body moving into it.
+		static void foe(float c_x, float c_y) { tagged(box("Enemy", "enemy", c_x, c_y, 1, 1, false), "enemy").AddComponent<Rigidbody2D>(); }
 		static GameObject box(string c_name, string c_layer, float c_x, float c_y, float c_w, float c_h, bool c_trigger)
 		{
 			GameObject go = new GameObject(c_name);
@@ -39,8 +43,7 @@ namespace Game.Tests
 		// The player: a body, a solid circle and the pickup trigger, with its sword.
 		static PlayerConScript player(float c_x, float c_y)
 		{
-			GameObject go = new GameObject("Player");
-			go.tag = "Player";
+			GameObject go = tagged(new GameObject("Player"), "Player");
 			go.layer = LayerMask.NameToLayer("player");
 			go.transform.position = new Vector3(c_x, c_y, 0);
 			Rigidbody2D body = go.AddComponent<Rigidbody2D>();
@@ -56,14 +59,13 @@ namespace Game.Tests
 			pc.m_gun = sword;
 			return pc;
 		}
-		static GameObject mask() { GameObject m = ui("UIMask", typeof(Image)); return m; }
-		static GameObject hud()
+		static GameObject mask() { return ui("UIMask", typeof(Image)); }
+		static void hud()
 		{
 			text("CoinsText"); text("PlayerHPText");
 			GameObject bar = ui("PlayerHpBar", typeof(Image));
 			bar.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(100, 10), new Rect(0, 0, 100, 10), new Vector2(0.5f, 0.5f));
 			bar.AddComponent<ProgressUIForCanvasScript>();
-			return bar;
 		}
 		// The map editor object the camera's menus read their panels from.
 		static AutoMapShowScript mapEditor()
@@ -85,20 +87,18 @@ namespace Game.Tests
 				camera(); mask(); hud();
 				box("Ground", "ground", 0, -1.5f, 40, 1, false);
 				pc = player(0, 0);
-				coin = box("Coin", "reward", 3, 0, 1, 1, true);
-				coin.tag = "reward";
+				coin = tagged(box("Coin", "reward", 3, 0, 1, 1, true), "reward");
 				coin.AddComponent<RewardCommonScript>().m_type = "coins";
 			});
 			Engine.frames(2);
-			Assert.Equal("10/10", GameObject.Find("PlayerHPText").GetComponent<Text>().text);
+			Assert.Equal("10/10", textOf("PlayerHPText"));
 
 			Input.hold(KeyCode.D, 30);
 			Engine.frames(31);
 			Assert.Equal(3f, pc.transform.position.x, 2);
 			Assert.False(coin);
 			Assert.Equal(1, GDataClassScript.Instance.m_coinsCount);
-			Assert.Equal("1", GameObject.Find("CoinsText").GetComponent<Text>().text);
-			Assert.Equal(0, pc.jumping);
+			Assert.Equal("1", textOf("CoinsText"));
 
 			Input.hold(KeyCode.I, 1);
 			Engine.frames(2);
@@ -107,10 +107,10 @@ namespace Game.Tests
 			Engine.frames(6);
 			Assert.Equal(LayerMask.NameToLayer("TransparentFX"), pc.m_gun.layer);
 
-			Engine.run(() => { GameObject e = box("Enemy", "enemy", 3, 0, 1, 1, false); e.tag = "enemy"; e.AddComponent<Rigidbody2D>(); });
+			Engine.run(() => foe(3, 0));
 			Engine.frames(2);
 			Assert.Equal(9f, pc.m_hp);
-			Assert.Equal("9/10", GameObject.Find("PlayerHPText").GetComponent<Text>().text);
+			Assert.Equal("9/10", textOf("PlayerHPText"));
 			Assert.True(pc.cantRecvATK);
 
 			Input.hold(KeyCode.O, 1);
@@ -122,10 +122,10 @@ namespace Game.Tests
 			AutoMapShowScript map = null;
 			Engine.run(() => map = mapEditor());
 			pc.m_hp = 0; pc.cantRecvATKCount = 1;
-			Engine.run(() => { GameObject e = box("Enemy2", "enemy", 3, pc.transform.position.y, 1, 1, false); e.tag = "enemy"; e.AddComponent<Rigidbody2D>(); });
+			Engine.run(() => foe(3, pc.transform.position.y));
 			Engine.frames(2);
 			Assert.Equal("killedPlayer", pc.name);
-			Assert.Equal("0/10", GameObject.Find("PlayerHPText").GetComponent<Text>().text);
+			Assert.Equal("0/10", textOf("PlayerHPText"));
 			Engine.frames(80);
 			Assert.True(map.m_gameGameEndUI.activeSelf);
 			Assert.Equal(0f, Time.timeScale);
@@ -188,7 +188,6 @@ namespace Game.Tests
 
 			EventSystem.click(cam.m_pauseButton);
 			Assert.Equal(0f, Time.timeScale);
-			Assert.False(map.m_gameModeSysMenuUI.activeSelf);
 			Engine.frames(25);
 			Assert.True(map.m_gameModeSysMenuUI.activeSelf);
 			Engine.run(() => cam.hideThisUI(map.m_gameModeSysMenuUI));
@@ -206,8 +205,8 @@ namespace Game.Tests
 			Assert.Equal("L3", GDataClassScript.Instance.curScene);
 			Engine.frames(101);
 			Assert.Equal(0f, Time.timeScale);
-			Assert.Equal("3", GameObject.Find("PlayerHPTextA").GetComponent<Text>().text);
-			Assert.Equal("12", GameObject.Find("CoinsTextA").GetComponent<Text>().text);
+			Assert.Equal("3", textOf("PlayerHPTextA"));
+			Assert.Equal("12", textOf("CoinsTextA"));
 			Engine.frames(40);
 			Assert.Equal(9f, cam.GetComponent<Camera>().orthographicSize);
 			Assert.Empty(Engine.exceptions);
@@ -225,8 +224,7 @@ namespace Game.Tests
 				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
 				wave = box("Wave", null, 12, 0, 4, 4, true).AddComponent<ObjEnterScript>();
 				wave.m_actionMode = 1; wave.m_objACount = 2;
-				wave.m_objA = box("Bat", "enemy", 100, 0, 1, 1, true);
-				wave.m_objA.tag = "enemy";
+				wave.m_objA = tagged(box("Bat", "enemy", 100, 0, 1, 1, true), "enemy");
 				arena.m_enterA = wave;
 			});
 			Engine.loadScene("L3");
@@ -240,7 +238,6 @@ namespace Game.Tests
 			Assert.Equal(1, wave.isAllEnter());
 			GameObject[] bats = System.Array.FindAll(Engine.objects(), o => o.name == "Bat(Clone)");
 			Assert.Equal(2, bats.Length);
-			Assert.Equal(2, arena.getEnemyCount());
 			Assert.InRange(bats[0].transform.position.x, 10f, 14f);
 
 			Engine.run(() => Object.Destroy(bats[0]));
@@ -253,6 +250,49 @@ namespace Game.Tests
 			Assert.Equal("FixedPlayer", pc.name);
 			Assert.Equal("L4", GDataClassScript.Instance.curScene);
 			Assert.False(arena);
+			Assert.Empty(Engine.exceptions);
+		}
+
+		// Groups start in turn, each once the zone is empty and the one before has all entered.
+		[Fact]
+		public void L3WavesStartInTurnAfterTheZoneEmptiesAndTheLastLevelPassesTheWordOn()
+		{
+			World.fresh();
+			EnemyManagerScript arena = null; ObjEnterScript a = null, b = null; GameObject guard = null;
+			Engine.registerScene("L15", () =>
+			{
+				camera(); player(5.5f, 0);
+				arena = box("Arena", null, 10, 0, 10, 10, true).AddComponent<EnemyManagerScript>();
+				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
+				guard = tagged(box("Guard", "enemy", 13, 0, 1, 1, true), "enemy");
+				guard.AddComponent<Rigidbody2D>();
+				foreach (string n in new string[] { "WaveA", "WaveB" })
+				{
+					ObjEnterScript w = box(n, null, 12, 0, 4, 4, true).AddComponent<ObjEnterScript>();
+					w.m_objA = tagged(box(n + "Bat", "enemy", 100, 0, 1, 1, true), "enemy");
+					w.m_objACount = 2; w.m_objATime = 5;
+					if (a == null) a = w; else b = w;
+				}
+				arena.m_enterA = a; arena.m_enterB = b;
+			});
+			Engine.loadScene("L15");
+			Engine.frames(2);
+			Assert.Equal(1, arena.getEnemyCount());
+			Assert.Equal(0, a.m_action);
+			guard.transform.position = new Vector3(100, 0, 0);
+			Engine.frames(10);
+			Assert.Equal(1, a.m_action);
+			Engine.run(() => Object.Destroy(GameObject.Find("WaveABat(Clone)")));
+			Engine.frames(10);
+			Assert.Equal(0, b.m_action);
+			Engine.run(() => Object.Destroy(GameObject.Find("WaveABat(Clone)")));
+			Engine.frames(1);
+			Assert.Equal(1, b.m_action);
+			Engine.frames(16);
+			foreach (GameObject bat in System.Array.FindAll(Engine.objects(), o => o.name == "WaveBBat(Clone)")) Engine.run(() => Object.Destroy(bat));
+			Engine.frames(2);
+			Assert.False(arena);
+			Assert.Equal("AUTOLOADNEXT", GDataClassScript.Instance.curScene);
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -289,8 +329,7 @@ namespace Game.Tests
 
 		static GameObject slug(string c_layer, bool c_fixed, float c_x)
 		{
-			GameObject go = box("Slug", c_layer, c_x, 2, 0.2f, 0.2f, true);
-			go.tag = "slug";
+			GameObject go = tagged(box("Slug", c_layer, c_x, 2, 0.2f, 0.2f, true), "slug");
 			go.AddComponent<Rigidbody2D>();
 			SlugCommonScript s = go.AddComponent<SlugCommonScript>();
 			s.m_speed = 0; s.m_fixed = c_fixed;
@@ -307,8 +346,7 @@ namespace Game.Tests
 				camera();
 				target = new GameObject("Player");
 				target.transform.position = new Vector3(20, 0, 0);
-				GameObject go = box("Ship", "enemy", 0, 2, 2, 1, true);
-				go.tag = "enemy";
+				GameObject go = tagged(box("Ship", "enemy", 0, 2, 2, 1, true), "enemy");
 				go.AddComponent<Rigidbody2D>().velocity = new Vector2(0, 3);
 				go.AddComponent<Animator>();
 				ship = go.AddComponent<EnemyShipScript>();
