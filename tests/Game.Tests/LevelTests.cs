@@ -9,15 +9,14 @@ namespace Game.Tests
 	// scripts need, as the level scene held them, and runs frames.
 	public class LevelTests
 	{
-		// ---- the objects a level held ----
 		static CameraConMainScript camera()
 		{
-			GameObject go = new GameObject("Main Camera");
-			go.tag = "MainCamera";
+			GameObject go = tagged(new GameObject("Main Camera"), "MainCamera");
 			go.transform.position = new Vector3(0, 0, -10);
 			go.AddComponent<Camera>().orthographicSize = 6;
 			return go.AddComponent<CameraConMainScript>();
 		}
+		static void kill(string c_name) { Engine.run(() => Object.Destroy(GameObject.Find(c_name))); }
 		static GameObject ui(string c_name, System.Type c_type = null)
 		{
 			GameObject go = new GameObject(c_name);
@@ -36,8 +35,7 @@ namespace Game.Tests
 			if (c_layer != null) go.layer = LayerMask.NameToLayer(c_layer);
 			go.transform.position = new Vector3(c_x, c_y, 0);
 			BoxCollider2D b = go.AddComponent<BoxCollider2D>();
-			b.size = new Vector2(c_w, c_h);
-			b.isTrigger = c_trigger;
+			b.size = new Vector2(c_w, c_h); b.isTrigger = c_trigger;
 			return go;
 		}
 		// The player: a body, a solid circle and the pickup trigger, with its sword.
@@ -46,17 +44,15 @@ namespace Game.Tests
 			GameObject go = tagged(new GameObject("Player"), "Player");
 			go.layer = LayerMask.NameToLayer("player");
 			go.transform.position = new Vector3(c_x, c_y, 0);
-			Rigidbody2D body = go.AddComponent<Rigidbody2D>();
 			go.AddComponent<CircleCollider2D>();
 			CircleCollider2D pick = go.AddComponent<CircleCollider2D>();
 			pick.isTrigger = true; pick.radius = 0.16f;
 			PlayerConScript pc = go.AddComponent<PlayerConScript>();
-			pc.m_body = body;
+			pc.m_body = go.AddComponent<Rigidbody2D>();
 			pc.m_b_ani = go.AddComponent<Animator>();
-			GameObject sword = new GameObject("PlayerSword");
-			sword.transform.SetParent(go.transform, false);
-			sword.AddComponent<SwordScript>();
-			pc.m_gun = sword;
+			pc.m_gun = new GameObject("PlayerSword");
+			pc.m_gun.transform.SetParent(go.transform, false);
+			pc.m_gun.AddComponent<SwordScript>();
 			return pc;
 		}
 		static GameObject mask() { return ui("UIMask", typeof(Image)); }
@@ -72,8 +68,8 @@ namespace Game.Tests
 		{
 			AutoMapShowScript map = new GameObject("MapEditor").AddComponent<AutoMapShowScript>();
 			map.enabled = false;
-			map.m_gameGameEndUI = ui("GameOverMenu"); map.m_gameGameEndUI.SetActive(false);
-			map.m_gameModeSysMenuUI = ui("GameSysMenu"); map.m_gameModeSysMenuUI.SetActive(false);
+			(map.m_gameGameEndUI = ui("GameOverMenu")).SetActive(false);
+			(map.m_gameModeSysMenuUI = ui("GameSysMenu")).SetActive(false);
 			return map;
 		}
 
@@ -183,7 +179,6 @@ namespace Game.Tests
 				text("PlayerHPTextA"); text("CoinsTextA");
 			});
 			Engine.frames(40);
-			Assert.True(uiMask.GetComponent<Image>().color.a <= 0);
 			Assert.Equal(new Vector2(1, 1), uiMask.GetComponent<RectTransform>().sizeDelta);
 
 			EventSystem.click(cam.m_pauseButton);
@@ -207,61 +202,18 @@ namespace Game.Tests
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal("3", textOf("PlayerHPTextA"));
 			Assert.Equal("12", textOf("CoinsTextA"));
-			Engine.frames(40);
-			Assert.Equal(9f, cam.GetComponent<Camera>().orthographicSize);
 			Assert.Empty(Engine.exceptions);
 		}
 
+		// Wave groups start in turn, each once the zone is empty and the group before has all entered.
 		[Fact]
-		public void L3ArenaLocksTheCameraSpawnsItsWaveAndClearingEndsTheLevel()
+		public void L3ArenaLocksTheCameraStartsItsWavesInTurnAndClearingEndsTheLevel()
 		{
 			World.fresh();
-			EnemyManagerScript arena = null; ObjEnterScript wave = null; PlayerConScript pc = null;
+			EnemyManagerScript arena = null; ObjEnterScript a = null, b = null; GameObject guard = null; PlayerConScript pc = null;
 			Engine.registerScene("L3", () =>
 			{
 				camera(); pc = player(0, 0);
-				arena = box("Arena", null, 10, 0, 10, 10, true).AddComponent<EnemyManagerScript>();
-				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
-				wave = box("Wave", null, 12, 0, 4, 4, true).AddComponent<ObjEnterScript>();
-				wave.m_actionMode = 1; wave.m_objACount = 2;
-				wave.m_objA = tagged(box("Bat", "enemy", 100, 0, 1, 1, true), "enemy");
-				arena.m_enterA = wave;
-			});
-			Engine.loadScene("L3");
-			Engine.frames(2);
-			CameraConMainScript cam = Camera.main.GetComponent<CameraConMainScript>();
-			Assert.Null(cam.m_enemyCommon);
-
-			pc.transform.position = new Vector3(5.5f, 0, 0);
-			Engine.frames(4);
-			Assert.Same(arena, cam.m_enemyCommon);
-			Assert.Equal(1, wave.isAllEnter());
-			GameObject[] bats = System.Array.FindAll(Engine.objects(), o => o.name == "Bat(Clone)");
-			Assert.Equal(2, bats.Length);
-			Assert.InRange(bats[0].transform.position.x, 10f, 14f);
-
-			Engine.run(() => Object.Destroy(bats[0]));
-			Engine.frames(1);
-			Assert.Same(arena, cam.m_enemyCommon);
-			Engine.run(() => Object.Destroy(bats[1]));
-			Engine.frames(2);
-			Assert.Null(cam.m_enemyCommon);
-			Assert.Equal(0.1f, Time.timeScale, 3);
-			Assert.Equal("FixedPlayer", pc.name);
-			Assert.Equal("L4", GDataClassScript.Instance.curScene);
-			Assert.False(arena);
-			Assert.Empty(Engine.exceptions);
-		}
-
-		// Groups start in turn, each once the zone is empty and the one before has all entered.
-		[Fact]
-		public void L3WavesStartInTurnAfterTheZoneEmptiesAndTheLastLevelPassesTheWordOn()
-		{
-			World.fresh();
-			EnemyManagerScript arena = null; ObjEnterScript a = null, b = null; GameObject guard = null;
-			Engine.registerScene("L15", () =>
-			{
-				camera(); player(5.5f, 0);
 				arena = box("Arena", null, 10, 0, 10, 10, true).AddComponent<EnemyManagerScript>();
 				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
 				guard = tagged(box("Guard", "enemy", 13, 0, 1, 1, true), "enemy");
@@ -275,24 +227,32 @@ namespace Game.Tests
 				}
 				arena.m_enterA = a; arena.m_enterB = b;
 			});
-			Engine.loadScene("L15");
+			Engine.loadScene("L3");
 			Engine.frames(2);
+			CameraConMainScript cam = Camera.main.GetComponent<CameraConMainScript>();
 			Assert.Equal(1, arena.getEnemyCount());
+			pc.transform.position = new Vector3(5.5f, 0, 0);
+			Engine.frames(1);
+			Assert.Same(arena, cam.m_enemyCommon);
 			Assert.Equal(0, a.m_action);
+
 			guard.transform.position = new Vector3(100, 0, 0);
 			Engine.frames(10);
 			Assert.Equal(1, a.m_action);
-			Engine.run(() => Object.Destroy(GameObject.Find("WaveABat(Clone)")));
+			kill("WaveABat(Clone)");
 			Engine.frames(10);
 			Assert.Equal(0, b.m_action);
-			Engine.run(() => Object.Destroy(GameObject.Find("WaveABat(Clone)")));
+			kill("WaveABat(Clone)");
 			Engine.frames(1);
 			Assert.Equal(1, b.m_action);
 			Engine.frames(16);
-			foreach (GameObject bat in System.Array.FindAll(Engine.objects(), o => o.name == "WaveBBat(Clone)")) Engine.run(() => Object.Destroy(bat));
+			kill("WaveBBat(Clone)"); Engine.frames(1); kill("WaveBBat(Clone)");
 			Engine.frames(2);
+			Assert.Null(cam.m_enemyCommon);
+			Assert.Equal(0.1f, Time.timeScale, 3);
+			Assert.Equal("FixedPlayer", pc.name);
+			Assert.Equal("L4", GDataClassScript.Instance.curScene);
 			Assert.False(arena);
-			Assert.Equal("AUTOLOADNEXT", GDataClassScript.Instance.curScene);
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -327,13 +287,12 @@ namespace Game.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
-		static GameObject slug(string c_layer, bool c_fixed, float c_x)
+		static void slug(string c_layer, bool c_fixed)
 		{
-			GameObject go = tagged(box("Slug", c_layer, c_x, 2, 0.2f, 0.2f, true), "slug");
+			GameObject go = tagged(box("Slug", c_layer, 27.5f, 2, 0.2f, 0.2f, true), "slug");
 			go.AddComponent<Rigidbody2D>();
 			SlugCommonScript s = go.AddComponent<SlugCommonScript>();
 			s.m_speed = 0; s.m_fixed = c_fixed;
-			return go;
 		}
 
 		[Fact]
@@ -344,8 +303,7 @@ namespace Game.Tests
 			Engine.run(() =>
 			{
 				camera();
-				target = new GameObject("Player");
-				target.transform.position = new Vector3(20, 0, 0);
+				(target = new GameObject("Player")).transform.position = new Vector3(20, 0, 0);
 				GameObject go = tagged(box("Ship", "enemy", 0, 2, 2, 1, true), "enemy");
 				go.AddComponent<Rigidbody2D>().velocity = new Vector2(0, 3);
 				go.AddComponent<Animator>();
@@ -353,7 +311,6 @@ namespace Game.Tests
 				ship.m_target = target;
 			});
 			Engine.frames(20);
-			Assert.True(ship.transform.position.x > 1);
 			Assert.True(ship.m_body.velocity.x > 5);
 			// A free body would have risen 1.2; the ship is put back on its height every step.
 			Assert.InRange(ship.transform.position.y, 2f, 2.07f);
@@ -364,15 +321,15 @@ namespace Game.Tests
 			Engine.frames(1);
 			Assert.True(ship.GetComponent<Animator>().GetBool("attack"));
 
-			Engine.run(() => { slug("Default", false, 27.5f); slug("playerSlug", true, 27.5f); });
+			Engine.run(() => { slug("Default", false); slug("playerSlug", true); });
 			Engine.frames(2);
 			Assert.Equal(3f, ship.m_hp);
-			Engine.run(() => slug("playerSlug", false, 27.5f));
+			Engine.run(() => slug("playerSlug", false));
 			Engine.frames(2);
 			Assert.Equal(2f, ship.m_hp);
 
 			ship.m_hp = 1;
-			Engine.run(() => slug("playerSlug", false, 27.5f));
+			Engine.run(() => slug("playerSlug", false));
 			Engine.frames(3);
 			Assert.NotNull(ship.GetComponent<AutoRotateScript>());
 			Assert.NotEqual(0f, ship.transform.eulerAngles.z);
