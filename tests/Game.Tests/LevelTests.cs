@@ -235,6 +235,13 @@ namespace Game.Tests
 			Engine.frames(1);
 			Assert.Same(arena, cam.m_enemyCommon);
 			Assert.Equal(0, a.m_action);
+			// Locked, the view keeps the zone (5..15) in sight and the running player inside the view.
+			cam.targetObj = pc.gameObject;
+			Input.hold(KeyCode.D, 250);
+			Engine.frames(251);
+			float half = 1280f / 720f * 6f;
+			Assert.InRange(cam.transform.position.x, 15 - half, 5 + half);
+			Assert.InRange(pc.transform.position.x, 20f, cam.transform.position.x + half + 0.01f);
 
 			guard.transform.position = new Vector3(100, 0, 0);
 			Engine.frames(10);
