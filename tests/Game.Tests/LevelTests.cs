@@ -51,8 +51,12 @@ namespace Game.Tests
 			pc.m_body = go.AddComponent<Rigidbody2D>();
 			pc.m_b_ani = go.AddComponent<Animator>();
 			pc.m_gun = new GameObject("PlayerSword");
-			pc.m_gun.transform.SetParent(go.transform, false);
-			pc.m_gun.AddComponent<SwordScript>();
+			pc.m_swordBase = new GameObject("SwordBase");
+			GameObject body = new GameObject("Body");
+			foreach (GameObject c in new GameObject[] { pc.m_gun, pc.m_swordBase, body }) c.transform.SetParent(go.transform, false);
+			pc.m_gun.AddComponent<SwordScript>().m_fixed = true;
+			body.AddComponent<Animator>();
+			pc.m_aniScript = body.AddComponent<AniScript>();
 			return pc;
 		}
 		static GameObject mask() { return ui("UIMask", typeof(Image)); }
@@ -77,7 +81,7 @@ namespace Game.Tests
 		public void L1PlayerMovesPicksUpAttacksJumpsTakesHitsAndDies()
 		{
 			World.fresh();
-			PlayerConScript pc = null; GameObject coin = null;
+			PlayerConScript pc = null; GameObject coin = null, sword = null, oldSword = null;
 			Engine.run(() =>
 			{
 				camera(); mask(); hud();
@@ -85,6 +89,14 @@ namespace Game.Tests
 				pc = player(0, 0);
 				coin = tagged(box("Coin", "reward", 3, 0, 1, 1, true), "reward");
 				coin.AddComponent<RewardCommonScript>().m_type = "coins";
+				RewardCommonScript hat = tagged(box("Hat", "reward", 1.2f, 0, 1, 1, true), "reward").AddComponent<RewardCommonScript>();
+				hat.m_type = "clothes_h"; hat.m_path = "item/hatA";
+				(hat.m_att = hat.gameObject.AddComponent<AttributeScript>()).m_resName = "HatA";
+				sword = tagged(box("SwordB", "reward", 2, 0, 1, 1, true), "reward");
+				RewardCommonScript rs = sword.AddComponent<RewardCommonScript>();
+				rs.m_type = "sword"; rs.m_canEat = false;
+				sword.AddComponent<SwordScript>().m_fixed = true; sword.AddComponent<Rigidbody2D>();
+				oldSword = pc.m_gun;
 			});
 			Engine.frames(2);
 			Assert.Equal("10/10", textOf("PlayerHPText"));
@@ -95,6 +107,12 @@ namespace Game.Tests
 			Assert.False(coin);
 			Assert.Equal(1, GDataClassScript.Instance.m_coinsCount);
 			Assert.Equal("1", textOf("CoinsText"));
+			Assert.Equal("HatA", pc.m_aniScript.m_h_res);
+			Assert.Equal("item/hatA", pc.m_itemH);
+			Assert.Same(sword, pc.m_gun);
+			Assert.Same(pc.m_swordBase.transform, sword.transform.parent);
+			Assert.Equal("slug", sword.tag);
+			Assert.False(oldSword);
 
 			Input.hold(KeyCode.I, 1);
 			Engine.frames(2);
