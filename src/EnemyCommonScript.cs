@@ -268,9 +268,8 @@ public class EnemyCommonScript : ItemCommonScript
         //移动
         if (isWalk == 1)
         {
-            // Moves along the local x axis by -m_speed, so the walking direction depends on the
-            // transform and not on faceT.
-            transform.Translate(new Vector3(m_speed * speedRate * -1, 0, 0));
+            // Moves along the local x axis by m_speed in the facing direction.
+            transform.Translate(new Vector3(m_speed * speedRate * faceT, 0, 0));
             if (m_ani)
             {
                 m_ani.SetBool("walk", true);
