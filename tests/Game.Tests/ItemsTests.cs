@@ -34,12 +34,13 @@ namespace Game.Tests
 		}
 
 		// A slug at c_pos moving at c_angle, as a sword or arrow of the player.
-		static SlugCommonScript slug(Vector3 c_pos, float c_angle)
+		static SlugCommonScript slug(Vector3 c_pos, float c_angle, bool c_trigger = true)
 		{
 			GameObject go = new GameObject("Arrow");
 			go.tag = "slug";
 			go.transform.position = c_pos;
-			go.AddComponent<BoxCollider2D>().isTrigger = true;
+			go.AddComponent<BoxCollider2D>().isTrigger = c_trigger;
+			go.AddComponent<Rigidbody2D>().isKinematic = true;
 			SlugCommonScript s = go.AddComponent<SlugCommonScript>();
 			s.m_speed = 0;
 			s.m_moveAngle = c_angle;
@@ -89,6 +90,81 @@ namespace Game.Tests
 			Assert.Equal(before + 1, Engine.objects().Count(g => g.name == reward && g.activeSelf));
 			Engine.frames(2);
 			Assert.True(e == null);
+			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
+		public void BoxesBreakOnHitsAndHardLandingsAndTheLampLightsOnceDroppingItsReward()
+		{
+			int x = 0, y = 0, coins = 0;
+			AutoMapShowScript map = play((m, px, py) =>
+			{
+				x = px; y = py;
+				coins = m.isResAddedByLid("lgr1");
+				foreach (int dx in new int[] { 3, 6, 9 })
+				{
+					m.putItemAt(px + dx, py, dx < 9 ? "ck" : "l");
+					m.configSet(dx < 9 ? 3 : 4, px + dx, py, "reward", coins.ToString());
+				}
+			});
+			string reward = map.m_resList[coins].name;
+			Func<int> count = () => Engine.objects().Count(g => g.name == reward && g.activeSelf);
+			Func<int> dust = () => Engine.objects().Count(g => g.tag == "dust");
+			BoxScript hit = at<BoxScript>(map, 3, x + 3, y), fall = at<BoxScript>(map, 3, x + 6, y);
+			int c0 = count(), d0 = dust();
+			for (int i = 0; i < 3; i++) { slug(hit.transform.position, 0); Engine.frame(); }
+			Engine.frame();
+			Assert.True(hit == null);
+			Assert.Equal(c0 + 1, count());
+			Assert.Equal(d0 + 4, dust());
+
+			fall.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -9);
+			Engine.frames(3);
+			Assert.True(fall != null);
+			fall.transform.position += new Vector3(0, 1, 0);
+			fall.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -30);
+			Engine.frames(8);
+			Assert.True(fall == null);
+			Assert.Equal(c0 + 2, count());
+
+			LightScript lamp = at<LightScript>(map, 4, x + 9, y);
+			for (int i = 0; i < 2; i++) { slug(lamp.transform.position, 0); Engine.frames(2); }
+			Assert.Equal(1, lamp.GetComponent<Animator>().GetInteger("switch"));
+			Assert.Equal(c0 + 3, count());
+			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
+		public void PlatformPatrolsByItsDirectionAndTheRollBallRollsAndTurnsAtWallsAndWhenHit()
+		{
+			int x = 0, y = 0;
+			AutoMapShowScript map = play((m, px, py) =>
+			{
+				x = px; y = py;
+				m.putItemAt(px + 3, py + 2, "mg");
+				m.configSet(3, px + 3, py + 2, "direction", "2");
+				m.putItemAt(px + 3, py, "rs");
+				m.configSet(3, px + 3, py, "direction", "1");
+			});
+			Transform pf = at<MoveItemScript>(map, 3, x + 3, y + 2).transform;
+			RollBallScript ball = at<RollBallScript>(map, 3, x + 3, y);
+			float start = pf.position.x, ballX = ball.transform.position.x;
+			Engine.frames(20);
+			Assert.True(pf.position.x > start + 1);
+			Assert.True(ball.transform.position.x > ballX + 1);
+			float far = 0;
+			for (int i = 0; i < 600 && pf.position.x >= far; i++) { far = pf.position.x; Engine.frame(); }
+			Assert.True(far > start + 10);
+			Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x < 0);
+			for (int i = 0; i < 600 && pf.position.x > start - 1 && pf.position.x <= far; i++) { far = pf.position.x; Engine.frame(); }
+			Engine.frames(40);
+			Assert.InRange(pf.position.x, start, start + 1.5f);
+			Assert.True(pf.GetComponent<Rigidbody2D>().velocity.x > 0);
+
+			ball.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+			slug(ball.transform.position, 0, false);
+			Engine.frames(2);
+			Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x > 0);
 			Assert.Empty(Engine.exceptions);
 		}
 	}
