@@ -3,15 +3,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class ItemsTests
 	{
-		ITestOutputHelper o;
-		public ItemsTests(ITestOutputHelper c_o) { o = c_o; }
-
 		// The editor's default map (a room in the ground, the player in it, lava below); c_place
 		// puts items at cells beside the player, then the editor's play button starts test play.
 		static AutoMapShowScript play(Action<AutoMapShowScript, int, int> c_place)
@@ -166,6 +162,114 @@ namespace Game.Tests
 			Engine.frames(2);
 			Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x > 0);
 			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
+		public void TraverseShowsAndHidesOnTheGlobalTimerAndTheClickBoxCrumblesAndComesBack()
+		{
+			int x = 0, y = 0;
+			AutoMapShowScript map = play((m, px, py) =>
+			{
+				x = px; y = py;
+				m.m_layerArray[3, px + 3, py] = m.addToRes(m.GetComponent<ResManagerScript>().makeObjectByLid("lge7"));
+				m.configSet(3, px + 3, py, "timerMode", "1");
+				m.putItemAt(px + 6, py - 1, "co");
+			});
+			Animator t = at<Animator>(map, 3, x + 3, y);
+			Func<long> timer = () => GDataClassScript.Instance.m_timer;
+			Assert.Equal(1, t.GetInteger("status"));
+			for (int i = 0; i < 200 && timer() < 141; i++) Engine.frame();
+			Assert.Equal(2, t.GetInteger("status"));
+			for (int i = 0; i < 100 && timer() < 201; i++) Engine.frame();
+			Assert.Equal(1, t.GetInteger("status"));
+
+			ClickBoxScript box = at<ClickBoxScript>(map, 3, x + 6, y - 1);
+			Transform player = GameObject.Find("Player").transform;
+			Vector3 home = player.position;
+			int d0 = Engine.objects().Count(g => g.tag == "dust");
+			player.position = box.transform.position + new Vector3(0, 0.55f, 0);
+			Engine.frame();
+			player.position = home;
+			Assert.Equal(10, box.m_image.transform.eulerAngles.z, 3);
+			Engine.frames(31);
+			Assert.False(box.m_image.GetComponent<SpriteRenderer>().enabled);
+			Assert.Equal("dust", LayerMask.LayerToName(box.gameObject.layer));
+			Assert.Equal(d0 + 4, Engine.objects().Count(g => g.tag == "dust"));
+			Engine.frames(270);
+			Assert.True(box.m_image.GetComponent<SpriteRenderer>().enabled);
+			Assert.Equal("box", LayerMask.LayerToName(box.gameObject.layer));
+		}
+
+		[Fact]
+		public void OneWayGroundLetsABoxUpFromBelowButNotDownAndLavaKillsEnemiesAndBoxes()
+		{
+			int x = 0, y = 0;
+			AutoMapShowScript map = play((m, px, py) =>
+			{
+				x = px; y = py;
+				m.putItemAt(px + 3, py + 2, "o");
+				foreach (int dx in new int[] { 3, 6 }) m.putItemAt(px + dx, py, "ck");
+				m.putItemAt(px + 9, py, "e");
+			});
+			BoxScript box = at<BoxScript>(map, 3, x + 3, y);
+			Rigidbody2D rb = box.GetComponent<Rigidbody2D>();
+			float top = (y + 3) * map.m_tiledHeight;
+			rb.velocity = new Vector2(0, 10);
+			for (int i = 0; i < 40 && box && box.transform.position.y < top + 0.6f; i++) Engine.frame();
+			Assert.True(box != null);
+			rb.velocity = new Vector2(0, -10);
+			Engine.frames(3);
+			Assert.True(box == null);
+
+			BoxScript other = at<BoxScript>(map, 3, x + 6, y);
+			EnemyCommonScript e = at<EnemyCommonScript>(map, 3, x + 9, y);
+			other.transform.position = new Vector3(other.transform.position.x, map.m_tiledHeight * 2, 0);
+			e.transform.position = new Vector3(e.transform.position.x, map.m_tiledHeight * 2, 0);
+			Engine.frames(2);
+			Assert.True(other == null);
+			Assert.True(e.m_hp <= 0);
+			Assert.Empty(Engine.exceptions);
+		}
+
+		[Fact]
+		public void EnemyUnderItsActivationTriggerWaitsForThePlayerAndACorpseStaysUntilItsTime()
+		{
+			int x = 0, y = 0;
+			AutoMapShowScript map = play((m, px, py) => { x = px; y = py; m.putItemAt(px + 6, py, "e"); });
+			GameObject g = UnityEngine.Object.Instantiate(map.m_resList[map.isResAddedByLid("lge1")]);
+			g.transform.position = at<Transform>(map, 3, x + 6, y).position;
+			EnemyCommonScript e = g.GetComponent<EnemyCommonScript>();
+			e.m_activeTrigger = g.AddComponent<BoxCollider2D>();
+			e.m_activeTrigger.isTrigger = true;
+			e.m_activeTrigger.size = new Vector2(3, 1);
+			e.m_destoryType = 1;
+			g.GetComponent<DrawableItemScript>().m_sceneMode = 2;
+			Engine.run(() => { g.SetActive(true); g.SendMessage("startRun"); });
+			float x0 = g.transform.position.x;
+			Engine.frames(10);
+			Assert.Equal(x0, g.transform.position.x);
+			Assert.Equal("dust", g.tag);
+			slug(g.transform.position, 0);
+			Engine.frame();
+			Assert.Equal(3, e.m_hp);
+
+			GameObject p = new GameObject("Walker");
+			p.tag = "Player";
+			p.AddComponent<Rigidbody2D>();
+			p.AddComponent<BoxCollider2D>();
+			p.transform.position = g.transform.position + new Vector3(1.2f, 0, 0);
+			Engine.frames(5);
+			Assert.Equal("enemy", g.tag);
+			Assert.True(g.transform.position.x < x0);
+
+			e.m_hp = 1;
+			Engine.frames(15);
+			slug(g.transform.position, 0);
+			Engine.frames(50);
+			Assert.True(g != null);
+			Assert.Equal("dust", LayerMask.LayerToName(g.layer));
+			Engine.frames(210);
+			Assert.True(g == null);
 		}
 	}
 }
