@@ -271,5 +271,58 @@ namespace Game.Tests
 			Engine.frames(210);
 			Assert.True(g == null);
 		}
+
+		[Fact]
+		public void VehicleIsPaidForBoardedRiddenAndLeftAtZeroHP()
+		{
+			World.fresh();
+			GameObject car = null, pl = null;
+			VehicleScript v = null;
+			PlayerConScript p = null;
+			Engine.run(() =>
+			{
+				GameObject cam = new GameObject("Main Camera");
+				cam.tag = "MainCamera";
+				cam.AddComponent<Camera>();
+				car = new GameObject("Cart");
+				car.tag = "vehicle";
+				car.AddComponent<PolygonCollider2D>().isTrigger = true;
+				v = car.AddComponent<VehicleScript>();
+				v.m_rigidBody = car.AddComponent<Rigidbody2D>();
+				v.m_main = v.m_seat = car;
+				v.m_image = new GameObject("Image");
+				v.m_image.transform.parent = car.transform;
+				car.AddComponent<FixedScript>().identifier = "seat";
+				v.m_confirmNeeded = 1;
+				v.m_cost = 5;
+				pl = new GameObject("Player");
+				pl.tag = "Player";
+				p = pl.AddComponent<PlayerConScript>();
+				p.m_body = pl.AddComponent<Rigidbody2D>();
+				p.m_f_ani = pl.AddComponent<Animator>();
+				pl.AddComponent<CircleCollider2D>().isTrigger = true;
+				pl.transform.position = new Vector3(3, 0, 0);
+			});
+			Engine.frames(2);
+			pl.transform.position = car.transform.position;
+			Engine.frames(2);
+			Assert.Equal(v, p.m_canVehicle);
+			GDataClassScript.Instance.m_coinsCount = 4;
+			Commands.run("key O 1");
+			Assert.True(p.m_vehicle == null);
+			GDataClassScript.Instance.m_coinsCount = 8;
+			Commands.run("key O 1");
+			Assert.Equal(v, p.m_vehicle);
+			Assert.Equal(3, GDataClassScript.Instance.m_coinsCount);
+			Assert.Equal(car.transform, pl.transform.parent);
+			Commands.run("key D 10");
+			Assert.True(car.transform.position.x > 0.5f);
+			v.m_hp = 2;
+			Engine.frames(3);
+			Assert.True(p.m_vehicle == null && pl.transform.parent == null);
+			Engine.frames(60);
+			Assert.Equal(0, car.transform.position.x);
+			Assert.Equal("vehicle", car.tag);
+		}
 	}
 }
