@@ -48,5 +48,63 @@ namespace Game.Tests
 			Assert.True(p.attactT > 50);
 			Assert.Empty(Engine.exceptions);
 		}
+	
+		[Fact]
+		public void WalkingIntoTheCoinCountsItAndShowsIt()
+		{
+			PlayerScript p = testPlay();
+			GDataClassScript g = GDataClassScript.Instance;
+			Commands.run("key D 70");
+			Assert.Equal(1, g.m_sceneCoinsCount);
+			Assert.Equal(10, g.m_sceneScoreCount);
+			Assert.Equal("1/1", Commands.run("text CoinsText"));
+			Assert.Null(GameObject.Find("resreward7(Clone)"));
+			Assert.Empty(Engine.exceptions);
+		}
+	
+		static GameObject put(string c_path, Vector3 c_at)
+		{
+			GameObject go = (GameObject)Object.Instantiate(Resources.Load(c_path), c_at, Quaternion.identity);
+			Engine.frames(2);
+			return go;
+		}
+
+		// Clothes, a sword and a save point placed onto the player; the sword then hits the first
+		// thing ahead, a gun fires slugs.
+		[Fact]
+		public void PickupsAreWornAndWeaponsAttack()
+		{
+			PlayerScript p = testPlay();
+			Vector3 at = p.transform.position;
+			put("item/clothes/ClothesB", at);
+			Assert.Equal("ClothesB", p.m_aniScript.m_b_res);
+			Assert.Equal("item/clothes/ClothesB", p.m_itemB);
+
+			GameObject sword = put("item/weapon/SwordA", at);
+			Assert.Equal("PlayerSword", sword.name);
+			Assert.Same(p.m_swordBase.transform, sword.transform.parent);
+			Assert.Equal("slug", sword.tag);
+
+			GameObject target = new GameObject("Target");
+			target.layer = LayerMask.NameToLayer("box");
+			target.transform.position = at + new Vector3(2, 0, 0);
+			target.AddComponent<BoxCollider2D>();
+			ItemCommonScript item = target.AddComponent<ItemCommonScript>();
+			Commands.run("key I 1");
+			Assert.Equal(1, item.m_hp);
+
+			put("item/SavePoint", p.transform.position);
+			Assert.Equal("Press A to save", Commands.run("text UINoteLabel"));
+			Commands.run("click ButtonA");
+			Assert.Equal("Saved", Commands.run("text UINoteLabel"));
+			Assert.Equal("item/weapon/SwordA", PlayerPrefs.GetString("itemSword"));
+			Assert.Equal("item/clothes/ClothesB", PlayerPrefs.GetString("itemB"));
+
+			p.m_gun = put("item/weapon/GunA", p.transform.position);
+			Commands.run("key I 1");
+			Assert.Equal(1, p.m_attackCount);
+			Assert.NotNull(GameObject.Find("SlugA"));
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
