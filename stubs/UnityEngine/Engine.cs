@@ -50,7 +50,7 @@ namespace UnityEngine
 		// Starts the world anew: no objects, no timers, time at 0, settings read again.
 		public static void reset()
 		{
-			foreach (GameObject go in s_objects.ToArray()) go.m_destroyed = true;
+			foreach (GameObject go in s_objects.ToArray()) { go.m_destroyed = true; foreach (Component c in go.m_components) c.m_destroyed = true; }
 			s_objects.Clear(); s_loadAwake.Clear(); s_destroy.Clear(); s_coroutines.Clear(); s_timers.Clear();
 			s_pendingScene = null; s_loading = false; loadedLevelName = "";
 			log.Clear(); exceptions.Clear();

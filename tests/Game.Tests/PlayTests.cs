@@ -106,5 +106,63 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("SlugA"));
 			Assert.Empty(Engine.exceptions);
 		}
+	
+		static AutoMapShowScript map() { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); }
+
+		static AVObject[] rows(string c_class)
+		{
+			return new AVQuery<AVObject>(c_class).FindAsync().Result.ToArray();
+		}
+
+		[Fact]
+		public void AHitTakesHpOnceAndFallingBelowTheMapEndsTestPlay()
+		{
+			PlayerScript p = testPlay();
+			put("item/slug/SlugA", p.transform.position);
+			put("item/slug/SlugA", p.transform.position);
+			Assert.Equal(2, p.m_hp);
+			Assert.Equal("2", Commands.run("text PlayerHPText"));
+			Assert.Equal(LayerMask.NameToLayer("superPlayer"), p.gameObject.layer);
+			Engine.frames(100);
+			Assert.Equal(LayerMask.NameToLayer("player"), p.gameObject.layer);
+
+			p.transform.position = new Vector3(p.transform.position.x, -1, 0);
+			Engine.frames(100);
+			Assert.Equal(0, p.m_hp);
+			Assert.True(map().m_testModeEndUI.activeSelf);
+			Assert.Empty(rows("MapItems"));
+			Assert.Empty(Engine.exceptions);
+		}
+
+		// Game mode on another user's map: a hit drops the scene coins as a bag, death messages
+		// the owner and shows the game-over menu.
+		[Fact]
+		public void InGameModeAHitDropsACoinBagAndDeathMessagesTheOwner()
+		{
+			testPlay();
+			AutoMapShowScript m = map();
+			Engine.run(() => { m.m_userid = "owner"; m.m_mapid = "map1"; m.gotoGameMode(); });
+			Engine.frames(2);
+			PlayerScript p = GameObject.Find("Player").GetComponent<PlayerScript>();
+			Commands.run("key D 70");
+			Assert.Equal(1, GDataClassScript.Instance.m_sceneCoinsCount);
+
+			Vector3 at = p.transform.position;
+			put("item/slug/SlugA", at);
+			AVObject bag = rows("MapItems").Single();
+			Assert.Equal("coinsBag", bag.Get<string>("type"));
+			Assert.Equal("1", bag.Get<string>("str"));
+			Assert.Equal("map1", bag.Get<string>("mapid"));
+			Assert.Equal((int)(at.x / m.m_tiledWdith), bag.Get<int>("x"));
+			Assert.True(GDataClassScript.Instance.m_coinsBagPuted);
+
+			Engine.frames(100);
+			p.transform.position = new Vector3(at.x, -1, 0);
+			Engine.frames(250);
+			Assert.Null(GameObject.Find("Player"));
+			Assert.Contains(rows("MapItems"), r => r.Get<string>("type") == "msg" && r.Get<string>("str").Contains("lost some gold coins"));
+			Assert.True(m.m_gameGameEndUI.activeSelf);
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
