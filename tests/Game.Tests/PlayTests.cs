@@ -164,5 +164,41 @@ namespace Game.Tests
 			Assert.True(m.m_gameGameEndUI.activeSelf);
 			Assert.Empty(Engine.exceptions);
 		}
+	
+		// Another user's map in game mode: rows as the search (M9) leaves them, then the player
+		// picks a coin and reaches the reward box.
+		[Fact]
+		public void TheRewardBoxBanksTheCoinsAndTakesATenthOfTheOwners()
+		{
+			testPlay();
+			AVUser owner = new AVUser();
+			owner.Username = "owner";
+			owner.Password = "pw";
+			owner["playername"] = "owner";
+			owner["coins"] = 100;
+			owner.SignUpAsync().Wait();
+			AVObject info = new AVObject("MapInfo");
+			info["mapid"] = "map1";
+			info["successcount"] = 0;
+			info.SaveAsync().Wait();
+			AutoMapShowScript m = map();
+			Engine.run(() => { m.m_userid = "owner"; m.m_mapid = "map1"; m.m_infoObj = info; m.gotoGameMode(); });
+			Engine.frames(2);
+			PlayerScript p = GameObject.Find("Player").GetComponent<PlayerScript>();
+			Commands.run("key D 70");
+			GDataClassScript g = GDataClassScript.Instance;
+			int sounds = g.m_levelSuccessSound.played;
+
+			put("item/RewardBoxA", p.transform.position);
+			Engine.frames(60);
+			Assert.Equal(1, g.m_gemsCount);
+			Assert.Equal(10, g.m_scoreCount);
+			Assert.Equal(1 + 10, g.m_coinsCount);
+			Assert.Equal(90, rows("_User").Single(u => u.Get<string>("playername") == "owner").Get<long>("coins"));
+			Assert.Equal(1, rows("MapInfo").Single().Get<int>("successcount"));
+			Assert.Equal(sounds + 1, g.m_levelSuccessSound.played);
+			Assert.True(m.m_gameModeSucceedUI.activeSelf);
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
