@@ -200,5 +200,41 @@ namespace Game.Tests
 			Assert.True(m.m_gameModeSucceedUI.activeSelf);
 			Assert.Empty(Engine.exceptions);
 		}
+	
+		// The owner's map (saved with its cloud id, as a submit leaves it) holds a coin bag row
+		// one cell right of the player; Reward on the title opens it in reward mode.
+		[Fact]
+		public void RewardModeShowsTheCoinBagsAndTakingOneBanksItsCoins()
+		{
+			World.fresh();
+			Scenes.register();
+			Engine.loadScene("TilteScene");
+			Engine.frames(5);
+			Commands.run("click EditMapButton");
+			Engine.frames(5);
+			AutoMapShowScript m = map();
+			m.m_mapid = "map1";
+			Commands.run("click UIButton(Clone) 2");
+			Vector3 at = GameObject.Find("Player").transform.position;
+			AVObject bag = new AVObject("MapItems");
+			bag["mapid"] = "map1";
+			bag["type"] = "coinsBag";
+			bag["str"] = "25";
+			bag["x"] = (int)(at.x / m.m_tiledWdith) + 1;
+			bag["y"] = (int)(at.y / m.m_tiledHeight);
+			bag.SaveAsync().Wait();
+
+			Engine.loadScene("TilteScene");
+			Engine.frames(5);
+			Commands.run("click RewardButton");
+			Engine.frames(5);
+			Assert.Equal(4, map().m_mode);
+			Assert.NotNull(GameObject.Find("coinsBag(Clone)"));
+			Commands.run("key D 30");
+			Assert.Equal(25, GDataClassScript.Instance.m_coinsCount);
+			Assert.Null(GameObject.Find("coinsBag(Clone)"));
+			Assert.Empty(rows("MapItems"));
+			Assert.Empty(Engine.exceptions);
+		}
 	}
 }
