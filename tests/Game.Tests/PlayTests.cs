@@ -236,5 +236,34 @@ namespace Game.Tests
 			Assert.Empty(rows("MapItems"));
 			Assert.Empty(Engine.exceptions);
 		}
+	
+		class Touches : MonoBehaviour
+		{
+			public int m_count;
+			void OnCollisionEnter2D(Collision2D c_other) { m_count++; }
+		}
+
+		// K over one-way ground: the player's colliders stop colliding with it, other ground not.
+		[Fact]
+		public void KDropsThroughOneWayGroundOnly()
+		{
+			PlayerScript p = testPlay();
+			Touches[] grounds = new Touches[2];
+			for (int i = 0; i < 2; i++)
+			{
+				GameObject go = new GameObject("Ground" + i);
+				go.layer = LayerMask.NameToLayer(i == 0 ? "owground" : "ground");
+				go.transform.position = p.transform.position + new Vector3(i * 0.4f, -1, 0);
+				OWGroundScript ow = i == 0 ? go.AddComponent<OWGroundScript>() : null;
+				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+				if (ow) ow.m_ground = box;
+				grounds[i] = go.AddComponent<Touches>();
+			}
+			Commands.run("key K 1");
+			p.transform.position += new Vector3(0, -0.5f, 0);
+			Engine.frames(2);
+			Assert.Equal(0, grounds[0].m_count);
+			Assert.Equal(1, grounds[1].m_count);
+		}
 	}
 }
