@@ -42,6 +42,9 @@ namespace Game.Tests
 			Commands.run("key O 3");
 			Assert.Equal(1, p.m_jumpCount);
 			Assert.True(p.m_body.velocity.y >= 7);
+			p.m_body.velocity = new Vector2(0, -50);
+			Engine.frame();
+			Assert.Equal(-13, p.m_body.velocity.y);
 
 			Commands.run("key I 1");
 			Assert.Equal(3, p.m_b_ani.GetInteger("status"));
@@ -123,6 +126,7 @@ namespace Game.Tests
 			Assert.Equal(2, p.m_hp);
 			Assert.Equal("2", Commands.run("text PlayerHPText"));
 			Assert.Equal(LayerMask.NameToLayer("superPlayer"), p.gameObject.layer);
+			Assert.Equal(new Color(1, 0, 0, 1), p.GetComponent<SpriteRenderer>().material.color);
 			Engine.frames(100);
 			Assert.Equal(LayerMask.NameToLayer("player"), p.gameObject.layer);
 
