@@ -39,9 +39,10 @@ namespace Game.Tests
 			Commands.run("click ButtonA");
 			Assert.Equal(1, p.jumping);
 			Assert.Equal(1, p.m_jumpCount);
+			p.m_body.velocity = new Vector2(0, 1);
 			Commands.run("key O 3");
 			Assert.Equal(1, p.m_jumpCount);
-			Assert.True(p.m_body.velocity.y >= 7);
+			Assert.Equal(7, p.m_body.velocity.y);
 			p.m_body.velocity = new Vector2(0, -50);
 			Engine.frame();
 			Assert.Equal(-13, p.m_body.velocity.y);
@@ -51,7 +52,7 @@ namespace Game.Tests
 			Assert.True(p.attactT > 50);
 			Assert.Empty(Engine.exceptions);
 		}
-	
+
 		[Fact]
 		public void WalkingIntoTheCoinCountsItAndShowsIt()
 		{
@@ -64,7 +65,7 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("resreward7(Clone)"));
 			Assert.Empty(Engine.exceptions);
 		}
-	
+
 		static GameObject put(string c_path, Vector3 c_at)
 		{
 			GameObject go = (GameObject)Object.Instantiate(Resources.Load(c_path), c_at, Quaternion.identity);
@@ -83,10 +84,12 @@ namespace Game.Tests
 			Assert.Equal("ClothesB", p.m_aniScript.m_b_res);
 			Assert.Equal("item/clothes/ClothesB", p.m_itemB);
 
-			GameObject sword = put("item/weapon/SwordA", at);
+			// Beside the centre, so it meets one of the player's two colliders, not both at once.
+			GameObject sword = put("item/weapon/SwordA", at + new Vector3(0.7f, 0, 0));
 			Assert.Equal("PlayerSword", sword.name);
 			Assert.Same(p.m_swordBase.transform, sword.transform.parent);
 			Assert.Equal("slug", sword.tag);
+			Assert.Equal(3, p.m_hp);
 
 			GameObject target = new GameObject("Target");
 			target.layer = LayerMask.NameToLayer("box");
@@ -109,7 +112,7 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("SlugA"));
 			Assert.Empty(Engine.exceptions);
 		}
-	
+
 		static AutoMapShowScript map() { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); }
 
 		static AVObject[] rows(string c_class)
@@ -168,7 +171,7 @@ namespace Game.Tests
 			Assert.True(m.m_gameGameEndUI.activeSelf);
 			Assert.Empty(Engine.exceptions);
 		}
-	
+
 		// Another user's map in game mode: rows as the search (M9) leaves them, then the player
 		// picks a coin and reaches the reward box.
 		[Fact]
@@ -204,7 +207,7 @@ namespace Game.Tests
 			Assert.True(m.m_gameModeSucceedUI.activeSelf);
 			Assert.Empty(Engine.exceptions);
 		}
-	
+
 		// The owner's map (saved with its cloud id, as a submit leaves it) holds a coin bag row
 		// one cell right of the player; Reward on the title opens it in reward mode.
 		[Fact]
@@ -240,7 +243,7 @@ namespace Game.Tests
 			Assert.Empty(rows("MapItems"));
 			Assert.Empty(Engine.exceptions);
 		}
-	
+
 		class Touches : MonoBehaviour
 		{
 			public int m_count;
