@@ -90,6 +90,9 @@ namespace Game.Tests
 			Assert.Same(p.m_swordBase.transform, sword.transform.parent);
 			Assert.Equal("slug", sword.tag);
 			Assert.Equal(3, p.m_hp);
+			GameObject shield = put("item/weapon/ShieldA", at + new Vector3(0.7f, 0, 0));
+			Assert.Same(shield, p.m_shield);
+			Assert.Same(p.m_shieldBase.transform, shield.transform.parent);
 
 			GameObject target = new GameObject("Target");
 			target.layer = LayerMask.NameToLayer("box");
