@@ -55,8 +55,13 @@ namespace Game.Tests
 		{
 			foreach (RewardCommonScript r in Engine.objects().Where(o => o.activeInHierarchy && o.GetComponent<RewardCommonScript>() && o.GetComponent<RewardCommonScript>().m_type == c_type).Select(o => o.GetComponent<RewardCommonScript>()).ToArray())
 			{
-				player().transform.position = r.transform.position;
-				Engine.frames(2);
+				// Walked into from the left, so the player's outer collider meets it before the inner.
+				for (float dx = -0.6f; dx <= 0 && r; dx += 0.1f)
+				{
+					player().transform.position = r.transform.position + new Vector3(dx, 0, 0);
+					Engine.frame();
+				}
+				Engine.frame();
 			}
 			Engine.frames(60);
 		}
