@@ -312,7 +312,6 @@ public class GDataClassScript : MonoBehaviour
 		item["mapid"] = c_mapid;
 		item["type"] = c_type;
 		item["str"] = c_str;
-		item["from"] = m_curUserID;
 		return item;
 	}
 
