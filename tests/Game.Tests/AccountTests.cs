@@ -22,9 +22,7 @@ namespace Game.Tests
 			g.m_logined = 0;
 			Engine.run(() => g.loginOrRegister());
 			Assert.Equal(1, g.m_logined);
-			int rows = 0;
-			AVUser.Query.WhereEqualTo("playername", "acc1").FindAsync().ContinueWith(t => rows = System.Linq.Enumerable.Count(t.Result)).Wait();
-			Assert.Equal(1, rows);
+			Assert.Single(World.rows("_User"), u => u.Get<string>("playername") == "acc1");
 		}
 	}
 }

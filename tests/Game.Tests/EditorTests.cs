@@ -254,9 +254,8 @@ namespace Game.Tests
 			click(map.m_gameModeBuyUI.transform.Find("BuyButton").gameObject);
 			Assert.Equal(2, g.m_gemsCount);
 			Assert.Equal(1, g.getItemCount("lgg5"));
-			int rows = 0, gems = 0;
-			new LeanCloud.AVQuery<LeanCloud.AVObject>("items").WhereEqualTo("itemid", "lgg5").FindAsync().ContinueWith(t => rows = System.Linq.Enumerable.Count(t.Result)).Wait();
-			LeanCloud.AVUser.Query.WhereEqualTo("playername", "buyer1").FindAsync().ContinueWith(t => gems = System.Linq.Enumerable.First(t.Result).Get<int>("gems")).Wait();
+			int rows = System.Linq.Enumerable.Count(World.rows("items"), r => r.Get<string>("itemid") == "lgg5");
+			int gems = System.Linq.Enumerable.First(World.rows("_User"), u => u.Get<string>("playername") == "buyer1").Get<int>("gems");
 			Assert.Equal(1, rows);
 			Assert.Equal(2, gems);
 			Assert.Null(find("ResButtonPrice(Clone)", null, "lgg5"));

@@ -118,11 +118,6 @@ namespace Game.Tests
 
 		static AutoMapShowScript map() { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); }
 
-		static AVObject[] rows(string c_class)
-		{
-			return new AVQuery<AVObject>(c_class).FindAsync().Result.ToArray();
-		}
-
 		[Fact]
 		public void AHitTakesHpOnceAndFallingBelowTheMapEndsTestPlay()
 		{
@@ -140,7 +135,7 @@ namespace Game.Tests
 			Engine.frames(100);
 			Assert.Equal(0, p.m_hp);
 			Assert.True(map().m_testModeEndUI.activeSelf);
-			Assert.Empty(rows("MapItems"));
+			Assert.Empty(World.rows("MapItems"));
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -159,7 +154,7 @@ namespace Game.Tests
 
 			Vector3 at = p.transform.position;
 			put("item/slug/SlugA", at);
-			AVObject bag = rows("MapItems").Single();
+			AVObject bag = World.rows("MapItems").Single();
 			Assert.Equal("coinsBag", bag.Get<string>("type"));
 			Assert.Equal("1", bag.Get<string>("str"));
 			Assert.Equal("map1", bag.Get<string>("mapid"));
@@ -170,7 +165,7 @@ namespace Game.Tests
 			p.transform.position = new Vector3(at.x, -1, 0);
 			Engine.frames(250);
 			Assert.Null(GameObject.Find("Player"));
-			Assert.Contains(rows("MapItems"), r => r.Get<string>("type") == "msg" && r.Get<string>("str").Contains("lost some gold coins"));
+			Assert.Contains(World.rows("MapItems"), r => r.Get<string>("type") == "msg" && r.Get<string>("str").Contains("lost some gold coins"));
 			Assert.True(m.m_gameGameEndUI.activeSelf);
 			Assert.Empty(Engine.exceptions);
 		}
@@ -204,8 +199,8 @@ namespace Game.Tests
 			Assert.Equal(1, g.m_gemsCount);
 			Assert.Equal(10, g.m_scoreCount);
 			Assert.Equal(1 + 10, g.m_coinsCount);
-			Assert.Equal(90, rows("_User").Single(u => u.Get<string>("playername") == "owner").Get<long>("coins"));
-			Assert.Equal(1, rows("MapInfo").Single().Get<int>("successcount"));
+			Assert.Equal(90, World.rows("_User").Single(u => u.Get<string>("playername") == "owner").Get<long>("coins"));
+			Assert.Equal(1, World.rows("MapInfo").Single().Get<int>("successcount"));
 			Assert.Equal(sounds + 1, g.m_levelSuccessSound.played);
 			Assert.True(m.m_gameModeSucceedUI.activeSelf);
 			Assert.Empty(Engine.exceptions);
@@ -243,7 +238,7 @@ namespace Game.Tests
 			Commands.run("key D 30");
 			Assert.Equal(25, GDataClassScript.Instance.m_coinsCount);
 			Assert.Null(GameObject.Find("coinsBag(Clone)"));
-			Assert.Empty(rows("MapItems"));
+			Assert.Empty(World.rows("MapItems"));
 			Assert.Empty(Engine.exceptions);
 		}
 

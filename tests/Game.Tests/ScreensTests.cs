@@ -173,9 +173,7 @@ namespace Game.Tests
 			Assert.Equal("abc1", AVUser.CurrentUser.Username);
 			Assert.Single(Engine.log, l => l == "item: 123");
 			Assert.Empty(Engine.exceptions);
-			int users = 0;
-			AVUser.Query.FindAsync().ContinueWith(t => users = t.Result.Count()).Wait();
-			Assert.Equal(2, users);
+			Assert.Equal(2, World.rows("_User").Length);
 		}
 	}
 }

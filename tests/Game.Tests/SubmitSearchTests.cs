@@ -14,8 +14,6 @@ namespace Game.Tests
 		static AutoMapShowScript map() { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); }
 		static GameObject player() { return GameObject.Find("Player"); }
 		static bool shown(string c_menu) { return Engine.objects().Any(o => o.name == c_menu && o.activeInHierarchy); }
-		static AVObject[] rows(string c_class) { return new AVQuery<AVObject>(c_class).FindAsync().Result.ToArray(); }
-
 		// The debug screen: a new user registers and opens the editor, or the search (Player mode).
 		static void open(string c_user, string c_button)
 		{
@@ -114,7 +112,7 @@ namespace Game.Tests
 			touch("rewardBox");
 			Commands.run("click SubmitButton");
 			Assert.Contains(Engine.log, l => l.StartsWith("note: In the test you must obtain all the gold coins"));
-			Assert.Empty(rows("Maps"));
+			Assert.Empty(World.rows("Maps"));
 
 			// Dying in the test shows the test-end menu.
 			Commands.run("click ToEditModeButton");
@@ -133,12 +131,12 @@ namespace Game.Tests
 			touch("rewardBox");
 			Commands.run("click SubmitButton");
 			Engine.frames(30);
-			AVObject m = Assert.Single(rows("Maps"));
+			AVObject m = Assert.Single(World.rows("Maps"));
 			Assert.Equal(31, m.Get<int>("coinscount"));
 			Assert.Equal("sys1", m.Get<string>("userid"));
 			Assert.Equal(1, m.Get<int>("mapNumber"));
-			Assert.Equal("1", Assert.Single(rows("AppInfo")).Get<string>("value"));
-			Assert.Equal(m.ObjectId, Assert.Single(rows("MapInfo")).Get<string>("mapid"));
+			Assert.Equal("1", Assert.Single(World.rows("AppInfo")).Get<string>("value"));
+			Assert.Equal(m.ObjectId, Assert.Single(World.rows("MapInfo")).Get<string>("mapid"));
 			Assert.True(shown("SubmitedMenu"));
 			Assert.Empty(Engine.exceptions);
 		}
@@ -166,8 +164,8 @@ namespace Game.Tests
 			Commands.run("click PlayButton");
 			Engine.frames(5);
 			Assert.Equal(3, map().m_mode);
-			Assert.Equal(1, Assert.Single(rows("MapInfo")).Get<int>("trycount"));
-			AVObject msg = Assert.Single(rows("MapItems"));
+			Assert.Equal(1, Assert.Single(World.rows("MapInfo")).Get<int>("trycount"));
+			AVObject msg = Assert.Single(World.rows("MapItems"));
 			Assert.Equal("abc2 has entered your dungeon", msg.Get<string>("str"));
 			Assert.Equal("sys1", msg.Get<string>("userid"));
 
@@ -192,7 +190,7 @@ namespace Game.Tests
 			AVPush push = Assert.Single(AVPush.SentPushes);
 			Assert.Equal("abc2 has lost some gold coins in your dungeon, go pick them up!", push.Alert);
 			Assert.Equal(device.ObjectId, Assert.Single(push.Reached).ObjectId);
-			Assert.Equal(3, rows("MapItems").Count(r => r.Get<string>("type") == "msg"));
+			Assert.Equal(3, World.rows("MapItems").Count(r => r.Get<string>("type") == "msg"));
 			Assert.Equal(3, AVUser.Query.WhereEqualTo("playername", "sys1").FindAsync().Result.Single().Get<int>("msgCount"));
 
 			// Next game searches again; Main menu opens the title.

@@ -17,5 +17,11 @@ namespace Game.Tests
 			AVClient.reset();
 			return dir;
 		}
+
+		// Every row of a cloud class.
+		public static AVObject[] rows(string c_class)
+		{
+			return System.Linq.Enumerable.ToArray(new AVQuery<AVObject>(c_class).FindAsync().Result);
+		}
 	}
 }
