@@ -586,13 +586,16 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			);
 		
 		// loadFormPath returns 1 on success. Any other value shows a read error, but the search UI
-		// is still restored below.
+		// is still restored below. The file's own map id was saved before its Maps row existed, so
+		// the id searchMap took from the row is kept.
+		string mapid = m_mapid;
 		if(loadFormPath( Application.temporaryCachePath+"/download.xml")==1){
 			//ok
 		}
 		else{
 			GDataClassScript.Instance.showNote("Read error");
 		}
+		m_mapid = mapid;
 
 
 		//"PlayMode"

@@ -1477,6 +1477,7 @@ public class PlayerScript : MonoBehaviour {
 					if(m_mapInfo.m_mode==4){
 						GDataClassScript.Instance.m_coinsCount+=tRCSc.m_count;
 						GDataClassScript.Instance.m_scoreCount+=tRCSc.m_count*10;
+						GDataClassScript.Instance.saveToServer();
 					} else {
 						GDataClassScript.Instance.m_sceneCoinsCount+=tRCSc.m_count;
 						GDataClassScript.Instance.m_sceneScoreCount+=tRCSc.m_count*10;

@@ -206,29 +206,27 @@ namespace Game.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
-		// The owner's map (saved with its cloud id, as a submit leaves it) holds a coin bag row
-		// one cell right of the player; Reward on the title opens it in reward mode.
+		// sys2 plays sys1's downloaded map and is hit holding its 31 coins, one cell right of the
+		// start; sys1's Reward on the title then shows that bag, and taking it banks its coins.
 		[Fact]
 		public void RewardModeShowsTheCoinBagsAndTakingOneBanksItsCoins()
 		{
 			World.fresh();
 			Scenes.register();
-			Engine.loadScene("TilteScene");
+			SubmitSearchTests.submitMap();
+			SubmitSearchTests.open("sys2", "PlayerModeButton");
+			Commands.run("click PlayButton");
 			Engine.frames(5);
-			Commands.run("click EditMapButton");
-			Engine.frames(5);
-			AutoMapShowScript m = map();
-			m.m_mapid = "map1";
-			Commands.run("click UIButton(Clone) 2");
-			Vector3 at = GameObject.Find("Player").transform.position;
-			AVObject bag = new AVObject("MapItems");
-			bag["mapid"] = "map1";
-			bag["type"] = "coinsBag";
-			bag["str"] = "25";
-			bag["x"] = (int)(at.x / m.m_tiledWdith) + 1;
-			bag["y"] = (int)(at.y / m.m_tiledHeight);
-			bag.SaveAsync().Wait();
+			Transform p = GameObject.Find("Player").transform;
+			Vector3 start = p.position;
+			SubmitSearchTests.touch("coins");
+			p.position = start + new Vector3(map().m_tiledWdith, 0, 0);
+			put("item/slug/SlugA", p.position);
 
+			Engine.loadScene("TestMode");
+			Engine.frames(5);
+			Commands.run("click sys1");
+			Commands.run("click LoginButton");
 			Engine.loadScene("TilteScene");
 			Engine.frames(5);
 			Commands.run("click RewardButton");
@@ -236,9 +234,10 @@ namespace Game.Tests
 			Assert.Equal(4, map().m_mode);
 			Assert.NotNull(GameObject.Find("coinsBag(Clone)"));
 			Commands.run("key D 30");
-			Assert.Equal(25, GDataClassScript.Instance.m_coinsCount);
+			Assert.Equal(31, GDataClassScript.Instance.m_coinsCount);
+			Assert.Equal(31, World.rows("_User").Single(u => u.Get<string>("playername") == "sys1").Get<long>("coins"));
 			Assert.Null(GameObject.Find("coinsBag(Clone)"));
-			Assert.Empty(World.rows("MapItems"));
+			Assert.DoesNotContain(World.rows("MapItems"), r => r.Get<string>("type") == "coinsBag");
 			Assert.Empty(Engine.exceptions);
 		}
 

@@ -15,7 +15,7 @@ namespace Game.Tests
 		static GameObject player() { return GameObject.Find("Player"); }
 		static bool shown(string c_menu) { return Engine.objects().Any(o => o.name == c_menu && o.activeInHierarchy); }
 		// The debug screen: a new user registers and opens the editor, or the search (Player mode).
-		static void open(string c_user, string c_button)
+		internal static void open(string c_user, string c_button)
 		{
 			Engine.loadScene("TestMode");
 			Engine.frames(5);
@@ -49,7 +49,7 @@ namespace Game.Tests
 		}
 
 		// The player is put on each reward of that type in turn (no gravity here), a fixed step each.
-		static void touch(string c_type)
+		internal static void touch(string c_type)
 		{
 			foreach (RewardCommonScript r in Engine.objects().Where(o => o.activeInHierarchy && o.GetComponent<RewardCommonScript>() && o.GetComponent<RewardCommonScript>().m_type == c_type).Select(o => o.GetComponent<RewardCommonScript>()).ToArray())
 			{
@@ -74,7 +74,7 @@ namespace Game.Tests
 		static string text(string c_name) { return Commands.run("text " + c_name); }
 
 		// sys1 builds a map with a chest and 31 coins, plays it through and submits it.
-		static void submitMap()
+		internal static void submitMap()
 		{
 			open("sys1", "MapEditorButton");
 			paint("rbox", -1, 0);
