@@ -222,6 +222,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         // HUD is refreshed.
         GDataClassScript.Instance.m_sceneAllCoinsCount = coinsTiled;
         GDataClassScript.Instance.m_sceneCoinsCount = 0;
+        GDataClassScript.Instance.m_sceneScoreCount = 0;
         GDataClassScript.Instance.updateUI();
 
         GameObject ngg = (GameObject)Resources.Load("UIGameModeNote");
@@ -345,6 +346,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         int coinsTiled = getItemCountinScene("c");
         GDataClassScript.Instance.m_sceneAllCoinsCount = coinsTiled;
         GDataClassScript.Instance.m_sceneCoinsCount = 0;
+        GDataClassScript.Instance.m_sceneScoreCount = 0;
         GDataClassScript.Instance.updateUI();
 
         // A level needs at least 1 player, 1 chest ("rbox") and 30 coins. If it falls short, the
@@ -430,6 +432,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         int coinsTiled = getItemCountinScene("c");
         GDataClassScript.Instance.m_sceneAllCoinsCount = coinsTiled;
         GDataClassScript.Instance.m_sceneCoinsCount = 0;
+        GDataClassScript.Instance.m_sceneScoreCount = 0;
         GDataClassScript.Instance.updateUI();
 
         GameObject ngg = (GameObject)Resources.Load("UIRewardModeNote");

@@ -187,6 +187,7 @@ namespace Game.Tests
 			info["successcount"] = 0;
 			info.SaveAsync().Wait();
 			AutoMapShowScript m = map();
+			Commands.run("key D 70");
 			Engine.run(() => { m.m_userid = "owner"; m.m_mapid = "map1"; m.m_infoObj = info; m.gotoGameMode(); });
 			Engine.frames(2);
 			PlayerScript p = GameObject.Find("Player").GetComponent<PlayerScript>();
