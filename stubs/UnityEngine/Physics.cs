@@ -1,9 +1,11 @@
 // Stand-in for the game engine's 2D physics, written for this project. Not a physics engine:
 // a Rigidbody2D moves its transform by its velocity each fixed step (no gravity, no collision
 // response); line casts answer from the world bounds of enabled colliders; trigger and collision
-// messages go to both objects when two colliders' bounds begin or stop overlapping.
+// messages go to both objects when two colliders' bounds begin or stop overlapping, unless the
+// settings say their layers do not meet.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -195,6 +197,27 @@ namespace UnityEngine
 			return Linecast(origin, origin + direction.normalized * distance, layerMask);
 		}
 
+		// The layer pairs that do not meet, from ProjectSettings/Physics2DSettings.txt ("layer: layer").
+		static HashSet<int> s_apart;
+		static bool meets(int a, int b)
+		{
+			if (s_apart == null)
+			{
+				s_apart = new HashSet<int>();
+				string file = Path.Combine(Engine.root, "ProjectSettings", "Physics2DSettings.txt");
+				if (File.Exists(file))
+					foreach (string line in File.ReadAllLines(file))
+					{
+						string[] p = line.Split(':');
+						if (p.Length != 2) continue;
+						int x = LayerMask.NameToLayer(p[0].Trim()), y = LayerMask.NameToLayer(p[1].Trim());
+						s_apart.Add(x * 32 + y);
+						s_apart.Add(y * 32 + x);
+					}
+			}
+			return !s_apart.Contains(a * 32 + b);
+		}
+
 		static bool overlap(Bounds a, Bounds b)
 		{
 			return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
@@ -225,7 +248,7 @@ namespace UnityEngine
 					Rigidbody2D rb = b.attachedRigidbody;
 					if (rb != null && (rb == a.attachedRigidbody || moving.IndexOf(b) < moving.IndexOf(a))) continue;
 					long k = key(a, b);
-					if (s_ignored.Contains(k) || !overlap(bounds[a], bounds[b])) continue;
+					if (s_ignored.Contains(k) || !meets(a.gameObject.layer, b.gameObject.layer) || !overlap(bounds[a], bounds[b])) continue;
 					now[k] = new Collider2D[] { a, b };
 				}
 			foreach (KeyValuePair<long, Collider2D[]> p in now)

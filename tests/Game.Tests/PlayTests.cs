@@ -160,6 +160,8 @@ namespace Game.Tests
 			Assert.Equal("map1", bag.Get<string>("mapid"));
 			Assert.Equal((int)(at.x / m.m_tiledWdith), bag.Get<int>("x"));
 			Assert.True(GDataClassScript.Instance.m_coinsBagPuted);
+			Engine.frames(10);
+			Assert.Equal("0/1", Commands.run("text CoinsText"));
 
 			Engine.frames(100);
 			p.transform.position = new Vector3(at.x, -1, 0);
