@@ -233,6 +233,7 @@ public class CommonMenusScript : MonoBehaviour
 							GDataClassScript.Instance.addItem (script.m_lid, script.m_resSceneIndex, "simple", 1);
 
 							GDataClassScript.Instance.saveToServer ();
+							GDataClassScript.Instance.updateUI ();
 
 							Camera.main.GetComponent<CameraConMainScript> ().hideThisUI (this.gameObject);
 							// The resource list is redrawn so the new item shows at once.

@@ -253,6 +253,7 @@ namespace Game.Tests
 			Assert.True(map.m_gameModeBuyUI.activeSelf);
 			click(map.m_gameModeBuyUI.transform.Find("BuyButton").gameObject);
 			Assert.Equal(2, g.m_gemsCount);
+			Assert.Equal("2", Commands.run("text GemsText"));
 			Assert.Equal(1, g.getItemCount("lgg5"));
 			int rows = System.Linq.Enumerable.Count(World.rows("items"), r => r.Get<string>("itemid") == "lgg5");
 			int gems = System.Linq.Enumerable.First(World.rows("_User"), u => u.Get<string>("playername") == "buyer1").Get<int>("gems");
