@@ -447,6 +447,9 @@ public partial class AutoMapShowScript : MonoBehaviour
         {
             m_curResList.Add(i);
         }
+        // The pen is the first of the rebuilt list, as when the editor opens: an item picked from
+        // the palette before is gone from it.
+        m_curResIndex = 0;
 
 
         showMenu();

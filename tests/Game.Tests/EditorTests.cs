@@ -185,6 +185,9 @@ namespace Game.Tests
 			tap(map, p[0] + 10, p[1] + 1);
 			click(button("tool", 0));
 			tap(map, p[0], p[1]);
+			click(button("tool", 2));
+			click(find("TableViewCell(Clone)", "groundAndBox"));
+			click(find("ResButton(Clone)", null, "lgg10"));
 			Assert.Equal(2, map.getItemCountinScene("c"));
 			Assert.Equal(0, map.getItemCountinScene("player"));
 			Commands.run("click EditorModeSysMenusButton");
@@ -192,6 +195,11 @@ namespace Game.Tests
 			Commands.run("click ResetMapButton");
 			assertDefault(map);
 			Assert.Equal(1, map.m_mode);
+			// The pen, a palette item past the rebuilt list before, is its first item again.
+			tap(map, p[0] + 10, p[1] + 1);
+			tap(map, p[0] + 10, p[1] + 1);
+			Assert.Equal("lgp1", lid(map, 3, p[0] + 10, p[1] + 1));
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
