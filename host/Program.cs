@@ -7,6 +7,7 @@ using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using LeanCloud;
 
 public static class Program
 {
@@ -49,6 +50,11 @@ public static class Commands
 				EventSystem.click(go);
 				Engine.frame();
 				return null;
+			case "hold":
+				go = active(a[0]);
+				if (!go) return "no active object " + a[0];
+				EventSystem.hold(go, int.Parse(a[1]));
+				return null;
 			case "type":
 				go = find(a[0]);
 				if (!go || go.GetComponent<InputField>() == null) return "no input field " + a[0];
@@ -62,6 +68,10 @@ public static class Commands
 			case "tap":
 				Input.mousePosition = new Vector3(number(a[0]), number(a[1]), 0);
 				Input.hold(KeyCode.Mouse0, 1);
+				Engine.frames(2);
+				return null;
+			case "scroll":
+				Input.scroll(number(rest));
 				Engine.frames(2);
 				return null;
 			case "drag":
@@ -82,6 +92,15 @@ public static class Commands
 				List<string> types = new List<string>();
 				foreach (Component c in go.GetComponents<Component>()) types.Add(c.GetType().Name);
 				return go.name + " " + go.transform.position + " active " + go.activeInHierarchy + ": " + string.Join(", ", types);
+			case "rows":
+				List<string> rows = new List<string>();
+				foreach (AVObject o in new AVQuery<AVObject>(rest).FindAsync().Result)
+				{
+					List<string> fields = new List<string>();
+					foreach (string k in o.Keys) fields.Add(k + "=" + (o[k] is byte[] ? "byte[" + ((byte[])o[k]).Length + "]" : o[k]));
+					rows.Add(o.ObjectId + " " + string.Join(" ", fields));
+				}
+				return rows.Count > 0 ? string.Join("\n", rows) : "no rows " + rest;
 			default:
 				return "unknown command " + w[0];
 		}

@@ -43,9 +43,11 @@ public static class Scenes
 		image("UIMaskA", canvas);
 	}
 
-	// The map scene: the editor, the search view, the play HUD and the menus of AutoMapShowScript.
+	// The map scene: its default scene settings (the editor on the user's map), the editor, the
+	// search view, the play HUD and the menus of AutoMapShowScript.
 	public static void maptest()
 	{
+		new GameObject("DefSceneInfo").AddComponent<SceneLoadConfigScript>();
 		AutoMapShowScript map = new GameObject("MapEditor").AddComponent<AutoMapShowScript>();
 		ResManagerScript res = map.gameObject.AddComponent<ResManagerScript>();
 		CameraConMainScript cam = camera();

@@ -83,6 +83,11 @@ namespace LeanCloud
 			}
 		}
 
+		public ICollection<string> Keys
+		{
+			get { lock (m_mutex) { return new List<string>(m_data.Keys); } }
+		}
+
 		public T Get<T>(string key)
 		{
 			object value = this[key];

@@ -67,8 +67,16 @@ namespace UnityEngine.EventSystems
 		internal static GameObject s_selected;
 
 		// One click on a UI object, from the start or a test, with the pointer at its position.
-		public static void click(GameObject target) { Engine.run(() => press(target)); }
-		static void press(GameObject target)
+		public static void click(GameObject target) { Engine.run(() => up(target, down(target))); }
+		// The pointer pressed on a UI object for n frames, then let go.
+		public static void hold(GameObject target, int frames)
+		{
+			PointerEventData data = null;
+			Engine.run(() => data = down(target));
+			Engine.frames(frames);
+			Engine.run(() => up(target, data));
+		}
+		static PointerEventData down(GameObject target)
 		{
 			PointerEventData data = new PointerEventData();
 			data.position = target.transform.position;
@@ -78,6 +86,10 @@ namespace UnityEngine.EventSystems
 			deliver(target, EventTriggerType.PointerEnter, data);
 			if (old != target) deliver(target, EventTriggerType.Select, data);
 			deliver(target, EventTriggerType.PointerDown, data);
+			return data;
+		}
+		static void up(GameObject target, PointerEventData data)
+		{
 			deliver(target, EventTriggerType.PointerUp, data);
 			deliver(target, EventTriggerType.PointerClick, data);
 			deliver(target, EventTriggerType.PointerExit, data);
