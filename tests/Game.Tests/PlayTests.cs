@@ -1,7 +1,6 @@
 using System.Linq;
 using LeanCloud;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -28,11 +27,9 @@ namespace Game.Tests
 			Commands.run("key D 10");
 			Assert.True(p.transform.position.x > x + 1);
 			Assert.True(p.transform.localScale.x > 0);
-			// ButtonL is held: its PointerDown entry, wired by relinkUI, without the release.
+			// ButtonL is held: its EventTrigger entries are wired by relinkUI.
 			x = p.transform.position.x;
-			foreach (EventTrigger.Entry e in GameObject.Find("ButtonL").GetComponent<EventTrigger>().triggers)
-				if (e.eventID == EventTriggerType.PointerDown) e.callback.Invoke(null);
-			Engine.frames(10);
+			Commands.run("hold ButtonL 10");
 			Assert.True(p.transform.position.x < x - 1);
 			Assert.True(p.transform.localScale.x < 0);
 
