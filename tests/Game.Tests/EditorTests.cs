@@ -269,6 +269,13 @@ namespace Game.Tests
 			Assert.Equal(2, gems);
 			Assert.Null(find("ResButtonPrice(Clone)", null, "lgg5"));
 			Assert.NotNull(find("ResButton(Clone)", null, "lgg5"));
+			// The fragile platform's dialog takes its icon.
+			click(find("ResButtonPrice(Clone)", null, "lgb4"));
+			Engine.frames(30);
+			Assert.True(map.m_ItemShowUI.activeSelf);
+			Assert.Empty(Engine.exceptions);
+			click(map.m_ItemShowUI.transform.Find("BackButton").gameObject);
+			Engine.frames(30);
 			click(find("ResButton(Clone)", null, "lgb2"));
 			Assert.Equal("lgb2", map.getResInfoByIndex(map.m_curResIndex).m_lid);
 			Assert.Equal(map.m_curResIndex, map.m_curResList[map.m_curResList.Count - 1]);

@@ -19,9 +19,22 @@ namespace Game.Tests
 			AutoMapShowScript map = GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>();
 			DrawableItemScript p = GameObject.Find("Player").GetComponent<DrawableItemScript>();
 			c_place(map, p.m_atX, p.m_atY);
-			EventSystem.click(Engine.objects().First(b => b.GetComponent<ButtonInfoScript>() && b.GetComponent<ButtonInfoScript>().m_buttonID == "tool" && b.GetComponent<ButtonInfoScript>().m_buttonIndex == 1));
-			Engine.frame();
+			click("tool", 1);
 			return map;
+		}
+
+		// A button of the editor's bars by its id and index.
+		static void click(string c_id, int c_index)
+		{
+			EventSystem.click(Engine.objects().First(b => b.activeInHierarchy && b.GetComponent<ButtonInfoScript>() && b.GetComponent<ButtonInfoScript>().m_buttonID == c_id && b.GetComponent<ButtonInfoScript>().m_buttonIndex == c_index));
+			Engine.frame();
+		}
+
+		// The item of that catalog id at a cell, on its layer.
+		static void put(AutoMapShowScript c_map, int c_x, int c_y, string c_lid)
+		{
+			int res = c_map.addToRes(c_map.GetComponent<ResManagerScript>().makeObjectByLid(c_lid));
+			c_map.m_layerArray[3 + c_map.getResLayerByLid(c_lid), c_x, c_y] = res;
 		}
 
 		static T at<T>(AutoMapShowScript c_map, int c_layer, int c_x, int c_y) where T : Component
@@ -89,31 +102,46 @@ namespace Game.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
+		// A bucket, a wooden box and a breakable tile break on hits, the bucket also on a hard
+		// landing; a dynamic stone takes hits and stays; a coin tapped onto the torch in the editor
+		// drops when it is lit.
 		[Fact]
-		public void BoxesBreakOnHitsAndHardLandingsAndTheLampLightsOnceDroppingItsReward()
+		public void BoxesBreakOnHitsAndHardLandingsStonesStayAndTheTorchLightsOnceDroppingItsCoin()
 		{
 			int x = 0, y = 0, coins = 0;
+			string[] boxes = { "lgb2", "lgb3", "lgb1", "lgb5", "lgb2" };
 			AutoMapShowScript map = play((m, px, py) =>
 			{
 				x = px; y = py;
 				coins = m.isResAddedByLid("lgr1");
-				foreach (int dx in new int[] { 3, 6, 9 })
+				for (int i = 0; i < boxes.Length; i++)
 				{
-					m.putItemAt(px + dx, py, dx < 9 ? "ck" : "l");
-					m.configSet(dx < 9 ? 3 : 4, px + dx, py, "reward", coins.ToString());
+					put(m, px + 3 + 2 * i, py, boxes[i]);
+					m.configSet(3, px + 3 + 2 * i, py, "reward", coins.ToString());
 				}
+				m.putItemAt(px + 2, py + 1, "l");
+				m.updateObjArray();
+				click("tiled", coins);
+				Engine.frames(10);
+				Vector3 s = Camera.main.WorldToScreenPoint(m.m_layerObjs[4, px + 2, py + 1].transform.position);
+				Commands.run("tap " + (int)s.x + " " + (int)s.y);
 			});
 			string reward = map.m_resList[coins].name;
 			Func<int> count = () => Engine.objects().Count(g => g.name == reward && g.activeSelf);
 			Func<int> dust = () => Engine.objects().Count(g => g.tag == "dust");
-			BoxScript hit = at<BoxScript>(map, 3, x + 3, y), fall = at<BoxScript>(map, 3, x + 6, y);
 			int c0 = count(), d0 = dust();
-			for (int i = 0; i < 3; i++) { slug(hit.transform.position, 0); Engine.frame(); }
-			Engine.frame();
-			Assert.True(hit == null);
-			Assert.Equal(c0 + 1, count());
-			Assert.Equal(d0 + 4, dust());
+			for (int i = 0; i < 4; i++)
+			{
+				BoxScript hit = at<BoxScript>(map, 3, x + 3 + 2 * i, y);
+				for (int j = 0; j < 3; j++) { slug(hit.transform.position, 0); Engine.frame(); }
+				Engine.frame();
+				Assert.Equal(i < 3, hit == null);
+				Assert.Equal(c0 + Math.Min(i + 1, 3), count());
+			}
+			Assert.Equal(d0 + 12, dust());
+			Assert.False(at<Rigidbody2D>(map, 3, x + 9, y).isKinematic);
 
+			BoxScript fall = at<BoxScript>(map, 3, x + 11, y);
 			fall.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -9);
 			Engine.frames(3);
 			Assert.True(fall != null);
@@ -121,22 +149,25 @@ namespace Game.Tests
 			fall.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -30);
 			Engine.frames(8);
 			Assert.True(fall == null);
-			Assert.Equal(c0 + 2, count());
+			Assert.Equal(c0 + 4, count());
 
-			LightScript lamp = at<LightScript>(map, 4, x + 9, y);
+			LightScript lamp = at<LightScript>(map, 4, x + 2, y + 1);
 			for (int i = 0; i < 2; i++) { slug(lamp.transform.position, 0); Engine.frames(2); }
 			Assert.Equal(1, lamp.GetComponent<Animator>().GetInteger("switch"));
-			Assert.Equal(c0 + 3, count());
+			Assert.Equal(c0 + 5, count());
 			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
-		public void PlatformPatrolsByItsDirectionAndTheRollBallRollsAndTurnsAtWallsAndWhenHit()
+		public void PlatformPatrolsByItsDirectionTheRollBallRollsAndTurnsAtWallsAndWhenHitAndObstaclesHurt()
 		{
 			int x = 0, y = 0;
+			// Fixed ones and the stone on the top row, the fire a row above the player, out of their way.
+			string[] obstacles = { "lge5", "lge9", "lge3", "lge8" };
 			AutoMapShowScript map = play((m, px, py) =>
 			{
 				x = px; y = py;
+				for (int i = 0; i < obstacles.Length; i++) put(m, px + 6 + 3 * i, py + (i < 3 ? 3 : 1), obstacles[i]);
 				m.putItemAt(px + 3, py + 2, "mg");
 				m.configSet(3, px + 3, py + 2, "direction", "2");
 				m.putItemAt(px + 3, py, "rs");
@@ -144,9 +175,11 @@ namespace Game.Tests
 			});
 			Transform pf = at<MoveItemScript>(map, 3, x + 3, y + 2).transform;
 			RollBallScript ball = at<RollBallScript>(map, 3, x + 3, y);
-			float start = pf.position.x, ballX = ball.transform.position.x;
+			Transform fire = at<Transform>(map, 3, x + 15, y + 1);
+			float start = pf.position.x, ballX = ball.transform.position.x, fireX = fire.position.x;
 			Engine.frames(20);
 			Assert.True(pf.position.x > start + 1);
+			Assert.True(fire.position.x < fireX - 1);
 			Assert.True(ball.transform.position.x > ballX + 1);
 			float far = 0;
 			for (int i = 0; i < 600 && pf.position.x >= far; i++) { far = pf.position.x; Engine.frame(); }
@@ -161,6 +194,19 @@ namespace Game.Tests
 			slug(ball.transform.position, 0, false);
 			Engine.frames(2);
 			Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x > 0);
+
+			// The player is put on each obstacle in turn, once the last hit's invulnerability is over.
+			PlayerScript p = GameObject.Find("Player").GetComponent<PlayerScript>();
+			for (int i = 0; i < obstacles.Length; i++)
+			{
+				Transform o = map.m_layerObjs[3 + map.getResLayerByLid(obstacles[i]), x + 6 + 3 * i, y + (i < 3 ? 3 : 1)].transform;
+				p.transform.position = new Vector3(o.position.x, y * map.m_tiledHeight, 0);
+				Engine.frames(101);
+				p.m_hp = 3;
+				p.transform.position = o.position;
+				Engine.frames(2);
+				Assert.Equal(2, p.m_hp);
+			}
 			Assert.Empty(Engine.exceptions);
 		}
 
