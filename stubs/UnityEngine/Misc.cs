@@ -58,18 +58,28 @@ namespace UnityEngine
 		public static string version { get { return ProjectSettings.get("bundleVersion"); } }
 	}
 
-	// The values of ProjectSettings/ProjectSettings.txt ("key: value" lines).
+	// The files of ProjectSettings/, each of "key: value" lines.
 	static class ProjectSettings
 	{
-		internal static string get(string key)
+		// The lines of that file split at their first colon; none when it is missing.
+		internal static List<KeyValuePair<string, string>> lines(string name)
 		{
-			string file = Path.Combine(Engine.root, "ProjectSettings", "ProjectSettings.txt");
+			List<KeyValuePair<string, string>> l = new List<KeyValuePair<string, string>>();
+			string file = Path.Combine(Engine.root, "ProjectSettings", name);
 			if (File.Exists(file))
 				foreach (string line in File.ReadAllLines(file))
 				{
 					int i = line.IndexOf(':');
-					if (i > 0 && line.Substring(0, i).Trim() == key) return line.Substring(i + 1).Trim();
+					if (i > 0) l.Add(new KeyValuePair<string, string>(line.Substring(0, i).Trim(), line.Substring(i + 1).Trim()));
 				}
+			return l;
+		}
+
+		// A value of ProjectSettings.txt.
+		internal static string get(string key)
+		{
+			foreach (KeyValuePair<string, string> p in lines("ProjectSettings.txt"))
+				if (p.Key == key) return p.Value;
 			return "";
 		}
 	}
@@ -192,13 +202,7 @@ namespace UnityEngine
 		{
 			if (s_names != null) return s_names;
 			s_names = new string[32];
-			string file = Path.Combine(Engine.root, "ProjectSettings", "Layers.txt");
-			if (File.Exists(file))
-				foreach (string line in File.ReadAllLines(file))
-				{
-					int i = line.IndexOf(':');
-					if (i > 0) s_names[int.Parse(line.Substring(0, i).Trim())] = line.Substring(i + 1).Trim();
-				}
+			foreach (KeyValuePair<string, string> p in ProjectSettings.lines("Layers.txt")) s_names[int.Parse(p.Key)] = p.Value;
 			return s_names;
 		}
 		public static int NameToLayer(string name)

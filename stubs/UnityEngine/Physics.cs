@@ -5,7 +5,6 @@
 // settings say their layers do not meet.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -204,16 +203,12 @@ namespace UnityEngine
 			if (s_apart == null)
 			{
 				s_apart = new HashSet<int>();
-				string file = Path.Combine(Engine.root, "ProjectSettings", "Physics2DSettings.txt");
-				if (File.Exists(file))
-					foreach (string line in File.ReadAllLines(file))
-					{
-						string[] p = line.Split(':');
-						if (p.Length != 2) continue;
-						int x = LayerMask.NameToLayer(p[0].Trim()), y = LayerMask.NameToLayer(p[1].Trim());
-						s_apart.Add(x * 32 + y);
-						s_apart.Add(y * 32 + x);
-					}
+				foreach (KeyValuePair<string, string> p in ProjectSettings.lines("Physics2DSettings.txt"))
+				{
+					int x = LayerMask.NameToLayer(p.Key), y = LayerMask.NameToLayer(p.Value);
+					s_apart.Add(x * 32 + y);
+					s_apart.Add(y * 32 + x);
+				}
 			}
 			return !s_apart.Contains(a * 32 + b);
 		}
