@@ -16,7 +16,7 @@ namespace Game.Tests
 		}
 
 		// The active button of the editor's bars with this id (and index).
-		static GameObject button(string c_id, int c_index = -1)
+		internal static GameObject button(string c_id, int c_index = -1)
 		{
 			foreach (GameObject o in Engine.objects())
 				if (o.GetComponent<ButtonInfoScript>() is ButtonInfoScript b && o.activeInHierarchy && b.m_buttonID == c_id && (c_index < 0 || b.m_buttonIndex == c_index)) return b.gameObject;

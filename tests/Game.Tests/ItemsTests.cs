@@ -26,7 +26,7 @@ namespace Game.Tests
 		// A button of the editor's bars by its id and index.
 		static void click(string c_id, int c_index)
 		{
-			EventSystem.click(Engine.objects().First(b => b.activeInHierarchy && b.GetComponent<ButtonInfoScript>() && b.GetComponent<ButtonInfoScript>().m_buttonID == c_id && b.GetComponent<ButtonInfoScript>().m_buttonIndex == c_index));
+			EventSystem.click(EditorTests.button(c_id, c_index));
 			Engine.frame();
 		}
 
@@ -217,7 +217,7 @@ namespace Game.Tests
 			AutoMapShowScript map = play((m, px, py) =>
 			{
 				x = px; y = py;
-				m.m_layerArray[3, px + 3, py] = m.addToRes(m.GetComponent<ResManagerScript>().makeObjectByLid("lge7"));
+				put(m, px + 3, py, "lge7");
 				m.configSet(3, px + 3, py, "timerMode", "1");
 				m.putItemAt(px + 6, py - 1, "co");
 			});
