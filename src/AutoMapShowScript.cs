@@ -643,7 +643,10 @@ public partial class AutoMapShowScript : MonoBehaviour
     public void retryMap()
     {
         Camera.main.orthographicSize = m_cameraDefaultZoom;
+        // A downloaded map's file holds no Maps row id, so the id it was played under is kept.
+        string mapid = m_mapid;
         loadFormPath(m_filePath);
+        m_mapid = mapid;
         for (int i = 0; i < m_layerCount; i = i + 1)
         {
             for (int j = 0; j < m_height; j = j + 1)

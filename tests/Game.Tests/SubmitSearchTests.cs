@@ -187,6 +187,9 @@ namespace Game.Tests
 				Engine.frames(30);
 				Assert.Equal(3, map().m_mode);
 			}
+			// Every row, after each Retry too, carries the played map's Maps row id.
+			string mapid = Assert.Single(World.rows("Maps")).ObjectId;
+			Assert.All(World.rows("MapItems"), r => Assert.Equal(mapid, r.Get<string>("mapid")));
 			AVPush push = Assert.Single(AVPush.SentPushes);
 			Assert.Equal("abc2 has lost some gold coins in your dungeon, go pick them up!", push.Alert);
 			Assert.Equal(device.ObjectId, Assert.Single(push.Reached).ObjectId);
