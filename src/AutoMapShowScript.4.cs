@@ -47,7 +47,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 						searchMap ();
 					} else {
 						GDataClassScript.Instance.showNote ("Search failed, you can try again later");
-						// The search stops here, as a loaded map stops it, so the note is given once.
+						// The search stops here, as a loaded map stops it, so the note is given once,
+						// and a later search has its ten tries again.
+						m_searchCount = 0;
 						m_act = 0;
 						m_actTag = false;
 						m_searchWaitIcon.SetActive (false);

@@ -223,6 +223,11 @@ namespace Game.Tests
 			Assert.Contains("note: Now there seems to be very few online dungeons, so you can design your dungeon first, and take adventures later", Engine.log);
 			Assert.Single(Engine.log, "note: Search failed, you can try again later");
 			Assert.False(GameObject.Find("SearchWaitIcon"));
+			// Next searches again with its ten retries.
+			int searches = Engine.log.Count(l => l.StartsWith("pos: "));
+			Commands.run("click NextButton");
+			Engine.frames(30);
+			Assert.Equal(searches + 11, Engine.log.Count(l => l.StartsWith("pos: ")));
 			Commands.run("click BackButton");
 			Engine.frames(5);
 			Assert.Equal("TilteScene", Engine.loadedLevelName);
