@@ -33,9 +33,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
                 }
             }
         }
-        // Application.version must parse as a single float such as "1.5". A value like "1.2.3"
-        // makes float.Parse throw before any upload starts.
-        float appver = float.Parse(Application.version);
+        // Application.version must parse as a single float such as "1.5", read with a point for
+        // its decimals whatever the device's language. A value like "1.2.3" makes float.Parse
+        // throw before any upload starts.
+        float appver = float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture);
         //coins check
         for ( int z = 0; z < m_layerCount; z++) {
             for (var y = 0; y < m_height; y++) {

@@ -907,10 +907,10 @@ public partial class AutoMapShowScript : MonoBehaviour
 		UnityEngine.Debug.Log("pos: " + r1);
 
         // Matches running maps built with an app version no newer than this one, made by another
-        // user, starting at the random map number; a non-numeric Application.version makes
-        // float.Parse throw.
+        // user, starting at the random map number; the version is read with a point for its
+        // decimals whatever the device's language, and a non-numeric one makes float.Parse throw.
         AVQuery<AVObject> query = new AVQuery<AVObject>("Maps")
-            .WhereLessThanOrEqualTo("makever", float.Parse(Application.version))
+            .WhereLessThanOrEqualTo("makever", float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture))
 				.WhereEqualTo("status", "run")
             .WhereNotEqualTo("userid", GDataClassScript.Instance.m_curUserID)
 				.WhereGreaterThanOrEqualTo("mapNumber", r1);

@@ -151,7 +151,11 @@ namespace Game.Tests
 			device["mobileUser"] = "sys1";
 			device.SaveAsync().Wait();
 
+			// On a device whose language writes decimals with a comma.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 			open("sys2", "PlayerModeButton");
+			CultureInfo.CurrentCulture = culture;
 			Assert.Equal("Player: abc1", text("SearchInfoTextUser"));
 			Assert.Equal("Coins: 31", text("SearchInfoTextA"));
 			Assert.True(GameObject.Find("Player"));
