@@ -593,10 +593,12 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			if (drawableItemScript) {
 				// Items larger than one tile clear every covered cell and point each cell's grid
 				// info back to the anchor tile, so erasing any covered cell removes the whole
-				// item.
+				// item. Covered cells past the map's edge are left out, as the pen's are.
 				if (drawableItemScript.m_holdTop > 0 || drawableItemScript.m_holdRight > 0 || drawableItemScript.m_holdLeft > 0 || drawableItemScript.m_holdBottom > 0) {
 					for (int y = len_y - drawableItemScript.m_holdBottom; y <= len_y + drawableItemScript.m_holdTop; y++) {
 						for (int x = len_x - drawableItemScript.m_holdLeft; x <= len_x + drawableItemScript.m_holdRight; x++) {
+							if (x < 0 || x >= m_width || y < 0 || y >= m_height)
+								continue;
 							clearThisTiledAtLayer (drawLayer, x, y, 0);
 
 							GameObject _tiledGridObj = m_gridObjs [x, y];
@@ -738,6 +740,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					if (drawableItemScript.m_holdTop > 0 || drawableItemScript.m_holdRight > 0 || drawableItemScript.m_holdLeft > 0 || drawableItemScript.m_holdBottom > 0) {
 						for (int y = len_y - drawableItemScript.m_holdBottom; y <= len_y + drawableItemScript.m_holdTop; y++) {
 							for (int x = len_x - drawableItemScript.m_holdLeft; x <= len_x + drawableItemScript.m_holdRight; x++) {
+								if (x < 0 || x >= m_width || y < 0 || y >= m_height)
+									continue;
 								GameObject _tiledGridObj = m_gridObjs [x, y];
 								Destroy (_tiledGridObj.GetComponent<GridInfoScript> ());
 								GridInfoScript _tiledGrid = _tiledGridObj.AddComponent<GridInfoScript> ();

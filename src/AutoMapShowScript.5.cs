@@ -318,12 +318,14 @@ public partial class AutoMapShowScript : MonoBehaviour
                         {
                             if (sc.m_holdTop > 0 || sc.m_holdRight > 0 || sc.m_holdLeft > 0 || sc.m_holdBottom > 0)
                             {
-                                // m_gridObjs is indexed without a bounds check, so each footprint
-                                // has to stay inside the map.
+                                // Covered cells past the map's edge are left out, as when the
+                                // item was drawn.
                                 for (int yy = y - sc.m_holdBottom; yy <= y + sc.m_holdTop; yy++)
                                 {
                                     for (int xx = x - sc.m_holdLeft; xx <= x + sc.m_holdRight; xx++)
                                     {
+                                        if (xx < 0 || xx >= m_width || yy < 0 || yy >= m_height)
+                                            continue;
                                         GameObject objInfo = m_gridObjs[xx, yy];
 
                                         // The old GridInfoScript is removed and a new one is
