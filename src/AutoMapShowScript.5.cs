@@ -175,6 +175,7 @@ public partial class AutoMapShowScript : MonoBehaviour
             m_useCustLight = false;
         }
         m_mapid = xe.GetAttribute("mapid");
+        m_userid = xe.GetAttribute("userid");
         m_username = xe.GetAttribute("username");
 
         m_mapTheme = xe.GetAttribute("theme");
