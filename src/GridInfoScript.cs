@@ -48,7 +48,7 @@ public class GridInfoScript : MonoBehaviour {
 			return true if something use this
 	 */
 	public bool isThisUsed() {
-		if (m_hold == 0) {
+		if (m_hold == -1) {
 			return false;
 		}
 		return true;
