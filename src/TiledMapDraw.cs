@@ -291,7 +291,11 @@ public class TiledMapDraw : MonoBehaviour
 
         private void autoMake(int c_x,int c_y)
     {
-
+        // A neighbour outside the grid has no cell to rebuild.
+        if (c_x < 0 || c_y < 0 || c_x >= mapWidth || c_y >= mapHeight)
+        {
+            return;
+        }
 
         // A cell now empty loses its object and gets no new shape.
         if (getTiledID(c_x, c_y) == 0)
