@@ -573,8 +573,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
     /// Removes auto-rotating tiles that are not attached to ground. For each tile that can rotate
     /// and auto-rotates, the z rotation picks which neighbour must be "ground": 0 looks up (j - 1),
     /// 90 right (k + 1), 180 down (j + 1), 270 left (k - 1). If that neighbour is missing or is not
-    /// ground, the tile is cleared. Rotations other than these four exact values are never checked,
-    /// so they are never cleared.
+    /// ground, the tile is cleared. Rotations other than these four, to the nearest degree, are
+    /// never checked, so they are never cleared.
     /// </summary>
     public void confirmTiled() {
         for (int i = 0; i < m_layerCount; ++i) {
@@ -596,9 +596,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
                         continue;
                     }
                     GameObject thisTiled = m_layerObjs[i, k, j];
-                    // Compared with == on floats, so a rotation such as 89.999 matches none of the
-                    // four cases and the tile is left as it is.
-                    if (thisTiled.transform.eulerAngles.z == 0) {
+                    // Rounded to whole degrees, so a rotation such as 89.999 counts as 90.
+                    int angle = (int)System.Math.Round(thisTiled.transform.eulerAngles.z) % 360;
+                    if (angle == 0) {
                         // Row j - 1 counts as "up", so the grid row index runs downward on screen.
                         // At j = 0 or at the edge columns the index falls outside the grid, and
                         // what happens then depends on getTiledInfo.
@@ -608,11 +608,11 @@ public partial class AutoMapShowScript : MonoBehaviour {
                                 continue;
                             }
                         }
-                        // No continue follows this call, so the later angle checks still read
-                        // thisTiled after the tile has been cleared.
+                        // No continue follows this call, so the later angle checks still run
+                        // after the tile has been cleared.
                         clearThisTiledAtLayer(i, k, j, 0);
                     }
-                    if (thisTiled.transform.eulerAngles.z == 90) {
+                    if (angle == 90) {
                         DrawableItemScript nextD = getTiledInfo(i, k + 1, j);//right
                         if (nextD) {
                             if (nextD.m_type == "ground") {
@@ -621,7 +621,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
                         }
                         clearThisTiledAtLayer(i, k, j, 0);
                     }
-                    if (thisTiled.transform.eulerAngles.z == 180) {
+                    if (angle == 180) {
                         DrawableItemScript nextD = getTiledInfo(i, k, j + 1);//down
                         if (nextD) {
                             if (nextD.m_type == "ground") {
@@ -630,7 +630,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
                         }
                         clearThisTiledAtLayer(i, k, j, 0);
                     }
-                    if (thisTiled.transform.eulerAngles.z == 270) {
+                    if (angle == 270) {
                         DrawableItemScript nextD = getTiledInfo(i, k - 1, j);//left
                         if (nextD) {
                             if (nextD.m_type == "ground") {
