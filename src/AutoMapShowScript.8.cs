@@ -361,10 +361,9 @@ public partial class AutoMapShowScript : MonoBehaviour
 	static void CompressFileLZMA(string inFile, string outFile)
 	{
 		SevenZip.Compression.LZMA.Encoder coder = new SevenZip.Compression.LZMA.Encoder();
-		// The streams are closed only when no exception occurs; a failed Code call leaves both
-		// files open.
-		FileStream input = new FileStream(inFile, FileMode.Open);
-		FileStream output = new FileStream(outFile, FileMode.Create);
+		// The streams are closed on the way out, a failed Code call included.
+		using FileStream input = new FileStream(inFile, FileMode.Open);
+		using FileStream output = new FileStream(outFile, FileMode.Create);
 		
 		// Write the encoder properties
 		coder.WriteCoderProperties(output);
@@ -381,8 +380,8 @@ public partial class AutoMapShowScript : MonoBehaviour
 	static void DecompressFileLZMA(string inFile, string outFile)
 	{
 		SevenZip.Compression.LZMA.Decoder coder = new SevenZip.Compression.LZMA.Decoder();
-		FileStream input = new FileStream(inFile, FileMode.Open);
-		FileStream output = new FileStream(outFile, FileMode.Create);
+		using FileStream input = new FileStream(inFile, FileMode.Open);
+		using FileStream output = new FileStream(outFile, FileMode.Create);
 		
 		// Read the decoder properties
 		byte[] properties = new byte[5];
