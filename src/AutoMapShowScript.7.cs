@@ -221,8 +221,11 @@ public partial class AutoMapShowScript : MonoBehaviour {
 													}
 												}
 												// If no "mapCount" row exists yet, one is created
-												// with the value "1".
-												if(added==0){
+												// with the value "1"; a failed lookup fails the
+												// submit instead.
+												if(AppInfor.IsFaulted){
+													m_saveTag = -1;
+												}else if(added==0){
 													AVObject myobj = new AVObject("AppInfo");
 													myobj["key"] = "mapCount";
 													myobj["value"] ="1";
