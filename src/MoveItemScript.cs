@@ -192,8 +192,8 @@ public class MoveItemScript : MonoBehaviour
                     }
                     
 
-                    // dist > 0 excludes hits exactly at the origin. Every qualifying hit can flip
-                    // again, so two close hits in one step cancel.
+                    // dist > 0 excludes hits exactly at the origin. The loop stops at the first
+                    // reversal, so two close hits in one step flip only once.
                     if (dist >0f && dist <( c_a + space))
                     {
                         m_faceT *= -1f;
@@ -201,6 +201,7 @@ public class MoveItemScript : MonoBehaviour
                         {
                             m_waitTimer = m_waitTime;   
                         }
+                        break;
                     }
 
                 }

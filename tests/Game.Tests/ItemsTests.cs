@@ -207,6 +207,20 @@ namespace Game.Tests
 				Engine.frames(2);
 				Assert.Equal(2, p.m_hp);
 			}
+
+			// Started again at its start, with two dynamic stones stacked ahead and their seam at its
+			// height: it turns once at them and goes back.
+			pf.position = new Vector3(start, pf.position.y, 0);
+			pf.SendMessage("startRun");
+			int stone = map.addToRes(map.GetComponent<ResManagerScript>().makeObjectByLid("lgb5"));
+			for (int i = 0; i < 2; i++)
+			{
+				GameObject s = UnityEngine.Object.Instantiate(map.m_resList[stone]);
+				s.transform.position = pf.position + new Vector3(6, i - 0.5f, 0);
+				s.SetActive(true);
+			}
+			Engine.frames(150);
+			Assert.True(pf.position.x < start + 5.5f && pf.GetComponent<Rigidbody2D>().velocity.x < 0);
 			Assert.Empty(Engine.exceptions);
 		}
 
