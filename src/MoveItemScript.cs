@@ -403,6 +403,11 @@ public class MoveItemScript : MonoBehaviour
     public void endRun()
     {
         m_runing=0;
+        // FixedUpdate no longer sets the velocity, so the body is stopped here.
+        if(m_rb)
+        {
+            m_rb.velocity = new Vector2(0f, 0f);
+        }
     }
 
 }

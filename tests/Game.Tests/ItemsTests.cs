@@ -221,6 +221,11 @@ namespace Game.Tests
 			}
 			Engine.frames(150);
 			Assert.True(pf.position.x < start + 5.5f && pf.GetComponent<Rigidbody2D>().velocity.x < 0);
+			// endRun stops it where it is.
+			pf.SendMessage("endRun");
+			float stop = pf.position.x;
+			Engine.frames(5);
+			Assert.Equal(stop, pf.position.x);
 			Assert.Empty(Engine.exceptions);
 		}
 
