@@ -19,9 +19,7 @@ public class ObjMoveToScript : MonoBehaviour
         Vector3 a = gameObject.transform.position;
         if(Vector3.Distance(a, m_dest) > 0.001f)
         {
-            // The Vector2 Lerp drops z, so the object ends on z = 0 and the distance check
-            // compares against m_dest's z.
-            gameObject.transform.position = Vector2.Lerp(a, m_dest, 0.5f);
+            gameObject.transform.position = a + (m_dest - a) * 0.5f;
         }
         else
         {
