@@ -367,10 +367,16 @@ public class DrawableItemScript : MonoBehaviour {
 			// The timer marker is a 30%-alpha copy of the item's sprite, matched to its scale,
 			// position and rotation.
 			csr.material.color = new Color(1,1,1,0.3f);
-			m_noteObj = cc;
+			// An arrow marker made above stays in m_noteObj and holds this marker as its child, so
+			// one destroy removes both.
+			Transform holder = m_noteObj ? m_noteObj.transform : this.gameObject.transform;
+			if(m_noteObj == null)
+			{
+				m_noteObj = cc;
+			}
 			cc.transform.localScale = this.gameObject.transform.localScale;
 			cc.transform.position = this.gameObject.transform.position;
-			cc.transform.parent = this.gameObject.transform;
+			cc.transform.parent = holder;
 			cc.transform.rotation = this.gameObject.transform.rotation;
 		}
 	}

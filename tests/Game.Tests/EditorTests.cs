@@ -214,10 +214,14 @@ namespace Game.Tests
 			click(button("angle"));
 			click(button("timer"));
 			click(button("timer"));
-			map.addtoMenu(map.addToRes(res.makeObjectByLid("lgg5")));
+			// The platform with a timer too: a direction click redraws its arrow and timer marker.
+			GameObject mg = res.makeObjectByLid("lgg5");
+			mg.GetComponent<DrawableItemScript>().m_canTimer = 1;
+			map.addtoMenu(map.addToRes(mg));
 			tap(map, x + 2, y + 2);
 			click(button("direction"));
 			click(button("speed"));
+			Assert.Equal(1, System.Linq.Enumerable.Count(map.m_layerObjs[3, x + 2, y + 2].GetComponentsInChildren<SpriteRenderer>(), r => r.name == "NoteArrow(Clone)"));
 			System.Console.WriteLine(string.Join("\n", Engine.log));
 			foreach (System.Exception e in Engine.exceptions) System.Console.WriteLine(e);
 			Assert.Equal("90", map.configGet(3, x, y, "angle"));
