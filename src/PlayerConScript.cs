@@ -250,10 +250,12 @@ public class PlayerConScript : MonoBehaviour
 		if(attactT > 0){return;}
 		if(m_gun)
 		{
-			// Assumes m_gun carries a SwordScript; a gun without one throws here.
 			SwordScript cScript = m_gun.GetComponent<SwordScript>();
-			cScript.m_face = faceT;
-			cScript.attackStart();
+			if(cScript)
+			{
+				cScript.m_face = faceT;
+				cScript.attackStart();
+			}
 		}
 		if(m_b_ani){m_b_ani.SetInteger("status", 3);}		//攻击动作动画设定
 		if(m_cloakAni){m_cloakAni.SetInteger("status", 3);}		//攻击动作动画设定
@@ -733,12 +735,14 @@ public class PlayerConScript : MonoBehaviour
 		// reaches 0.
 		if(attactT==4)
 		{	//武器攻击结束
-			if(m_swordScript == null)
+			if(m_swordScript == null && m_gun)
 			{
-				// Needs m_gun when attactT reaches 4.
 				m_swordScript = m_gun.GetComponent<SwordScript>();
 			}
-			m_swordScript.attackEnd();
+			if(m_swordScript)
+			{
+				m_swordScript.attackEnd();
+			}
 		}
 
 		if(attactT>0)

@@ -35,8 +35,8 @@ namespace Game.Tests
 			b.size = new Vector2(c_w, c_h); b.isTrigger = c_trigger;
 			return go;
 		}
-		// The player: a body, a solid circle and the pickup trigger, with its sword.
-		static PlayerConScript player(float c_x, float c_y)
+		// The player: a body, a solid circle and the pickup trigger, with its sword unless unarmed.
+		static PlayerConScript player(float c_x, float c_y, bool c_unarmed = false)
 		{
 			GameObject go = tagged(new GameObject("Player"), "Player");
 			go.layer = LayerMask.NameToLayer("player");
@@ -47,14 +47,26 @@ namespace Game.Tests
 			PlayerConScript pc = go.AddComponent<PlayerConScript>();
 			pc.m_body = go.AddComponent<Rigidbody2D>();
 			pc.m_b_ani = go.AddComponent<Animator>();
-			pc.m_gun = new GameObject("PlayerSword");
 			pc.m_swordBase = new GameObject("SwordBase");
 			GameObject body = new GameObject("Body");
-			foreach (GameObject c in new GameObject[] { pc.m_gun, pc.m_swordBase, body }) c.transform.SetParent(go.transform, false);
-			pc.m_gun.AddComponent<SwordScript>().m_fixed = true;
+			foreach (GameObject c in new GameObject[] { pc.m_swordBase, body }) c.transform.SetParent(go.transform, false);
+			if (!c_unarmed)
+			{
+				(pc.m_gun = new GameObject("PlayerSword")).transform.SetParent(go.transform, false);
+				pc.m_gun.AddComponent<SwordScript>().m_fixed = true;
+			}
 			body.AddComponent<Animator>();
 			pc.m_aniScript = body.AddComponent<AniScript>();
 			return pc;
+		}
+		// A sword lying in the level, picked up by walking into it.
+		static GameObject swordAt(string c_name, float c_x)
+		{
+			GameObject go = tagged(box(c_name, "reward", c_x, 0, 1, 1, true), "reward");
+			RewardCommonScript rs = go.AddComponent<RewardCommonScript>();
+			rs.m_type = "sword"; rs.m_canEat = false;
+			go.AddComponent<SwordScript>().m_fixed = true; go.AddComponent<Rigidbody2D>();
+			return go;
 		}
 		static GameObject mask() { return ui("UIMask", typeof(Image)); }
 		static void hud()
@@ -83,20 +95,24 @@ namespace Game.Tests
 			{
 				camera(); mask(); hud();
 				box("Ground", "ground", 0, -1.5f, 40, 1, false);
-				pc = player(0, 0);
+				pc = player(0, 0, true);
 				coin = tagged(box("Coin", "reward", 3, 0, 1, 1, true), "reward");
 				coin.AddComponent<RewardCommonScript>().m_type = "coins";
 				RewardCommonScript hat = tagged(box("Hat", "reward", 1.2f, 0, 1, 1, true), "reward").AddComponent<RewardCommonScript>();
 				hat.m_type = "clothes_h"; hat.m_path = "item/hatA";
 				(hat.m_att = hat.gameObject.AddComponent<AttributeScript>()).m_resName = "HatA";
-				sword = tagged(box("SwordB", "reward", 2, 0, 1, 1, true), "reward");
-				RewardCommonScript rs = sword.AddComponent<RewardCommonScript>();
-				rs.m_type = "sword"; rs.m_canEat = false;
-				sword.AddComponent<SwordScript>().m_fixed = true; sword.AddComponent<Rigidbody2D>();
-				oldSword = pc.m_gun;
+				// The first sword is worn until the second replaces it.
+				oldSword = swordAt("SwordA", 1.6f);
+				sword = swordAt("SwordB", 2);
 			});
 			Engine.frames(2);
 			Assert.Equal("10/10", textOf("PlayerHPText"));
+
+			// Unarmed, the attack runs its timer out with no sword to end.
+			Input.hold(KeyCode.I, 1);
+			Engine.frames(12);
+			Assert.Equal(0, pc.attactT);
+			Assert.Empty(Engine.exceptions);
 
 			Input.hold(KeyCode.D, 30);
 			Engine.frames(31);
