@@ -297,6 +297,9 @@ public class PlayerScript : MonoBehaviour {
             {
                 swordScript.m_face = faceT;
                 swordScript.attackStart();
+                // A swing runs the attack timer from 10: the pose holds above 8, the sword's
+                // attack ends at 4, and no new swing starts until it runs out.
+                attactT = 10;
 
                 // The sword first probes a line 4 units ahead in the facing direction with a
                 // height span of ±2. If nothing is hit, it tries a flatter ±0.6 line. Only the

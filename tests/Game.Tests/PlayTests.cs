@@ -98,6 +98,9 @@ namespace Game.Tests
 			ItemCommonScript item = target.AddComponent<ItemCommonScript>();
 			Commands.run("key I 1");
 			Assert.Equal(1, item.m_hp);
+			// Held, the sword strikes again only once its attack timer has run out.
+			Commands.run("key I 5");
+			Assert.Equal(1, item.m_hp);
 
 			put("item/SavePoint", p.transform.position);
 			Assert.Equal("Press A to save", Commands.run("text UINoteLabel"));
