@@ -351,7 +351,8 @@ public class PlayerConScript : MonoBehaviour
 		m_mpMax = PlayerPrefs.GetFloat("mpMax", 10);
 		
 		// Each slot is restored only when its saved path loads as a prefab; an empty or missing
-		// path leaves the field as it was. Sword and shield are saved but not restored here.
+		// path leaves the field as it was. The sword and shield are worn as objects of their own,
+		// so each is set up from a copy of its prefab.
 		string path = PlayerPrefs.GetString("itemH");
 		if(path.Length>0)
 		{
@@ -401,6 +402,26 @@ public class PlayerConScript : MonoBehaviour
 			{
 				setupItem(item);
 				m_itemHb = path;
+			}
+		}
+		path = PlayerPrefs.GetString("itemSword");
+		if(path.Length>0)
+		{
+			GameObject item = (GameObject)Resources.Load(path, typeof(GameObject));
+			if(item)
+			{
+				setupItem((GameObject)Instantiate(item));
+				m_itemSword = path;
+			}
+		}
+		path = PlayerPrefs.GetString("itemShield");
+		if(path.Length>0)
+		{
+			GameObject item = (GameObject)Resources.Load(path, typeof(GameObject));
+			if(item)
+			{
+				setupItem((GameObject)Instantiate(item));
+				m_itemShield = path;
 			}
 		}
 	}
@@ -978,6 +999,11 @@ public class PlayerConScript : MonoBehaviour
 			RewardCommonScript rs = c_item.GetComponent<RewardCommonScript>();
 			if(rs)
 			{
+				// A prefab that load passes in has not run its Start, which fills m_att.
+				if(rs.m_att == null)
+				{
+					rs.m_att = c_item.GetComponent<AttributeScript>();
+				}
 				if(rs.m_type == "clothes_h")
 				{	//穿戴衣服
 					m_itemH = rs.m_path;

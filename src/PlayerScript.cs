@@ -495,7 +495,8 @@ public class PlayerScript : MonoBehaviour {
 
     /// <summary>
     /// HP is always reset to 3/3 and not read back from the save. MP falls back to 10 when no value
-    /// is stored.
+    /// is stored. The sword and shield are worn as objects of their own, so each is set up from a
+    /// copy of its saved prefab.
     /// </summary>
     public void load()
     {
@@ -560,6 +561,28 @@ public class PlayerScript : MonoBehaviour {
             {
                 setupItem(item);
                 m_itemHb = itemPath;
+            }
+        }
+
+        itemPath = PlayerPrefs.GetString("itemSword");
+        if (itemPath.Length > 0)
+        {
+            GameObject item = Resources.Load(itemPath, typeof(GameObject)) as GameObject;
+            if (item)
+            {
+                setupItem((GameObject)Instantiate(item));
+                m_itemSword = itemPath;
+            }
+        }
+
+        itemPath = PlayerPrefs.GetString("itemShield");
+        if (itemPath.Length > 0)
+        {
+            GameObject item = Resources.Load(itemPath, typeof(GameObject)) as GameObject;
+            if (item)
+            {
+                setupItem((GameObject)Instantiate(item));
+                m_itemShield = itemPath;
             }
         }
     }
@@ -1314,6 +1337,10 @@ public class PlayerScript : MonoBehaviour {
 		if (c_item.tag == "reward") {
 			RewardCommonScript tRCSc=c_item.GetComponent<RewardCommonScript>();
 			if(tRCSc!=null){
+				// A prefab that load passes in has not run its Start, which fills m_att.
+				if(tRCSc.m_att==null){
+					tRCSc.m_att=c_item.GetComponent<AttributeScript>();
+				}
 				if (tRCSc.m_type == "clothes_h") {
 					m_itemH=tRCSc.m_path;
 					// The head image is swapped only when a head resource is already set.

@@ -47,6 +47,8 @@ namespace Game.Tests
 			PlayerConScript pc = go.AddComponent<PlayerConScript>();
 			pc.m_body = go.AddComponent<Rigidbody2D>();
 			pc.m_b_ani = go.AddComponent<Animator>();
+			// The engine gives a string field an empty text, never none.
+			pc.m_itemSword = pc.m_itemShield = "";
 			pc.m_swordBase = new GameObject("SwordBase");
 			GameObject body = new GameObject("Body");
 			foreach (GameObject c in new GameObject[] { pc.m_swordBase, body }) c.transform.SetParent(go.transform, false);
@@ -64,7 +66,7 @@ namespace Game.Tests
 		{
 			GameObject go = tagged(box(c_name, "reward", c_x, 0, 1, 1, true), "reward");
 			RewardCommonScript rs = go.AddComponent<RewardCommonScript>();
-			rs.m_type = "sword"; rs.m_canEat = false;
+			rs.m_type = "sword"; rs.m_canEat = false; rs.m_path = "item/weapon/SwordA";
 			go.AddComponent<SwordScript>().m_fixed = true; go.AddComponent<Rigidbody2D>();
 			return go;
 		}
@@ -143,10 +145,24 @@ namespace Game.Tests
 			Assert.Equal("9/10", textOf("PlayerHPText"));
 			Assert.True(pc.cantRecvATK);
 
+			// A at a save point saves the sword, and still jumps.
+			Engine.run(() =>
+			{
+				RewardCommonScript save = tagged(box("SavePoint", "reward", 3, 0, 1, 1, true), "reward").AddComponent<RewardCommonScript>();
+				save.m_type = "SavePoint"; save.m_canEat = false;
+			});
+			Engine.frames(2);
 			Input.hold(KeyCode.O, 1);
 			Engine.frames(2);
 			Assert.Equal(1, pc.jumping);
 			Assert.True(pc.transform.position.y > 0);
+			Assert.Equal("item/weapon/SwordA", PlayerPrefs.GetString("itemSword"));
+			// The next level's player starts with the saved sword.
+			PlayerConScript next = null;
+			Engine.run(() => next = player(40, 0, true));
+			Engine.frames(2);
+			Assert.Equal("PlayerSword", next.m_gun.name);
+			Assert.Same(next.m_swordBase.transform, next.m_gun.transform.parent);
 
 			// At 0 HP the next hit kills: game over is messaged and its panel shown a second later.
 			AutoMapShowScript map = null;

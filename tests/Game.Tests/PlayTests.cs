@@ -113,6 +113,15 @@ namespace Game.Tests
 			Commands.run("key I 1");
 			Assert.Equal(1, p.m_attackCount);
 			Assert.NotNull(GameObject.Find("SlugA"));
+
+			// Opened again, the map's player loads the save: the clothes, sword and shield are worn.
+			Engine.loadScene("maptest");
+			Engine.frames(5);
+			p = GameObject.Find("Player").GetComponent<PlayerScript>();
+			Assert.Equal("ClothesB", p.m_aniScript.m_b_res);
+			Assert.Equal("PlayerSword", p.m_gun.name);
+			Assert.Same(p.m_swordBase.transform, p.m_gun.transform.parent);
+			Assert.Same(p.m_shieldBase.transform, p.m_shield.transform.parent);
 			Assert.Empty(Engine.exceptions);
 		}
 
