@@ -162,6 +162,8 @@ public class VehicleScript : ItemCommonScript
 	public virtual void seatThis(GameObject c_player)
 	{
 		PlayerConScript playerCon=c_player.GetComponent<PlayerConScript>();
+		// A return to the start still pending from the last ride must not move the ridden vehicle.
+		CancelInvoke("moveToStartPos");
 		playerCon.cantRecvATK=true;
 		m_player=c_player;
 		m_playerInfo=playerCon;

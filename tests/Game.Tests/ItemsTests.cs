@@ -330,10 +330,13 @@ namespace Game.Tests
 				GameObject cam = new GameObject("Main Camera");
 				cam.tag = "MainCamera";
 				cam.AddComponent<Camera>();
+				// The cart's trigger is on its root, the vehicle's script on a child of it.
 				car = new GameObject("Cart");
 				car.tag = "vehicle";
 				car.AddComponent<PolygonCollider2D>().isTrigger = true;
-				v = car.AddComponent<VehicleScript>();
+				GameObject body = new GameObject("Body");
+				body.transform.parent = car.transform;
+				v = body.AddComponent<VehicleScript>();
 				v.m_rigidBody = car.AddComponent<Rigidbody2D>();
 				v.m_main = v.m_seat = car;
 				v.m_image = new GameObject("Image");
@@ -368,7 +371,29 @@ namespace Game.Tests
 			Assert.True(p.m_vehicle == null && pl.transform.parent == null);
 			Engine.frames(60);
 			Assert.Equal(0, car.transform.position.x);
-			Assert.Equal("vehicle", car.tag);
+			Assert.Equal("vehicle", v.tag);
+
+			// Left and boarded again within a second: the ride is not sent back to the start.
+			GDataClassScript.Instance.m_coinsCount = 10;
+			for (int i = 0; i < 2; i++)
+			{
+				if (i == 1)
+				{
+					v.m_hp = 2;
+					Engine.frames(8);
+					Assert.True(p.m_vehicle == null);
+				}
+				pl.transform.position = car.transform.position;
+				Engine.frames(1);
+				Commands.run("key O 1");
+				Assert.Equal(v, p.m_vehicle);
+			}
+			Commands.run("key D 10");
+			float x = car.transform.position.x;
+			Engine.frames(60);
+			Assert.Equal(x, car.transform.position.x);
+			Assert.Equal("Player", v.tag);
+			Assert.Empty(Engine.exceptions);
 		}
 	}
 }
