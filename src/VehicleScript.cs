@@ -231,8 +231,11 @@ public class VehicleScript : ItemCommonScript
 			m_ani.SetInteger("status", 0);
 		}
 		showNote();
-		// m_player is cleared last, because the guard above and the FixedUpdate drain read it.
+		// m_player and m_playerInfo are cleared last, because the guard above and the FixedUpdate
+		// drain read m_player, and FixedUpdate records the stand position only while m_playerInfo
+		// holds a seated rider.
 		m_player=null;
+		m_playerInfo=null;
 	}
 	public void moveToStartPos()
 	{
