@@ -1687,7 +1687,7 @@ public class PlayerScript : MonoBehaviour {
 		if(other.tag=="ladder"){
 			m_onLadder=other.gameObject;
 			// Gravity is off while inside a ladder trigger, so the player hangs in place and
-			// climbs with A. On exit, gravityScale is set to 3.
+			// climbs with A. On exit, gravityScale goes back to the 6 that Start sets.
 			m_body.gravityScale=0;
 		}
 	}
@@ -1695,7 +1695,7 @@ public class PlayerScript : MonoBehaviour {
 	public void recvTriggerExit2D(Collider2D other){
 		if(other.tag=="ladder"){
 			m_onLadder=null;
-			m_body.gravityScale=3;
+			m_body.gravityScale=6;
 		}
 	}
 }

@@ -47,6 +47,15 @@ namespace Game.Tests
 			Commands.run("key I 1");
 			Assert.Equal(3, p.m_b_ani.GetInteger("status"));
 			Assert.True(p.attactT > 50);
+
+			// A ladder's trigger messages: no gravity on it, Start's 6 again once off it.
+			GameObject ladder = new GameObject("Ladder");
+			ladder.tag = "ladder";
+			Collider2D rungs = ladder.AddComponent<BoxCollider2D>();
+			p.recvTriggerEnter2D(rungs);
+			Assert.Equal(0, p.m_body.gravityScale);
+			p.recvTriggerExit2D(rungs);
+			Assert.Equal(6, p.m_body.gravityScale);
 			Assert.Empty(Engine.exceptions);
 		}
 
