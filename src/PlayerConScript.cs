@@ -606,11 +606,12 @@ public class PlayerConScript : MonoBehaviour
 		}
 
 
-		// Resources and UI are set up before load, so updateInfo in relinkUI shows the default HP;
-		// load does not refresh the UI.
+		// Resources and UI are set up before load, so the UI is refreshed again once load has
+		// restored HP.
 		GDataClassScript.Instance.loadRes();
 		relinkUI();
 		load();
+		updateInfo();
 	}
 
 	void FixedUpdate()

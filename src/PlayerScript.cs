@@ -1240,6 +1240,7 @@ public class PlayerScript : MonoBehaviour {
 		} else {
 			m_hp = 0;
 			updateInfo ();
+			killedT = 1;
 			// On death, time slows to 0.3 for the death effect. Mode 2 shows the test-mode end UI
 			// and keeps the player object. Other modes show game over and destroy it.
 			Time.timeScale=0.3f;
