@@ -250,10 +250,12 @@ public class PlayerConScript : MonoBehaviour
 		if(attactT > 0){return;}
 		if(m_gun)
 		{
-			// Assumes m_gun carries a SwordScript; a gun without one throws here.
 			SwordScript cScript = m_gun.GetComponent<SwordScript>();
-			cScript.m_face = faceT;
-			cScript.attackStart();
+			if(cScript)
+			{
+				cScript.m_face = faceT;
+				cScript.attackStart();
+			}
 		}
 		if(m_b_ani){m_b_ani.SetInteger("status", 3);}		//攻击动作动画设定
 		if(m_cloakAni){m_cloakAni.SetInteger("status", 3);}		//攻击动作动画设定
@@ -349,7 +351,8 @@ public class PlayerConScript : MonoBehaviour
 		m_mpMax = PlayerPrefs.GetFloat("mpMax", 10);
 		
 		// Each slot is restored only when its saved path loads as a prefab; an empty or missing
-		// path leaves the field as it was. Sword and shield are saved but not restored here.
+		// path leaves the field as it was. The sword and shield are worn as objects of their own,
+		// so each is set up from a copy of its prefab.
 		string path = PlayerPrefs.GetString("itemH");
 		if(path.Length>0)
 		{
@@ -399,6 +402,26 @@ public class PlayerConScript : MonoBehaviour
 			{
 				setupItem(item);
 				m_itemHb = path;
+			}
+		}
+		path = PlayerPrefs.GetString("itemSword");
+		if(path.Length>0)
+		{
+			GameObject item = (GameObject)Resources.Load(path, typeof(GameObject));
+			if(item)
+			{
+				setupItem((GameObject)Instantiate(item));
+				m_itemSword = path;
+			}
+		}
+		path = PlayerPrefs.GetString("itemShield");
+		if(path.Length>0)
+		{
+			GameObject item = (GameObject)Resources.Load(path, typeof(GameObject));
+			if(item)
+			{
+				setupItem((GameObject)Instantiate(item));
+				m_itemShield = path;
 			}
 		}
 	}
@@ -583,11 +606,12 @@ public class PlayerConScript : MonoBehaviour
 		}
 
 
-		// Resources and UI are set up before load, so updateInfo in relinkUI shows the default HP;
-		// load does not refresh the UI.
+		// Resources and UI are set up before load, so the UI is refreshed again once load has
+		// restored HP.
 		GDataClassScript.Instance.loadRes();
 		relinkUI();
 		load();
+		updateInfo();
 	}
 
 	void FixedUpdate()
@@ -733,12 +757,14 @@ public class PlayerConScript : MonoBehaviour
 		// reaches 0.
 		if(attactT==4)
 		{	//武器攻击结束
-			if(m_swordScript == null)
+			if(m_swordScript == null && m_gun)
 			{
-				// Needs m_gun when attactT reaches 4.
 				m_swordScript = m_gun.GetComponent<SwordScript>();
 			}
-			m_swordScript.attackEnd();
+			if(m_swordScript)
+			{
+				m_swordScript.attackEnd();
+			}
 		}
 
 		if(attactT>0)
@@ -974,6 +1000,11 @@ public class PlayerConScript : MonoBehaviour
 			RewardCommonScript rs = c_item.GetComponent<RewardCommonScript>();
 			if(rs)
 			{
+				// A prefab that load passes in has not run its Start, which fills m_att.
+				if(rs.m_att == null)
+				{
+					rs.m_att = c_item.GetComponent<AttributeScript>();
+				}
 				if(rs.m_type == "clothes_h")
 				{	//穿戴衣服
 					m_itemH = rs.m_path;

@@ -297,6 +297,9 @@ public class PlayerScript : MonoBehaviour {
             {
                 swordScript.m_face = faceT;
                 swordScript.attackStart();
+                // A swing runs the attack timer from 10: the pose holds above 8, the sword's
+                // attack ends at 4, and no new swing starts until it runs out.
+                attactT = 10;
 
                 // The sword first probes a line 4 units ahead in the facing direction with a
                 // height span of ±2. If nothing is hit, it tries a flatter ±0.6 line. Only the
@@ -492,7 +495,8 @@ public class PlayerScript : MonoBehaviour {
 
     /// <summary>
     /// HP is always reset to 3/3 and not read back from the save. MP falls back to 10 when no value
-    /// is stored.
+    /// is stored. The sword and shield are worn as objects of their own, so each is set up from a
+    /// copy of its saved prefab.
     /// </summary>
     public void load()
     {
@@ -557,6 +561,28 @@ public class PlayerScript : MonoBehaviour {
             {
                 setupItem(item);
                 m_itemHb = itemPath;
+            }
+        }
+
+        itemPath = PlayerPrefs.GetString("itemSword");
+        if (itemPath.Length > 0)
+        {
+            GameObject item = Resources.Load(itemPath, typeof(GameObject)) as GameObject;
+            if (item)
+            {
+                setupItem((GameObject)Instantiate(item));
+                m_itemSword = itemPath;
+            }
+        }
+
+        itemPath = PlayerPrefs.GetString("itemShield");
+        if (itemPath.Length > 0)
+        {
+            GameObject item = Resources.Load(itemPath, typeof(GameObject)) as GameObject;
+            if (item)
+            {
+                setupItem((GameObject)Instantiate(item));
+                m_itemShield = itemPath;
             }
         }
     }
@@ -1214,6 +1240,7 @@ public class PlayerScript : MonoBehaviour {
 		} else {
 			m_hp = 0;
 			updateInfo ();
+			killedT = 1;
 			// On death, time slows to 0.3 for the death effect. Mode 2 shows the test-mode end UI
 			// and keeps the player object. Other modes show game over and destroy it.
 			Time.timeScale=0.3f;
@@ -1311,6 +1338,10 @@ public class PlayerScript : MonoBehaviour {
 		if (c_item.tag == "reward") {
 			RewardCommonScript tRCSc=c_item.GetComponent<RewardCommonScript>();
 			if(tRCSc!=null){
+				// A prefab that load passes in has not run its Start, which fills m_att.
+				if(tRCSc.m_att==null){
+					tRCSc.m_att=c_item.GetComponent<AttributeScript>();
+				}
 				if (tRCSc.m_type == "clothes_h") {
 					m_itemH=tRCSc.m_path;
 					// The head image is swapped only when a head resource is already set.
@@ -1657,7 +1688,7 @@ public class PlayerScript : MonoBehaviour {
 		if(other.tag=="ladder"){
 			m_onLadder=other.gameObject;
 			// Gravity is off while inside a ladder trigger, so the player hangs in place and
-			// climbs with A. On exit, gravityScale is set to 3.
+			// climbs with A. On exit, gravityScale goes back to the 6 that Start sets.
 			m_body.gravityScale=0;
 		}
 	}
@@ -1665,7 +1696,7 @@ public class PlayerScript : MonoBehaviour {
 	public void recvTriggerExit2D(Collider2D other){
 		if(other.tag=="ladder"){
 			m_onLadder=null;
-			m_body.gravityScale=3;
+			m_body.gravityScale=6;
 		}
 	}
 }

@@ -162,6 +162,8 @@ public class VehicleScript : ItemCommonScript
 	public virtual void seatThis(GameObject c_player)
 	{
 		PlayerConScript playerCon=c_player.GetComponent<PlayerConScript>();
+		// A return to the start still pending from the last ride must not move the ridden vehicle.
+		CancelInvoke("moveToStartPos");
 		playerCon.cantRecvATK=true;
 		m_player=c_player;
 		m_playerInfo=playerCon;
@@ -229,8 +231,11 @@ public class VehicleScript : ItemCommonScript
 			m_ani.SetInteger("status", 0);
 		}
 		showNote();
-		// m_player is cleared last, because the guard above and the FixedUpdate drain read it.
+		// m_player and m_playerInfo are cleared last, because the guard above and the FixedUpdate
+		// drain read m_player, and FixedUpdate records the stand position only while m_playerInfo
+		// holds a seated rider.
 		m_player=null;
+		m_playerInfo=null;
 	}
 	public void moveToStartPos()
 	{

@@ -47,6 +47,15 @@ namespace Game.Tests
 			Commands.run("key I 1");
 			Assert.Equal(3, p.m_b_ani.GetInteger("status"));
 			Assert.True(p.attactT > 50);
+
+			// A ladder's trigger messages: no gravity on it, Start's 6 again once off it.
+			GameObject ladder = new GameObject("Ladder");
+			ladder.tag = "ladder";
+			Collider2D rungs = ladder.AddComponent<BoxCollider2D>();
+			p.recvTriggerEnter2D(rungs);
+			Assert.Equal(0, p.m_body.gravityScale);
+			p.recvTriggerExit2D(rungs);
+			Assert.Equal(6, p.m_body.gravityScale);
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -98,6 +107,9 @@ namespace Game.Tests
 			ItemCommonScript item = target.AddComponent<ItemCommonScript>();
 			Commands.run("key I 1");
 			Assert.Equal(1, item.m_hp);
+			// Held, the sword strikes again only once its attack timer has run out.
+			Commands.run("key I 5");
+			Assert.Equal(1, item.m_hp);
 
 			put("item/SavePoint", p.transform.position);
 			Assert.Equal("Press A to save", Commands.run("text UINoteLabel"));
@@ -110,6 +122,15 @@ namespace Game.Tests
 			Commands.run("key I 1");
 			Assert.Equal(1, p.m_attackCount);
 			Assert.NotNull(GameObject.Find("SlugA"));
+
+			// Opened again, the map's player loads the save: the clothes, sword and shield are worn.
+			Engine.loadScene("maptest");
+			Engine.frames(5);
+			p = GameObject.Find("Player").GetComponent<PlayerScript>();
+			Assert.Equal("ClothesB", p.m_aniScript.m_b_res);
+			Assert.Equal("PlayerSword", p.m_gun.name);
+			Assert.Same(p.m_swordBase.transform, p.m_gun.transform.parent);
+			Assert.Same(p.m_shieldBase.transform, p.m_shield.transform.parent);
 			Assert.Empty(Engine.exceptions);
 		}
 
