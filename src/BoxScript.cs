@@ -118,34 +118,34 @@ public class BoxScript : ItemCommonScript
             if(obj.transform.position.y < transform.position.y)
             {
                 // Every box and circle collider pairing is ignored because either object may carry
-                // either shape; a missing component gives a null argument for that pair.
-                Physics2D.IgnoreCollision(
+                // either shape; a pair with a missing component is skipped.
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<BoxCollider2D>(),
                         gameObject.
                         GetComponent<BoxCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<BoxCollider2D>(),
                         gameObject.
                         GetComponent<CircleCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<BoxCollider2D>(),
                         gameObject.
                         GetComponent<PolygonCollider2D>());
 
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<CircleCollider2D>(),
                         gameObject.
                         GetComponent<BoxCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<CircleCollider2D>(),
                         gameObject.
                         GetComponent<CircleCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<CircleCollider2D>(),
                         gameObject.
@@ -170,33 +170,33 @@ public class BoxScript : ItemCommonScript
             // it; slower ones still get retagged below.
             if (obj.relativeVelocity.magnitude > 8)
             {
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<BoxCollider2D>(),
                         gameObject.
                         GetComponent<BoxCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<BoxCollider2D>(),
                         gameObject.
                         GetComponent<CircleCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<BoxCollider2D>(),
                         gameObject.
                         GetComponent<PolygonCollider2D>());
 
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<CircleCollider2D>(),
                         gameObject.
                         GetComponent<BoxCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<CircleCollider2D>(),
                         gameObject.
                         GetComponent<CircleCollider2D>());
-                Physics2D.IgnoreCollision(
+                ignoreCollision(
                         obj.gameObject.
                         GetComponent<CircleCollider2D>(),
                         gameObject.
@@ -208,6 +208,12 @@ public class BoxScript : ItemCommonScript
              // contacts fail the enemy tag check.
              obj.gameObject.tag = "dust";
         }
+    }
+    // The engine throws on a null collider, so a pair where either shape is missing is skipped.
+    void ignoreCollision(Collider2D c_a, Collider2D c_b)
+    {
+        if (c_a && c_b)
+            Physics2D.IgnoreCollision(c_a, c_b);
     }
     /// <summary>
     /// Spawns the destruction effects first, then removes the box, since the effects read this
@@ -589,6 +595,7 @@ public class BoxScript : ItemCommonScript
                         new Vector2(0,Random.Range(10,30)),
                         new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
         Destroy(dustObj, 5f);
+        Destroy(s, 5f);
     }
 }
 // Always returns 0.

@@ -120,6 +120,9 @@ namespace Game.Tests
 					m.configSet(3, px + 3 + 2 * i, py, "reward", coins.ToString());
 				}
 				m.putItemAt(px + 2, py + 1, "l");
+				// A bucket on the first box, and an enemy in the air above it.
+				put(m, px + 3, py + 1, "lgb2");
+				m.putItemAt(px + 3, py + 3, "e");
 				m.updateObjArray();
 				click("tiled", coins);
 				Engine.frames(10);
@@ -155,6 +158,20 @@ namespace Game.Tests
 			for (int i = 0; i < 2; i++) { slug(lamp.transform.position, 0); Engine.frames(2); }
 			Assert.Equal(1, lamp.GetComponent<Animator>().GetInteger("switch"));
 			Assert.Equal(c0 + 5, count());
+
+			// The pieces of the first box rose past the bucket; the enemy's corpse falling fast onto
+			// it breaks it and is retagged.
+			BoxScript top = at<BoxScript>(map, 3, x + 3, y + 1);
+			EnemyCommonScript e = at<EnemyCommonScript>(map, 3, x + 3, y + 3);
+			Assert.True(top != null);
+			e.m_destoryType = 2;
+			e.m_hp = 1;
+			slug(e.transform.position, 0);
+			Engine.frame();
+			e.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -12);
+			Engine.frames(10);
+			Assert.True(top == null);
+			Assert.Equal("dust", e.tag);
 			Assert.Empty(Engine.exceptions);
 		}
 
