@@ -340,7 +340,7 @@ public class EnemyCommonScript : ItemCommonScript
 
             SlugCommonScript sc = g.GetComponent<SlugCommonScript>();
             ///在船上时，绘制的箭不会造成伤害
-            if (m_onShip && sc.m_fixed)
+            if (m_onShip && sc && sc.m_fixed)
             {
                 return;
             }
@@ -384,7 +384,7 @@ public class EnemyCommonScript : ItemCommonScript
 
             SlugCommonScript sc = other.GetComponent<SlugCommonScript>();
             ///在船上时，绘制的箭不会造成伤害
-            if (m_onShip && sc.m_fixed)
+            if (m_onShip && sc && sc.m_fixed)
             {
                 return;
             }
@@ -444,7 +444,8 @@ public class EnemyCommonScript : ItemCommonScript
         //扣除生命值
         m_hp -= atk;
         //判断被砸到背后还是前面
-        if (sc.m_moveAngle > 90)
+        // Without a bullet script, the attacker's side stands for the bullet's direction.
+        if (sc ? sc.m_moveAngle > 90 : c_other.transform.position.x > transform.position.x)
         {
             //在背后就是两倍伤害
             if (faceT < 0)
@@ -701,7 +702,7 @@ public class EnemyCommonScript : ItemCommonScript
                 m_hpBar.GetComponent<ProgressUIScript>().setProgress(m_hp / m_hpMax, 30);
             }
             //攻击后方向改变
-            if (sc.m_moveAngle > 90)
+            if (sc ? sc.m_moveAngle > 90 : c_other.transform.position.x > transform.position.x)
             {
                 m_rigidBody.AddForce(new Vector2(-200, 0));
             }

@@ -324,6 +324,11 @@ namespace Game.Tests
 			Engine.frames(5);
 			Assert.Equal("enemy", g.tag);
 			Assert.True(g.transform.position.x < x0);
+			// A slug-tagged object without a bullet script hits it from the front for 1.
+			UnityEngine.Object.DestroyImmediate(slug(g.transform.position + new Vector3(e.faceT * 0.3f, 0, 0), 0));
+			Engine.frame();
+			Assert.Equal(2, e.m_hp);
+			Assert.Equal(2f / 3, e.m_hpBar.GetComponent<ProgressUIScript>().m_value, 3);
 
 			e.m_hp = 1;
 			Engine.frames(15);
@@ -333,6 +338,7 @@ namespace Game.Tests
 			Assert.Equal("dust", LayerMask.LayerToName(g.layer));
 			Engine.frames(210);
 			Assert.True(g == null);
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
