@@ -149,14 +149,15 @@ public class ItemCommonScript : MonoBehaviour {
 			m_proUI.setProgress (m_hp / m_hpMax,30);
 		}
 
-		// Every hit at or below zero hp runs this block again; exp and the destroy call repeat,
-		// while rewards do not because onPutReward zeroes m_rewardCount.
+		// Every hit at or below zero hp runs this block again; the destroy call repeats, while
+		// exp and rewards do not because they are zeroed once given.
 		if (m_hp <= 0) {
 			if (m_expReward > 0) {
 				GameObject player = GameObject.Find ("Player");
 				if (player) {
 					player.GetComponent<PlayerConScript> ().m_gun.GetComponent<GunScript> ().addExp (m_expReward);
 				}
+				m_expReward = 0;
 			}
 
 			if (m_reward && m_rewardCount > 0) {

@@ -313,11 +313,13 @@ namespace Game.Tests
 		public void L5ShipHoldsItsHeightChasesFiresTakesOnlyPlayerSlugsAndSpinsAway()
 		{
 			World.fresh();
-			EnemyShipScript ship = null; GameObject target = null;
+			EnemyShipScript ship = null; GameObject target = null; GunScript gun = null;
 			Engine.run(() =>
 			{
 				camera();
-				(target = new GameObject("Player")).transform.position = new Vector3(20, 0, 0);
+				PlayerConScript pc = player(20, 0);
+				target = pc.gameObject;
+				gun = (pc.m_gun = new GameObject("PlayerGun")).AddComponent<GunScript>();
 				GameObject go = tagged(box("Ship", "enemy", 0, 2, 2, 1, true), "enemy");
 				go.AddComponent<Rigidbody2D>().velocity = new Vector2(0, 3);
 				go.AddComponent<Animator>();
@@ -343,9 +345,14 @@ namespace Game.Tests
 			Assert.Equal(2f, ship.m_hp);
 
 			ship.m_hp = 1;
+			ship.m_expReward = 5;
 			Engine.run(() => slug("playerSlug", false));
 			Engine.frames(3);
 			Assert.NotEqual(0f, ship.transform.eulerAngles.z);
+			// One more slug on the spinning ship gives no more exp.
+			Engine.run(() => slug("playerSlug", false));
+			Engine.frames(2);
+			Assert.Equal(5, gun.m_exp);
 			Engine.frames(50);
 			Assert.False(ship);
 			Assert.Empty(Engine.exceptions);
