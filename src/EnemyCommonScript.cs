@@ -637,7 +637,8 @@ public class EnemyCommonScript : ItemCommonScript
 
                     }
                 }
-
+                // Given once: a further hit on the corpse drops nothing more.
+                m_rewardCount = 0;
             }
             //最后加入尘埃
             if (m_sRender == null)

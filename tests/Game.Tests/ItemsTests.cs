@@ -331,11 +331,18 @@ namespace Game.Tests
 			Assert.Equal(2f / 3, e.m_hpBar.GetComponent<ProgressUIScript>().m_value, 3);
 
 			e.m_hp = 1;
+			e.m_reward = map.m_resList[map.isResAddedByLid("lgr1")];
+			Func<int> coins = () => Engine.objects().Count(o => o.name == e.m_reward.name && o.activeSelf);
 			Engine.frames(15);
 			slug(g.transform.position, 0);
 			Engine.frames(50);
 			Assert.True(g != null);
 			Assert.Equal("dust", LayerMask.LayerToName(g.layer));
+			// A slug on the corpse drops no more coins.
+			Assert.Equal(1, coins());
+			slug(g.transform.position, 0);
+			Engine.frame();
+			Assert.Equal(1, coins());
 			Engine.frames(210);
 			Assert.True(g == null);
 			Assert.Empty(Engine.exceptions);
