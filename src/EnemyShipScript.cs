@@ -127,10 +127,10 @@ public class EnemyShipScript : ItemCommonScript
         {
             SlugCommonScript slug = other.GetComponent<SlugCommonScript>();
             //bj的子弹没有用
-            if (slug.m_fixed) //绘制出来的对船的影响
+            if (slug && slug.m_fixed) //绘制出来的对船的影响
                 return;
 
-            showUnatkEffect(other.transform.position, slug.m_moveAngle - 180);
+            showUnatkEffect(other.transform.position, slug ? slug.m_moveAngle - 180 : 0);
             showDustMinWhenUnatk(other.transform.position);
             if (m_unatkSound)
             {

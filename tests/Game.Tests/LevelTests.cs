@@ -301,12 +301,13 @@ namespace Game.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
-		static void slug(string c_layer, bool c_fixed)
+		static SlugCommonScript slug(string c_layer, bool c_fixed)
 		{
 			GameObject go = tagged(box("Slug", c_layer, 27.5f, 2, 0.2f, 0.2f, true), "slug");
 			go.AddComponent<Rigidbody2D>();
 			SlugCommonScript s = go.AddComponent<SlugCommonScript>();
 			s.m_speed = 0; s.m_fixed = c_fixed;
+			return s;
 		}
 
 		[Fact]
@@ -343,6 +344,10 @@ namespace Game.Tests
 			Engine.run(() => slug("playerSlug", false));
 			Engine.frames(2);
 			Assert.Equal(2f, ship.m_hp);
+			// A slug-tagged object without a bullet script takes 1 too.
+			Engine.run(() => Object.DestroyImmediate(slug("playerSlug", false)));
+			Engine.frames(2);
+			Assert.Equal(1f, ship.m_hp);
 
 			ship.m_hp = 1;
 			ship.m_expReward = 5;
