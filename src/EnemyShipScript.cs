@@ -43,6 +43,7 @@ public class EnemyShipScript : ItemCommonScript
     void FixedUpdate()
     {
         base.FixedUpdate();
+        m_time++;
         // A (0, 0) start position marks it as unset, so a boat actually placed at the origin would
         // reset every frame.
         if (m_startPos.x == 0 && m_startPos.y == 0)
