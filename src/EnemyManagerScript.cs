@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Tracks enemies inside its BoxCollider2D zone; when the last one leaves or dies after the player
-/// entered, it runs entry actions or clears the zone.
+/// entered, or the player enters it empty, it runs entry actions or clears the zone.
 /// </summary>
 public class EnemyManagerScript : MonoBehaviour {
 
@@ -86,14 +86,15 @@ public class EnemyManagerScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Removing the last enemy is what triggers clearing, so an unknown object changes nothing.
+	/// Removing the last enemy triggers clearing, as does null when the player enters the zone
+	/// empty; an unknown object changes nothing.
 	/// </summary>
 	public void removeEnemy(GameObject c_obj){
 		for (int i = 0; i < 100; i++) {
 			if (m_array [i] == c_obj) {
 				m_array [i] = null;
 				m_arrayTag [i] = 0;
-				EnemyManagerCScript enemyManagerCScript = c_obj.gameObject.GetComponent<EnemyManagerCScript> ();
+				EnemyManagerCScript enemyManagerCScript = c_obj ? c_obj.gameObject.GetComponent<EnemyManagerCScript> () : null;
 				if (enemyManagerCScript) {
 					enemyManagerCScript.m_enemyManager = null;
 					// Null the back-reference first so the helper's OnDestroy does not call back
@@ -271,6 +272,11 @@ public class EnemyManagerScript : MonoBehaviour {
 				if (m_enterD.m_actionMode == 1) {
 					m_enterD.actionThis (this);
 				}
+			}
+
+			// Entered empty, the zone starts its next group or clears at once.
+			if (getEnemyCount () <= 0) {
+				removeEnemy (null);
 			}
 		}
 

@@ -217,10 +217,13 @@ namespace Game.Tests
 		public void L3ArenaLocksTheCameraStartsItsWavesInTurnAndClearingEndsTheLevel()
 		{
 			World.fresh();
-			EnemyManagerScript arena = null; ObjEnterScript a = null, b = null; GameObject guard = null; PlayerConScript pc = null;
+			EnemyManagerScript arena = null, hall = null; ObjEnterScript a = null, b = null; GameObject guard = null; PlayerConScript pc = null;
 			Engine.registerScene("L3", () =>
 			{
 				camera(); pc = player(0, 0);
+				hall = box("Hall", null, -10, 0, 6, 6, true).AddComponent<EnemyManagerScript>();
+				hall.m_timeScaleWhenClear = false;
+				foe(-10, 0);
 				arena = box("Arena", null, 10, 0, 10, 10, true).AddComponent<EnemyManagerScript>();
 				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
 				guard = tagged(box("Guard", "enemy", 13, 0, 1, 1, true), "enemy");
@@ -237,6 +240,13 @@ namespace Game.Tests
 			Engine.loadScene("L3");
 			Engine.frames(2);
 			CameraConMainScript cam = Camera.main.GetComponent<CameraConMainScript>();
+			// The hall's enemy is killed before the player comes in: entering clears it at once.
+			kill("Enemy");
+			Engine.frames(1);
+			pc.transform.position = new Vector3(-10, 0, 0);
+			Engine.frames(1);
+			Assert.Null(cam.m_enemyCommon);
+			Assert.False(hall);
 			Assert.Equal(1, arena.getEnemyCount());
 			pc.transform.position = new Vector3(5.5f, 0, 0);
 			Engine.frames(1);
