@@ -43,6 +43,7 @@ public class EnemyShipScript : ItemCommonScript
     void FixedUpdate()
     {
         base.FixedUpdate();
+        m_time++;
         // A (0, 0) start position marks it as unset, so a boat actually placed at the origin would
         // reset every frame.
         if (m_startPos.x == 0 && m_startPos.y == 0)
@@ -127,10 +128,10 @@ public class EnemyShipScript : ItemCommonScript
         {
             SlugCommonScript slug = other.GetComponent<SlugCommonScript>();
             //bj的子弹没有用
-            if (slug.m_fixed) //绘制出来的对船的影响
+            if (slug && slug.m_fixed) //绘制出来的对船的影响
                 return;
 
-            showUnatkEffect(other.transform.position, slug.m_moveAngle - 180);
+            showUnatkEffect(other.transform.position, slug ? slug.m_moveAngle - 180 : 0);
             showDustMinWhenUnatk(other.transform.position);
             if (m_unatkSound)
             {

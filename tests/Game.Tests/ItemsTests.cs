@@ -120,6 +120,9 @@ namespace Game.Tests
 					m.configSet(3, px + 3 + 2 * i, py, "reward", coins.ToString());
 				}
 				m.putItemAt(px + 2, py + 1, "l");
+				// A bucket on the first box, and an enemy in the air above it.
+				put(m, px + 3, py + 1, "lgb2");
+				m.putItemAt(px + 3, py + 3, "e");
 				m.updateObjArray();
 				click("tiled", coins);
 				Engine.frames(10);
@@ -155,6 +158,20 @@ namespace Game.Tests
 			for (int i = 0; i < 2; i++) { slug(lamp.transform.position, 0); Engine.frames(2); }
 			Assert.Equal(1, lamp.GetComponent<Animator>().GetInteger("switch"));
 			Assert.Equal(c0 + 5, count());
+
+			// The pieces of the first box rose past the bucket; the enemy's corpse falling fast onto
+			// it breaks it and is retagged.
+			BoxScript top = at<BoxScript>(map, 3, x + 3, y + 1);
+			EnemyCommonScript e = at<EnemyCommonScript>(map, 3, x + 3, y + 3);
+			Assert.True(top != null);
+			e.m_destoryType = 2;
+			e.m_hp = 1;
+			slug(e.transform.position, 0);
+			Engine.frame();
+			e.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -12);
+			Engine.frames(10);
+			Assert.True(top == null);
+			Assert.Equal("dust", e.tag);
 			Assert.Empty(Engine.exceptions);
 		}
 
@@ -326,15 +343,28 @@ namespace Game.Tests
 			Engine.frames(5);
 			Assert.Equal("enemy", g.tag);
 			Assert.True(g.transform.position.x < x0);
+			// A slug-tagged object without a bullet script hits it from the front for 1.
+			UnityEngine.Object.DestroyImmediate(slug(g.transform.position + new Vector3(e.faceT * 0.3f, 0, 0), 0));
+			Engine.frame();
+			Assert.Equal(2, e.m_hp);
+			Assert.Equal(2f / 3, e.m_hpBar.GetComponent<ProgressUIScript>().m_value, 3);
 
 			e.m_hp = 1;
+			e.m_reward = map.m_resList[map.isResAddedByLid("lgr1")];
+			Func<int> coins = () => Engine.objects().Count(o => o.name == e.m_reward.name && o.activeSelf);
 			Engine.frames(15);
 			slug(g.transform.position, 0);
 			Engine.frames(50);
 			Assert.True(g != null);
 			Assert.Equal("dust", LayerMask.LayerToName(g.layer));
+			// A slug on the corpse drops no more coins.
+			Assert.Equal(1, coins());
+			slug(g.transform.position, 0);
+			Engine.frame();
+			Assert.Equal(1, coins());
 			Engine.frames(210);
 			Assert.True(g == null);
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]

@@ -249,10 +249,13 @@ namespace Game.Tests
 		public void L3ArenaLocksTheCameraStartsItsWavesInTurnAndClearingEndsTheLevel()
 		{
 			World.fresh();
-			EnemyManagerScript arena = null; ObjEnterScript a = null, b = null; GameObject guard = null; PlayerConScript pc = null;
+			EnemyManagerScript arena = null, hall = null; ObjEnterScript a = null, b = null; GameObject guard = null; PlayerConScript pc = null;
 			Engine.registerScene("L3", () =>
 			{
 				camera(); pc = player(0, 0);
+				hall = box("Hall", null, -10, 0, 6, 6, true).AddComponent<EnemyManagerScript>();
+				hall.m_timeScaleWhenClear = false;
+				foe(-10, 0);
 				arena = box("Arena", null, 10, 0, 10, 10, true).AddComponent<EnemyManagerScript>();
 				arena.m_toLoadSceneWhenClear = "AUTOLOADNEXT";
 				guard = tagged(box("Guard", "enemy", 13, 0, 1, 1, true), "enemy");
@@ -269,6 +272,13 @@ namespace Game.Tests
 			Engine.loadScene("L3");
 			Engine.frames(2);
 			CameraConMainScript cam = Camera.main.GetComponent<CameraConMainScript>();
+			// The hall's enemy is killed before the player comes in: entering clears it at once.
+			kill("Enemy");
+			Engine.frames(1);
+			pc.transform.position = new Vector3(-10, 0, 0);
+			Engine.frames(1);
+			Assert.Null(cam.m_enemyCommon);
+			Assert.False(hall);
 			Assert.Equal(1, arena.getEnemyCount());
 			pc.transform.position = new Vector3(5.5f, 0, 0);
 			Engine.frames(1);
@@ -333,23 +343,26 @@ namespace Game.Tests
 			Assert.Empty(Engine.exceptions);
 		}
 
-		static void slug(string c_layer, bool c_fixed)
+		static SlugCommonScript slug(string c_layer, bool c_fixed)
 		{
 			GameObject go = tagged(box("Slug", c_layer, 27.5f, 2, 0.2f, 0.2f, true), "slug");
 			go.AddComponent<Rigidbody2D>();
 			SlugCommonScript s = go.AddComponent<SlugCommonScript>();
 			s.m_speed = 0; s.m_fixed = c_fixed;
+			return s;
 		}
 
 		[Fact]
 		public void L5ShipHoldsItsHeightChasesFiresTakesOnlyPlayerSlugsAndSpinsAway()
 		{
 			World.fresh();
-			EnemyShipScript ship = null; GameObject target = null;
+			EnemyShipScript ship = null; GameObject target = null; GunScript gun = null;
 			Engine.run(() =>
 			{
 				camera();
-				(target = new GameObject("Player")).transform.position = new Vector3(20, 0, 0);
+				PlayerConScript pc = player(20, 0);
+				target = pc.gameObject;
+				gun = (pc.m_gun = new GameObject("PlayerGun")).AddComponent<GunScript>();
 				GameObject go = tagged(box("Ship", "enemy", 0, 2, 2, 1, true), "enemy");
 				go.AddComponent<Rigidbody2D>().velocity = new Vector2(0, 3);
 				go.AddComponent<Animator>();
@@ -373,11 +386,20 @@ namespace Game.Tests
 			Engine.run(() => slug("playerSlug", false));
 			Engine.frames(2);
 			Assert.Equal(2f, ship.m_hp);
+			// A slug-tagged object without a bullet script takes 1 too.
+			Engine.run(() => Object.DestroyImmediate(slug("playerSlug", false)));
+			Engine.frames(2);
+			Assert.Equal(1f, ship.m_hp);
 
 			ship.m_hp = 1;
+			ship.m_expReward = 5;
 			Engine.run(() => slug("playerSlug", false));
 			Engine.frames(3);
 			Assert.NotEqual(0f, ship.transform.eulerAngles.z);
+			// One more slug on the spinning ship gives no more exp.
+			Engine.run(() => slug("playerSlug", false));
+			Engine.frames(2);
+			Assert.Equal(5, gun.m_exp);
 			Engine.frames(50);
 			Assert.False(ship);
 			Assert.Empty(Engine.exceptions);
