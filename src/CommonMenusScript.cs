@@ -152,10 +152,8 @@ public class CommonMenusScript : MonoBehaviour
 				if (scene) {
 					SceneLoadConfigScript sls = scene.GetComponent<SceneLoadConfigScript> ();
 					sls.m_command = "searchMode";
+					Object.DontDestroyOnLoad (scene);//any sence of SceneLoadConfigScript will not be destoryed.
 				}
-				// This runs even when SceneInfo was not found, after the command step has been
-				// skipped.
-				Object.DontDestroyOnLoad (scene);//any sence of SceneLoadConfigScript will not be destoryed.
 
 				Time.timeScale = 1;
 				Application.LoadLevel ("maptest");
@@ -169,8 +167,8 @@ public class CommonMenusScript : MonoBehaviour
 				if (scene) {
 					SceneLoadConfigScript sls = scene.GetComponent<SceneLoadConfigScript> ();
 					sls.m_command = "rewardMode";
+					Object.DontDestroyOnLoad (scene);//any sence of SceneLoadConfigScript will not be destoryed.
 				}
-				Object.DontDestroyOnLoad (scene);//any sence of SceneLoadConfigScript will not be destoryed.
 
 				Time.timeScale = 1;
 				Application.LoadLevel ("maptest");
@@ -192,8 +190,8 @@ public class CommonMenusScript : MonoBehaviour
 				if (scene) {
 					SceneLoadConfigScript sls = scene.GetComponent<SceneLoadConfigScript> ();
 					sls.m_command = "editMode";
+					Object.DontDestroyOnLoad (scene);//any sence of SceneLoadConfigScript will not be destoryed.
 				}
-				Object.DontDestroyOnLoad (scene);//any sence of SceneLoadConfigScript will not be destoryed.
 
 				Time.timeScale = 1;
 				Application.LoadLevel ("maptest");

@@ -46,6 +46,7 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { if (obj) Engine.destroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
+			if (obj == null) throw new ArgumentNullException("target"); // the engine throws on a missing object too
 			GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
 			if (go) go.transform.root.gameObject.m_keep = true;
 		}

@@ -111,6 +111,15 @@ namespace Game.Tests
 				Assert.Equal(commands[i], sceneInfo().m_command);
 				Assert.Equal(modes[i], GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>().m_mode);
 			}
+
+			// With no SceneInfo the map opens on its default settings: the editor.
+			open("TilteScene");
+			Engine.run(() => Object.DestroyImmediate(GameObject.Find("SceneInfo")));
+			Commands.run("click StartGameButton");
+			Engine.frames(2);
+			Assert.Equal("maptest", Engine.loadedLevelName);
+			Assert.Equal(1, GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>().m_mode);
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
