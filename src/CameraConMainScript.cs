@@ -803,14 +803,16 @@ public class CameraConMainScript : MonoBehaviour
 			mainMapEditor.GetComponent<AutoMapShowScript>().gotoEditorMode();
 			return;
 		}
-		showThisUI(mainMapEditor.GetComponent<AutoMapShowScript>().m_gameModeSysMenuUI);
+		// A scene without the map editor (a hand-built level) has no pause panel: time stops under
+		// the mask alone.
+		showThisUI(mainMapEditor ? mainMapEditor.GetComponent<AutoMapShowScript>().m_gameModeSysMenuUI : null);
 	}
 	
 	public void onButtonGameOverNow(){
 	
 		Time.timeScale = 0;
 		GameObject mainMapEditor = GameObject.Find("MapEditor");
-		showThisUI(mainMapEditor.GetComponent<AutoMapShowScript>().m_gameGameEndUI);
+		showThisUI(mainMapEditor ? mainMapEditor.GetComponent<AutoMapShowScript>().m_gameGameEndUI : null);
 	}
 	
 	public void onButtonGameSuccess(string c_nextScene){
@@ -846,10 +848,11 @@ public class CameraConMainScript : MonoBehaviour
 
 	public void onButtonGameOver(BaseEventData arg0){
 		GameObject mainMapEditor = GameObject.Find("MapEditor");
-		if(GDataClassScript.Instance.m_coinsBagPuted){
+		// Only a map from the editor has an owner to message.
+		if(mainMapEditor && GDataClassScript.Instance.m_coinsBagPuted){
 			mainMapEditor.GetComponent<AutoMapShowScript>().sendMsgToThisPlayer(GDataClassScript.Instance.m_username + " has lost some gold coins in your dungeon, go pick them up!" , true);
 		}
-		else{
+		else if(mainMapEditor){
 			mainMapEditor.GetComponent<AutoMapShowScript>().sendMsgToThisPlayer(GDataClassScript.Instance.m_username + " has been defeated by your dungeon, lol" , true);
 		}
 		// The game-over panel appears one second later, which gives the message call time to run

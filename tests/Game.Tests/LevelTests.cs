@@ -205,6 +205,18 @@ namespace Game.Tests
 			Assert.Equal(-1000f, GameObject.Find("ButtonQuit").GetComponent<RectTransform>().anchoredPosition.x);
 			Assert.Equal(7f, cam.GetComponent<Camera>().orthographicSize);
 
+			// A level scene has no MapEditor: pause and game over stop time under the mask alone.
+			kill("MapEditor");
+			Engine.frames(1);
+			EventSystem.click(cam.m_pauseButton);
+			Engine.frames(25);
+			Assert.Equal(0f, Time.timeScale);
+			EventSystem.click(GameObject.Find("ButtonResume"));
+			Engine.run(() => cam.onButtonGameOver(null));
+			Engine.frames(60);
+			Assert.Equal(0f, Time.timeScale);
+			EventSystem.click(GameObject.Find("ButtonResume"));
+
 			// The success panel stops time two seconds after the level's success.
 			Engine.run(() => cam.onButtonGameSuccess("L3"));
 			Engine.frames(101);
