@@ -75,7 +75,9 @@ public class CameraConMainScript : MonoBehaviour
 		// tile grid, then TiledMapDraw.
 		m_frameMin = new Vector3(-10000, -10000, 10000);
 		m_frameMax = new Vector3(10000, 10000, 10000);
-        m_mainTiled = GameObject.Find("MapEditor");
+		// The map drawn by a TiledMapDraw, which the frame fallback and the background sizes read.
+		TiledMapDraw tiledDraw = (TiledMapDraw)FindObjectOfType(typeof(TiledMapDraw));
+		m_mainTiled = tiledDraw ? tiledDraw.gameObject : null;
 		GameObject camFrame = GameObject.Find("CamFrame");
 		GameObject mainMapEditor = GameObject.Find("MapEditor");
 		if(camFrame){
@@ -769,7 +771,8 @@ public class CameraConMainScript : MonoBehaviour
 			transform.position = oldPos;
 		}
 			
-		if(m_bkA != null){
+		// The backgrounds move only over a TiledMapDraw map, as only then Start sized them.
+		if(m_bkA != null && m_mainTiled != null){
 			// The parallax rate is 0 when the camera's left edge sits on the map origin and 1 when
 			// its right edge reaches the frame's right side. The background is then shifted so
 			// that its own left and right edges line up with the screen at those two ends. For
@@ -782,7 +785,7 @@ public class CameraConMainScript : MonoBehaviour
 			m_bkA.transform.position = new Vector3(transform.position.x - screenWithInGame / 2 - xRate * (m_bkASize.x - screenWithInGame), transform.position.y - screenHeightInGame / 2 - yRate * (m_bkASize.y - screenHeightInGame), m_bkA.transform.position.z);
 			
 		}
-		if(m_bkB != null){
+		if(m_bkB != null && m_mainTiled != null){
 			float xRate = (transform.position.x - screenWithInGame / 2 - m_mainTiled.transform.position.x) / (m_frameMax.x - m_frameMin.x - screenWithInGame);
 			float yRate = (transform.position.y - screenHeightInGame / 2 - m_mainTiled.transform.position.y) / (m_frameMax.y - m_frameMin.y - screenHeightInGame);
 			m_bkB.transform.position = new Vector3(transform.position.x - screenWithInGame / 2 - xRate * (m_bkBSize.x - screenWithInGame), transform.position.y - screenHeightInGame / 2 - yRate * (m_bkBSize.y - screenHeightInGame), m_bkB.transform.position.z);

@@ -51,6 +51,9 @@ namespace UnityEngine
 			if (go) go.transform.root.gameObject.m_keep = true;
 		}
 
+		// The first active object's component of that type, as the engine finds it.
+		public static Object FindObjectOfType(Type type) { foreach (GameObject go in Engine.objects()) if (go.activeInHierarchy && go.GetComponent(type)) return go.GetComponent(type); return null; }
+
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.instantiate(original, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.instantiate(original, position, rotation); }
 	}

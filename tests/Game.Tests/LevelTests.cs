@@ -154,6 +154,8 @@ namespace Game.Tests
 			{
 				(cam = camera()).targetObj = t = new GameObject("Target");
 				box("CamFrame", null, 10, 5, 40, 20, false);
+				// A background with no tile map to size it by stays where it is.
+				new GameObject("BackgroundA");
 			});
 			Engine.frames(1);
 			float w = 1280f / 720f * 12f;
@@ -175,6 +177,26 @@ namespace Game.Tests
 			t.transform.position = new Vector3(-30, -20, 0);
 			Engine.frames(1);
 			Assert.Equal(new Vector3(-30, -20, -10), cam.transform.position);
+
+			// With no CamFrame the frame is the TiledMapDraw map's (30 by 30 cells of 1.28); at the
+			// map's centre its background (half as wide, 0.7 as tall) is centred on the view.
+			GameObject bk = null;
+			Engine.registerScene("L6", () =>
+			{
+				(cam = camera()).targetObj = t = new GameObject("Target");
+				new GameObject("Tiles").AddComponent<TiledMapDraw>();
+				bk = new GameObject("BackgroundA");
+			});
+			Engine.loadScene("L6");
+			Engine.frames(1);
+			float side = 30 * 1.27999f;
+			Assert.Equal(w / 2, cam.transform.position.x, 3);
+			Assert.Equal(6f, cam.transform.position.y, 3);
+			t.transform.position = cam.transform.position = new Vector3(side / 2, side / 2, -10);
+			Engine.frames(1);
+			Assert.Equal(side / 2, bk.transform.position.x + side / 4, 3);
+			Assert.Equal(side / 2, bk.transform.position.y + side * 0.35f, 3);
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
