@@ -81,9 +81,11 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		// The fill keeps the left part of the source sprite, e.g. a 100 px wide rect at 0.25 gives
 		// a 25 px wide fill.
 		Rect nSize = m_sr.sprite.textureRect;
-		nSize.y -= nSize.height;
 		nSize.width = nSize.width * m_value;
-		// With the pivot at the left edge the fill grows rightwards from a fixed start.
+		// With the pivot at the left edge the fill grows rightwards from a fixed start. The fill's
+		// previous sprite is no longer used.
+		if(m_objSr.sprite)
+			Destroy(m_objSr.sprite);
 		m_objSr.sprite = Sprite.Create(m_sr.sprite.texture,nSize, new Vector2(0,0.5f));
 		
 		RectTransform p = m_obj.GetComponent<RectTransform>();

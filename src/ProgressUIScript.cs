@@ -77,10 +77,11 @@ public class ProgressUIScript : MonoBehaviour {
 		if(m_objSr == null)
 			m_objSr = m_obj.GetComponent<SpriteRenderer>();
 		Rect nSize = m_sr.sprite.textureRect;
-		nSize.y -= nSize.height;
 		nSize.width = nSize.width * m_value;
 		// Left-middle pivot keeps the bar's left end fixed as the width changes, e.g. 0.5 shows
-		// half the width.
+		// half the width. The fill's previous sprite is no longer used.
+		if(m_objSr.sprite)
+			Destroy(m_objSr.sprite);
 		m_objSr.sprite = Sprite.Create(m_sr.sprite.texture,nSize, new Vector2(0,0.5f));
 		
 		m_obj.transform.position = transform.position+new Vector3(m_sr.bounds.size.x/2*-1,0,-9);

@@ -88,6 +88,10 @@ namespace Game.Tests
 			Engine.frame();
 			Assert.Equal(2, e.m_hp);
 			Assert.Equal(2f / 3, e.m_hpBar.GetComponent<ProgressUIScript>().m_value, 3);
+			// Its fill is cut from the bar's own place in the texture.
+			Sprite bar = e.m_hpBar.GetComponent<SpriteRenderer>().sprite;
+			SpriteRenderer fill = Engine.objects().Select(g => g.GetComponent<SpriteRenderer>()).First(r => r != null && r.sprite != null && r.sprite.texture == bar.texture && !r.GetComponent<ProgressUIScript>());
+			Assert.Equal(bar.rect.y, fill.sprite.rect.y);
 			Assert.True(e.GetComponent<Rigidbody2D>().velocity.x > 0);
 
 			string reward = map.m_resList[coins].name;
