@@ -32,8 +32,8 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 			m_sr = GetComponent<Image>();
 		if(m_obj)
 		{
-			// Keeps the fill object on top of this bar in case the bar moves.
-			m_obj.GetComponent<RectTransform>().position = GetComponent<RectTransform>().position;
+			// Keeps the fill's left end on this bar's left edge in case the bar moves.
+			m_obj.GetComponent<RectTransform>().position = GetComponent<RectTransform>().position - new Vector3(GetComponent<RectTransform>().pivot.x * GetComponent<RectTransform>().sizeDelta.x * transform.lossyScale.x, 0, 0);
 		}
 		if(showTime >= 0)
 		{
@@ -90,8 +90,9 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		
 		RectTransform p = m_obj.GetComponent<RectTransform>();
 		RectTransform parentRect = GetComponent<RectTransform>();
-		p.pivot = parentRect.pivot;
-		p.position = parentRect.position;
+		// The fill's pivot is its left end, put on this bar's left edge whatever this bar's pivot.
+		p.pivot = new Vector2(0, parentRect.pivot.y);
+		p.position = parentRect.position - new Vector3(parentRect.pivot.x * parentRect.sizeDelta.x * parentRect.lossyScale.x, 0, 0);
 		p.localScale = new Vector3(1,1,1);
 		p.sizeDelta = parentRect.sizeDelta;
 		// SetNativeSize sizes the fill from its cropped sprite, replacing the sizeDelta copied

@@ -125,9 +125,10 @@ namespace Game.Tests
 			Engine.frames(2);
 			Assert.Equal(9f, pc.m_hp);
 			Assert.Equal("9/10", textOf("PlayerHPText"));
-			// The HP bar's fill is cut from the bar's place in its texture.
+			// The HP bar's fill is cut from the bar's place in its texture and starts at its left edge.
 			RectTransform bar = GameObject.Find("PlayerHpBar").GetComponent<RectTransform>(), fill = (RectTransform)bar.GetChild(0);
 			Assert.Equal(bar.GetComponent<Image>().sprite.rect.y, fill.GetComponent<Image>().sprite.rect.y);
+			Assert.Equal(bar.position.x - bar.pivot.x * bar.sizeDelta.x, fill.position.x - fill.pivot.x * fill.sizeDelta.x, 3);
 			Assert.True(pc.cantRecvATK);
 
 			Input.hold(KeyCode.O, 1);
