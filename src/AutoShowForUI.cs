@@ -65,9 +65,10 @@ public class AutoShowForUI : MonoBehaviour
 
 	/// <summary>
 	/// c_clear sets every affected alpha to 0 first, so the fade always starts from fully
-	/// transparent.
+	/// transparent. The object is activated first, so an inactive one's elements are found too.
 	/// </summary>
 	public void setTime(float c_speed,float c_dest = 1f,bool c_clear = true){
+		gameObject.SetActive(true);
 		if(c_clear){
 			Image[] icomps = gameObject.GetComponentsInChildren<Image>();
 			foreach(Image i in icomps){
@@ -94,6 +95,5 @@ public class AutoShowForUI : MonoBehaviour
 		}
 		m_speed = c_speed;
 		m_dest = c_dest;
-		gameObject.SetActive(true);
 	}
 }
