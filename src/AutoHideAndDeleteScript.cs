@@ -47,4 +47,11 @@ public class AutoHideAndDeleteScript : MonoBehaviour {
 		Destroy(this.gameObject);
 	}
 
+	// The material instance made by the fade goes with the object.
+	void OnDestroy()
+	{
+		if(m_r)
+			Destroy(m_r.material);
+	}
+
 }

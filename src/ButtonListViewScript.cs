@@ -38,8 +38,8 @@ public class ButtonListViewScript : MonoBehaviour
 					t_map.m_ItemShowUI.GetComponent<CommonMenusScript> ().m_obj = a_con.m_obj;
 					t_map.m_ItemShowUI.GetComponent<CommonMenusScript> ().m_text = "Your gems are not sufficient to activate this item, take adventures in the scenes of other players to get gems for free";
 					t_map.m_ItemShowUI.GetComponent<CommonMenusScript> ().m_note = drawableItem.m_note;
-					// Falls back to the SpriteRenderer's sprite when no icon is set.
-					if (a_con.m_obj.GetComponent<DrawableItemScript> ().m_iconImage == null) {
+					// Falls back to the SpriteRenderer's sprite, if any, when no icon is set.
+					if (a_con.m_obj.GetComponent<DrawableItemScript> ().m_iconImage == null && a_con.m_obj.GetComponent<SpriteRenderer>()) {
 						t_map.m_ItemShowUI.GetComponent<CommonMenusScript> ().m_image = a_con.m_obj.GetComponent<SpriteRenderer>().sprite;
 					} else {
 						t_map.m_ItemShowUI.GetComponent<CommonMenusScript> ().m_image = a_con.m_obj.GetComponent<DrawableItemScript> ().m_iconImage;
@@ -53,7 +53,7 @@ public class ButtonListViewScript : MonoBehaviour
 					t_map.m_gameModeBuyUI.GetComponent<CommonMenusScript> ().m_obj = a_con.m_obj;
 					t_map.m_gameModeBuyUI.GetComponent<CommonMenusScript> ().m_text = "Activating this item requires " + a_con.m_obj.GetComponent<DrawableItemScript> ().m_price.ToString () + " gems, and you currently have " + GDataClassScript.Instance.m_gemsCount.ToString() + " gems. Do you want to activate now?";
 					t_map.m_gameModeBuyUI.GetComponent<CommonMenusScript> ().m_note = drawableItem.m_note;
-					if (a_con.m_obj.GetComponent<DrawableItemScript> ().m_iconImage == null) {
+					if (a_con.m_obj.GetComponent<DrawableItemScript> ().m_iconImage == null && a_con.m_obj.GetComponent<SpriteRenderer>()) {
 						t_map.m_gameModeBuyUI.GetComponent<CommonMenusScript> ().m_image = a_con.m_obj.GetComponent<SpriteRenderer>().sprite;
 					} else {
 						t_map.m_gameModeBuyUI.GetComponent<CommonMenusScript> ().m_image = a_con.m_obj.GetComponent<DrawableItemScript> ().m_iconImage;
