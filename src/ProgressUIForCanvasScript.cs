@@ -32,8 +32,8 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 			m_sr = GetComponent<Image>();
 		if(m_obj)
 		{
-			// Keeps the fill object on top of this bar in case the bar moves.
-			m_obj.GetComponent<RectTransform>().position = GetComponent<RectTransform>().position;
+			// Keeps the fill's left end on this bar's left edge in case the bar moves.
+			m_obj.GetComponent<RectTransform>().position = GetComponent<RectTransform>().position - new Vector3(GetComponent<RectTransform>().pivot.x * GetComponent<RectTransform>().sizeDelta.x * transform.lossyScale.x, 0, 0);
 		}
 		if(showTime >= 0)
 		{
@@ -81,15 +81,18 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		// The fill keeps the left part of the source sprite, e.g. a 100 px wide rect at 0.25 gives
 		// a 25 px wide fill.
 		Rect nSize = m_sr.sprite.textureRect;
-		nSize.y -= nSize.height;
 		nSize.width = nSize.width * m_value;
-		// With the pivot at the left edge the fill grows rightwards from a fixed start.
+		// With the pivot at the left edge the fill grows rightwards from a fixed start. The fill's
+		// previous sprite is no longer used.
+		if(m_objSr.sprite)
+			Destroy(m_objSr.sprite);
 		m_objSr.sprite = Sprite.Create(m_sr.sprite.texture,nSize, new Vector2(0,0.5f));
 		
 		RectTransform p = m_obj.GetComponent<RectTransform>();
 		RectTransform parentRect = GetComponent<RectTransform>();
-		p.pivot = parentRect.pivot;
-		p.position = parentRect.position;
+		// The fill's pivot is its left end, put on this bar's left edge whatever this bar's pivot.
+		p.pivot = new Vector2(0, parentRect.pivot.y);
+		p.position = parentRect.position - new Vector3(parentRect.pivot.x * parentRect.sizeDelta.x * parentRect.lossyScale.x, 0, 0);
 		p.localScale = new Vector3(1,1,1);
 		p.sizeDelta = parentRect.sizeDelta;
 		// SetNativeSize sizes the fill from its cropped sprite, replacing the sizeDelta copied

@@ -46,9 +46,13 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { if (obj) Engine.destroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
+			if (obj == null) throw new ArgumentNullException("target"); // the engine throws on a missing object too
 			GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
 			if (go) go.transform.root.gameObject.m_keep = true;
 		}
+
+		// The first active object's component of that type, as the engine finds it.
+		public static Object FindObjectOfType(Type type) { foreach (GameObject go in Engine.objects()) if (go.activeInHierarchy && go.GetComponent(type)) return go.GetComponent(type); return null; }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.instantiate(original, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.instantiate(original, position, rotation); }

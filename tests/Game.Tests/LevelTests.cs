@@ -143,6 +143,10 @@ namespace Game.Tests
 			Engine.frames(2);
 			Assert.Equal(9f, pc.m_hp);
 			Assert.Equal("9/10", textOf("PlayerHPText"));
+			// The HP bar's fill is cut from the bar's place in its texture and starts at its left edge.
+			RectTransform bar = GameObject.Find("PlayerHpBar").GetComponent<RectTransform>(), fill = (RectTransform)bar.GetChild(0);
+			Assert.Equal(bar.GetComponent<Image>().sprite.rect.y, fill.GetComponent<Image>().sprite.rect.y);
+			Assert.Equal(bar.position.x - bar.pivot.x * bar.sizeDelta.x, fill.position.x - fill.pivot.x * fill.sizeDelta.x, 3);
 			Assert.True(pc.cantRecvATK);
 
 			// A at a save point saves the sword, and still jumps.
@@ -186,6 +190,8 @@ namespace Game.Tests
 			{
 				(cam = camera()).targetObj = t = new GameObject("Target");
 				box("CamFrame", null, 10, 5, 40, 20, false);
+				// A background with no tile map to size it by stays where it is.
+				new GameObject("BackgroundA");
 			});
 			Engine.frames(1);
 			float w = 1280f / 720f * 12f;
@@ -207,6 +213,26 @@ namespace Game.Tests
 			t.transform.position = new Vector3(-30, -20, 0);
 			Engine.frames(1);
 			Assert.Equal(new Vector3(-30, -20, -10), cam.transform.position);
+
+			// With no CamFrame the frame is the TiledMapDraw map's (30 by 30 cells of 1.28); at the
+			// map's centre its background (half as wide, 0.7 as tall) is centred on the view.
+			GameObject bk = null;
+			Engine.registerScene("L6", () =>
+			{
+				(cam = camera()).targetObj = t = new GameObject("Target");
+				new GameObject("Tiles").AddComponent<TiledMapDraw>();
+				bk = new GameObject("BackgroundA");
+			});
+			Engine.loadScene("L6");
+			Engine.frames(1);
+			float side = 30 * 1.27999f;
+			Assert.Equal(w / 2, cam.transform.position.x, 3);
+			Assert.Equal(6f, cam.transform.position.y, 3);
+			t.transform.position = cam.transform.position = new Vector3(side / 2, side / 2, -10);
+			Engine.frames(1);
+			Assert.Equal(side / 2, bk.transform.position.x + side / 4, 3);
+			Assert.Equal(side / 2, bk.transform.position.y + side * 0.35f, 3);
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
@@ -236,6 +262,18 @@ namespace Game.Tests
 			Engine.frames(40);
 			Assert.Equal(-1000f, GameObject.Find("ButtonQuit").GetComponent<RectTransform>().anchoredPosition.x);
 			Assert.Equal(7f, cam.GetComponent<Camera>().orthographicSize);
+
+			// A level scene has no MapEditor: pause and game over stop time under the mask alone.
+			kill("MapEditor");
+			Engine.frames(1);
+			EventSystem.click(cam.m_pauseButton);
+			Engine.frames(25);
+			Assert.Equal(0f, Time.timeScale);
+			EventSystem.click(GameObject.Find("ButtonResume"));
+			Engine.run(() => cam.onButtonGameOver(null));
+			Engine.frames(60);
+			Assert.Equal(0f, Time.timeScale);
+			EventSystem.click(GameObject.Find("ButtonResume"));
 
 			// The success panel stops time two seconds after the level's success.
 			Engine.run(() => cam.onButtonGameSuccess("L3"));
