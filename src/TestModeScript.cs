@@ -124,10 +124,10 @@ public class TestModeScript : MonoBehaviour {
 		if( sceneInfo ) {
 			SceneLoadConfigScript info = sceneInfo.GetComponent<SceneLoadConfigScript>();
 			info.m_command = "editorMode";
+			// Keeps SceneInfo alive through LoadLevel so "maptest" can read the command.
+			DontDestroyOnLoad(sceneInfo);
 		}
 		
-		// Keeps SceneInfo alive through LoadLevel so "maptest" can read the command.
-		DontDestroyOnLoad(sceneInfo);
 		// Resets the time scale in case an earlier scene paused the game, because it carries
 		// across scene loads.
 		Time.timeScale = 1;
@@ -141,9 +141,9 @@ public class TestModeScript : MonoBehaviour {
 			SceneLoadConfigScript info = sceneInfo.GetComponent<SceneLoadConfigScript>();
 			// "searchMode" opens the same map scene for playing instead of editing.
 			info.m_command = "searchMode";
+			DontDestroyOnLoad(sceneInfo);
 		}
 		
-		DontDestroyOnLoad(sceneInfo);
 		Time.timeScale = 1;
 		Application.LoadLevel("maptest");
 	}

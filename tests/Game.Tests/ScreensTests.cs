@@ -168,6 +168,14 @@ namespace Game.Tests
 			Engine.frames(2);
 			Assert.Equal("searchMode", sceneInfo().m_command);
 			Assert.Equal(0, GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>().m_mode);
+
+			// With no SceneInfo the map still opens, on its default settings.
+			open("TestMode");
+			Engine.run(() => Object.DestroyImmediate(GameObject.Find("SceneInfo")));
+			Commands.run("click MapEditorButton");
+			Engine.frames(2);
+			Assert.Equal("maptest", Engine.loadedLevelName);
+			Assert.Empty(Engine.exceptions);
 		}
 
 		[Fact]
