@@ -195,10 +195,12 @@ namespace Game.Tests
 			Commands.run("click ResetMapButton");
 			assertDefault(map);
 			Assert.Equal(1, map.m_mode);
-			// The pen, a palette item past the rebuilt list before, is its first item again.
-			tap(map, p[0] + 10, p[1] + 1);
-			tap(map, p[0] + 10, p[1] + 1);
-			Assert.Equal("lgp1", lid(map, 3, p[0] + 10, p[1] + 1));
+			// The pen, a palette item past the rebuilt list before, is its first item again: two taps
+			// on the ground beside the room, which the reset made anew elsewhere, put it there.
+			p = player(map);
+			tap(map, p[0] - 2, p[1]);
+			tap(map, p[0] - 2, p[1]);
+			Assert.Equal("lgp1", lid(map, 3, p[0] - 2, p[1]));
 			Assert.Empty(Engine.exceptions);
 		}
 
