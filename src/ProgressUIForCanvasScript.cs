@@ -33,7 +33,8 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		if(m_obj)
 		{
 			// Keeps the fill's left end on this bar's left edge in case the bar moves.
-			m_obj.GetComponent<RectTransform>().position = GetComponent<RectTransform>().position - new Vector3(GetComponent<RectTransform>().pivot.x * GetComponent<RectTransform>().sizeDelta.x * transform.lossyScale.x, 0, 0);
+			RectTransform parentRect = GetComponent<RectTransform>();
+			m_obj.GetComponent<RectTransform>().position = parentRect.position - new Vector3(parentRect.pivot.x * parentRect.sizeDelta.x * parentRect.lossyScale.x, 0, 0);
 		}
 		if(showTime >= 0)
 		{
