@@ -1,4 +1,4 @@
-// A replacement for the LZMA SDK classes the map upload calls (AutoMapShowScript.8.cs
+// A replacement for the LZMA SDK classes the map upload calls (AutoMapShowScript.GroundAndLzma.cs
 // CompressFileLZMA/DecompressFileLZMA), written for this project; the LZMA work itself is handed
 // to SharpCompress.
 
