@@ -50,7 +50,7 @@ public class AutoDustScript : MonoBehaviour {
 						if(val <(transform.position.y - m_sr.bounds.min.y)+0.5f ){
 							// z is pulled 0.1 toward the camera so the dust draws in front of the
 							// character.
-							GameObject dust=(GameObject)Instantiate (m_effect, new Vector3(hit.point.x, hit.point.y, this.gameObject.transform.position.z-0.1f), default(Quaternion));
+							GameObject dust=Instantiate (m_effect, new Vector3(hit.point.x, hit.point.y, this.gameObject.transform.position.z-0.1f), default(Quaternion));
 						}
 					}
 					

@@ -76,7 +76,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			// Pivot (0,0) anchors this corner's bottom-left at the start point; each corner's
 			// pivot is the corner of the sprite that touches the frame edge, so the corner grows
 			// inward.
-			l_sp = Sprite.Create(m_tex, new Rect(0,0, (float)m_border, (float)m_border), new Vector2(0.0f, 0.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(0,0, m_border, m_border), new Vector2(0.0f, 0.0f));
 			
 			l_sr.sprite = l_sp;
 
@@ -105,7 +105,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			// Texture rects count rows from the bottom, so the top strip starts at height minus
 			// m_border.
-			l_sp = Sprite.Create(m_tex, new Rect(0, (float)m_tex.height-m_border, (float)m_border, (float)m_border), new Vector2(0.0f, 1.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(0, m_tex.height-m_border, m_border, m_border), new Vector2(0.0f, 1.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -132,7 +132,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect((float)m_tex.width-m_border, (float)m_tex.height-m_border, (float)m_border, (float)m_border), new Vector2(1.0f, 1.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(m_tex.width-m_border, m_tex.height-m_border, m_border, m_border), new Vector2(1.0f, 1.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -159,7 +159,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect((float)m_tex.width-m_border, 0.0f, (float)m_border, (float)m_border), new Vector2(1.0f, 0.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(m_tex.width-m_border, 0.0f, m_border, m_border), new Vector2(1.0f, 0.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -198,7 +198,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect((float)m_border, (float)m_tex.height-m_border, (float)m_tex.width-(float)m_border*2, (float)m_border), new Vector2(0.0f, 1.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(m_border, m_tex.height-m_border, m_tex.width-m_border*2, m_border), new Vector2(0.0f, 1.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -234,7 +234,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect((float)m_border, 0.0f, (float)m_tex.width-(float)m_border*2, (float)m_border), new Vector2(0.0f, 0.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(m_border, 0.0f, m_tex.width-m_border*2, m_border), new Vector2(0.0f, 0.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -264,7 +264,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect(0.0f, (float)m_border, (float)m_border, (float)m_tex.height-(float)m_border*2), new Vector2(0.0f, 0.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(0.0f, m_border, m_border, m_tex.height-m_border*2), new Vector2(0.0f, 0.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -293,7 +293,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect((float)m_tex.width-m_border, (float)m_border, (float)m_border, (float)m_tex.height-(float)m_border*2), new Vector2(1.0f, 0.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(m_tex.width-m_border, m_border, m_border, m_tex.height-m_border*2), new Vector2(1.0f, 0.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -321,7 +321,7 @@ public class AutoFillRectScript : MonoBehaviour {
 			
 			Sprite l_sp = new Sprite();
 			
-			l_sp = Sprite.Create(m_tex, new Rect((float)m_border, (float)m_border, (float)m_tex.width-(float)m_border*2, (float)m_tex.height-(float)m_border*2), new Vector2(0.0f, 0.0f));
+			l_sp = Sprite.Create(m_tex, new Rect(m_border, m_border, m_tex.width-m_border*2, m_tex.height-m_border*2), new Vector2(0.0f, 0.0f));
 			
 			l_sr.sprite = l_sp;
 			
@@ -349,8 +349,8 @@ public class AutoFillRectScript : MonoBehaviour {
 		// camera rendering to a viewport smaller than the screen would misplace the frame.
 		float l_size = Camera.main.GetComponent<Camera>().orthographicSize;
 
-		float l_width = (float)Screen.width;
-		float l_height = (float)Screen.height;
+		float l_width = Screen.width;
+		float l_height = Screen.height;
 		// Visible world width is the aspect ratio times the ortho height. At 1920x1080 with size 5
 		// that is 1.777 times 10, about 17.78 units.
 		float l_screenSizeInGame = (float)l_width/l_height * (l_size * 2.0f);
@@ -365,24 +365,24 @@ public class AutoFillRectScript : MonoBehaviour {
 	private float gameXtoScreen(float c_x) {
 		float l_size = Camera.main.GetComponent<Camera>().orthographicSize;
 		
-		float l_width = (float)Screen.width;
-		float l_height = (float)Screen.height;
+		float l_width = Screen.width;
+		float l_height = Screen.height;
 		float l_screenSizeInGame = (float)l_width/l_height * (l_size * 2.0f);
 		// Both axes use Screen.height over the world height, which works because world units are
 		// square on an orthographic camera.
-		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + l_screenSizeInGame/2.0f) * ((float)Screen.height / (l_size * 2.0f));
+		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + l_screenSizeInGame/2.0f) * (Screen.height / (l_size * 2.0f));
 	}
 	private float gameYtoScreen(float c_y) {
 		float l_size = Camera.main.GetComponent<Camera>().orthographicSize;
-		return (c_y - Camera.main.GetComponent<Camera>().transform.position.y + l_size) * ((float)Screen.height / (l_size * 2.0f));
+		return (c_y - Camera.main.GetComponent<Camera>().transform.position.y + l_size) * (Screen.height / (l_size * 2.0f));
 	}
 
 	// てんしじょうのおおきさを調べる
 	private float getScreenWidthInGame() {
 		float l_size = Camera.main.GetComponent<Camera>().orthographicSize;
 		
-		float l_width = (float)Screen.width;
-		float l_height = (float)Screen.height;
+		float l_width = Screen.width;
+		float l_height = Screen.height;
 		float l_screenSizeInGame = (float)l_width/l_height * (l_size * 2.0f);
 		return l_screenSizeInGame;
 	}

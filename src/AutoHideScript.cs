@@ -21,7 +21,7 @@ public class AutoHideScript : MonoBehaviour {
 		{
 			m_r = GetComponent<SpriteRenderer>();
 		}
-		m_r.material.color = new Color(1.0f, 1.0f, 1.0f, (float)m_t / (float)m_hideTime);
+		m_r.material.color = new Color(1.0f, 1.0f, 1.0f, (float)m_t / m_hideTime);
 
 		if(m_t <= 0)
 		{

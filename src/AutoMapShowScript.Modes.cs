@@ -228,7 +228,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         GameObject ngg = (GameObject)Resources.Load("UIGameModeNote");
         if (ngg)
         {
-            ngg = Instantiate(ngg) as GameObject;
+            ngg = Instantiate(ngg);
             // The note is parented to the game UI, and its anchored position is set after
             // parenting.
             ngg.transform.parent = m_gameUI.transform;
@@ -438,7 +438,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         GameObject ngg = (GameObject)Resources.Load("UIRewardModeNote");
         if (ngg)
         {
-            ngg = Instantiate(ngg) as GameObject;
+            ngg = Instantiate(ngg);
             ngg.transform.parent = m_gameUI.transform;
             ngg.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -130);
             AutoHideUIScript ah = ngg.AddComponent<AutoHideUIScript>();

@@ -37,7 +37,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 					if (sc.m_resType == "tex" || sc.m_resType == "preTex") {
 						// Cell centre is (i + 0.5) tiles; depth grows with layer index relative to
 						// m_mainLayer, e.g. m_mainLayer 2, distance 1, layer 3 gives z = -1.
-						GameObject newobj = (GameObject)GameObject.Instantiate (tobj, new Vector3 (i * m_tiledWdith + m_tiledWdith / 2, j * m_tiledHeight + m_tiledHeight / 2, m_mainLayer*m_layerDistance-c_layer*m_layerDistance), new Quaternion ());
+						GameObject newobj = GameObject.Instantiate (tobj, new Vector3 (i * m_tiledWdith + m_tiledWdith / 2, j * m_tiledHeight + m_tiledHeight / 2, m_mainLayer*m_layerDistance-c_layer*m_layerDistance), new Quaternion ());
 						newobj.transform.position = new Vector3 (i*m_tiledWdith+m_tiledWdith/2, j*m_tiledHeight+m_tiledHeight/2, m_mainLayer*m_layerDistance - c_layer*m_layerDistance);
 						newobj.transform.localScale = new Vector3(pixcelScale,pixcelScale,1);
 						newobj.transform.parent = this.transform;
@@ -54,7 +54,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 						m_layerObjs [c_layer, i, j] = newobj;
 						m_layerInfos [c_layer, i, j] = sc2;
 					} else {
-						GameObject newobj = (GameObject)GameObject.Instantiate (tobj, new Vector3 (i * m_tiledWdith + m_tiledWdith / 2, j * m_tiledHeight + m_tiledHeight / 2, m_mainLayer*m_layerDistance-c_layer*m_layerDistance), new Quaternion ());
+						GameObject newobj = GameObject.Instantiate (tobj, new Vector3 (i * m_tiledWdith + m_tiledWdith / 2, j * m_tiledHeight + m_tiledHeight / 2, m_mainLayer*m_layerDistance-c_layer*m_layerDistance), new Quaternion ());
 						newobj.transform.position = new Vector3 (i*m_tiledWdith+m_tiledWdith/2, j*m_tiledHeight+m_tiledHeight/2, m_mainLayer*m_layerDistance - c_layer*m_layerDistance);
 						newobj.transform.parent = this.transform;
 						newobj.SetActive (true);

@@ -70,7 +70,7 @@ public class BoxScript : ItemCommonScript
         {
             for (int i = 0; i < 1; ++i)
             {
-                GameObject unattackObj = (GameObject)Instantiate(
+                GameObject unattackObj = Instantiate(
                         m_unattackEffect,
                         new Vector3(c_pos.x, 
                                     c_pos.y,
@@ -93,7 +93,7 @@ public class BoxScript : ItemCommonScript
                     {
                         foreach(ContactPoint2D cp in obj.contacts)
                         {
-                            GameObject unattackObj = (GameObject)Instantiate(
+                            GameObject unattackObj = Instantiate(
                                 m_unattackEffect, 
                                 new Vector3(cp.point.x, cp.point.y, -1), 
                                 transform.rotation);
@@ -245,7 +245,7 @@ public class BoxScript : ItemCommonScript
         }
         if (m_destroyEffect)
         {
-            GameObject explosionObj = (GameObject)Instantiate(
+            GameObject explosionObj = Instantiate(
                 m_destroyEffect, 
                 new Vector3(transform.position.x, transform.position.y, -8), 
                 new Quaternion());
@@ -267,7 +267,7 @@ public class BoxScript : ItemCommonScript
                 dustVec.x = transform.position.x
                     - c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y;
-                GameObject leftObj = (GameObject)Instantiate(
+                GameObject leftObj = Instantiate(
                     m_dustL, 
                     new Vector3(dustVec.x, dustVec.y, -1), 
                     transform.rotation);
@@ -278,7 +278,7 @@ public class BoxScript : ItemCommonScript
                 dustVec.x = transform.position.x
                     + c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y;
-                GameObject rightObj = (GameObject)Instantiate(
+                GameObject rightObj = Instantiate(
                     m_dustR, 
                     new Vector3(dustVec.x, dustVec.y, -1), 
                     transform.rotation);
@@ -289,7 +289,7 @@ public class BoxScript : ItemCommonScript
                 dustVec.x = transform.position.x;
                 dustVec.y = transform.position.y 
                     + c_realSr.bounds.size.y / 4;
-                GameObject topObj = (GameObject)Instantiate(
+                GameObject topObj = Instantiate(
                     m_dustT, 
                     new Vector3(dustVec.x, dustVec.y, -1), 
                     transform.rotation);
@@ -309,7 +309,7 @@ public class BoxScript : ItemCommonScript
                     - c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     + c_realSr.bounds.size.y / 4;
-                GameObject oldTrObj = (GameObject)Instantiate(
+                GameObject oldTrObj = Instantiate(
                     m_dustTL, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
@@ -331,7 +331,7 @@ public class BoxScript : ItemCommonScript
                     + c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     + c_realSr.bounds.size.y / 4;
-                GameObject oldTrObj = (GameObject)Instantiate(
+                GameObject oldTrObj = Instantiate(
                     m_dustTR, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
@@ -352,7 +352,7 @@ public class BoxScript : ItemCommonScript
                     - c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     - c_realSr.bounds.size.y / 4;
-                GameObject boldTrObj = (GameObject)Instantiate(
+                GameObject boldTrObj = Instantiate(
                     m_dustBL, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
@@ -372,7 +372,7 @@ public class BoxScript : ItemCommonScript
                     + c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     - c_realSr.bounds.size.y / 4;
-                GameObject boldTrObj = (GameObject)Instantiate(
+                GameObject boldTrObj = Instantiate(
                     m_dustBR, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
@@ -399,7 +399,7 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject bottomObj = (GameObject)Instantiate(
+                    GameObject bottomObj = Instantiate(
                         m_dustMin, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);
@@ -455,7 +455,7 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject bottomObj = (GameObject)Instantiate(
+                    GameObject bottomObj = Instantiate(
                         m_dustMid, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);
@@ -478,7 +478,7 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject bottomObj = (GameObject)Instantiate(
+                    GameObject bottomObj = Instantiate(
                         m_dustBig, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);
@@ -501,7 +501,7 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject smokeObj = (GameObject)Instantiate(
+                    GameObject smokeObj = Instantiate(
                         m_smoke, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);

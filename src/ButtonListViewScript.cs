@@ -130,7 +130,7 @@ public class ButtonListViewScript : MonoBehaviour
 			{
 				obj = Resources.Load("ResButton") as GameObject;
 			}
-			obj = (GameObject) Instantiate(obj);
+			obj = Instantiate(obj);
 			obj.transform.parent = m_content.transform;
 			
 			RectTransform	cur_rect = obj.GetComponent<RectTransform>();

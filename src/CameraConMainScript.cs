@@ -527,7 +527,7 @@ public class CameraConMainScript : MonoBehaviour
                 Vector2 tPos;
                 tPos.x = hit.point.x;
                 tPos.y = hit.point.y;
-                GameObject newRainPoint = (GameObject)Instantiate(m_rainEffect, new Vector3(tPos.x, tPos.y, hit.collider.gameObject.transform.position.z + 0.1f),
+                GameObject newRainPoint = Instantiate(m_rainEffect, new Vector3(tPos.x, tPos.y, hit.collider.gameObject.transform.position.z + 0.1f),
                     transform.rotation);
                 newRainPoint.layer = LayerMask.NameToLayer("TransparentFX");
                 Vector3 scaleV = newRainPoint.transform.localScale;
@@ -538,7 +538,7 @@ public class CameraConMainScript : MonoBehaviour
 
                 if (i < 2)
                 {
-                    newRainPoint = (GameObject)Instantiate(m_rainDot, new Vector3(tPos.x, tPos.y, hit.collider.gameObject.transform.position.z - 3.1f),
+                    newRainPoint = Instantiate(m_rainDot, new Vector3(tPos.x, tPos.y, hit.collider.gameObject.transform.position.z - 3.1f),
                     transform.rotation);
                     scaleV = newRainPoint.transform.localScale;
                     scaleV.x = 4 + Random.Range(0, 6);
@@ -957,7 +957,7 @@ public class CameraConMainScript : MonoBehaviour
 				}
 			}
 			
-			GameObject newPlayer = (GameObject)Instantiate(m_playerPrefabs, new Vector3(rangeX, rangeY, 0), new Quaternion());
+			GameObject newPlayer = Instantiate(m_playerPrefabs, new Vector3(rangeX, rangeY, 0), new Quaternion());
 			// The downward push settles the new player onto the ground quickly. cantRecvATKCount
 			// gives it a grace period of 300.
 			newPlayer.GetComponent<Rigidbody2D>().AddForce(new Vector2(0,-1000));
@@ -1000,13 +1000,13 @@ public class CameraConMainScript : MonoBehaviour
 		float wwidth = (float)(aspect / aspect2) * (setCameraFOV * 2.0f);
 		// This uses pixels per world unit taken from the height. That is equal to the width's
 		// ratio because the projection is orthographic.
-		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + wwidth/2) * ((float)Screen.height / (setCameraFOV * 2));
+		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + wwidth/2) * (Screen.height / (setCameraFOV * 2));
 	}
 	
 	private float gameYtoScreen(float c_y)
 	{
 		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		return (c_y - Camera.main.GetComponent<Camera>().transform.position.y + setCameraFOV)* ((float)Screen.height / (setCameraFOV * 2));
+		return (c_y - Camera.main.GetComponent<Camera>().transform.position.y + setCameraFOV)* (Screen.height / (setCameraFOV * 2));
 	}
 	
 	

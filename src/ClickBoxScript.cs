@@ -73,7 +73,7 @@ public class ClickBoxScript : MonoBehaviour
 
 		if (m_effectWhenShow) {
 			// z of -8 puts the effect at a fixed depth regardless of the box's own z.
-			GameObject obj = (GameObject)Instantiate (m_effectWhenShow, new Vector3 (this.transform.position.x, this.transform.position.y, -8), new Quaternion ());
+			GameObject obj = Instantiate (m_effectWhenShow, new Vector3 (this.transform.position.x, this.transform.position.y, -8), new Quaternion ());
 		}
 	}
 }

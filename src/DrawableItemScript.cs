@@ -138,7 +138,7 @@ public class DrawableItemScript : MonoBehaviour {
 	GameObject createButton(GameObject c_root, Vector2 c_pos, Vector2 c_size, UnityEngine.Events.UnityAction<BaseEventData> c_upCallback, UnityEngine.Events.UnityAction<BaseEventData> c_downCallback)
 	{
 		GameObject cc = (GameObject)Resources.Load("UIButton");
-		cc = Instantiate(cc) as GameObject;
+		cc = Instantiate(cc);
 		cc.transform.parent = c_root.transform;
 
 		RectTransform sto = cc.GetComponent<RectTransform>();
@@ -302,7 +302,7 @@ public class DrawableItemScript : MonoBehaviour {
 		if(m_canChangeDirection != 0)
 		{
 			GameObject cc = (GameObject)Resources.Load("NoteArrow");
-			cc = Instantiate(cc) as GameObject;
+			cc = Instantiate(cc);
 			m_noteObj = cc;
 			cc.transform.position = this.gameObject.transform.position;
 			cc.transform.parent = this.gameObject.transform;
@@ -946,7 +946,7 @@ public class DrawableItemScript : MonoBehaviour {
 			// only the copy shows.
 			if(m_tmTiled && p1 != c_target)
 			{
-				GameObject go = (GameObject)Instantiate(m_tmTiled,this.gameObject.transform.position,new Quaternion());
+				GameObject go = Instantiate(m_tmTiled,this.gameObject.transform.position,new Quaternion());
 				go.transform.parent = this.gameObject.transform;
 				m_map.m_layerObjs[m_atLayer,m_atX,m_atY] = go;
 				m_sr.enabled = false;

@@ -121,7 +121,7 @@ public class EnemyCommonScript : ItemCommonScript
                         // 1..99, so with width 2 the x offset runs from -0.98 to +0.96.
                         v.x = this.transform.position.x - m_sRender.bounds.size.x / 2 + m_sRender.bounds.size.x * Random.Range(1, 100) / 100;
                         v.y = this.transform.position.y - m_sRender.bounds.size.y / 2 + m_sRender.bounds.size.y * Random.Range(1, 100) / 100;
-                        GameObject another = (GameObject)Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                        GameObject another = Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
                     }
                 }
 
@@ -304,7 +304,7 @@ public class EnemyCommonScript : ItemCommonScript
         }
         // z = -9 draws the muzzle effect in front; it rotates ±90 degrees to match facing and is
         // destroyed after 5 seconds.
-        GameObject gf = (GameObject)Instantiate(gunfire, new Vector3(this.transform.position.x + 1.5f * faceT, this.transform.position.y + 0.5f, -9f), new Quaternion());
+        GameObject gf = Instantiate(gunfire, new Vector3(this.transform.position.x + 1.5f * faceT, this.transform.position.y + 0.5f, -9f), new Quaternion());
         if (faceT > 0)
         {
             gf.transform.Rotate(new Vector3(0f, 0f, -90f));
@@ -317,7 +317,7 @@ public class EnemyCommonScript : ItemCommonScript
         GameObject.Destroy(gf, 5f);
 
         GameObject g;
-        g = (GameObject)Instantiate(m_slug, new Vector3(gf.transform.position.x, gf.transform.position.y, 0), new Quaternion());
+        g = Instantiate(m_slug, new Vector3(gf.transform.position.x, gf.transform.position.y, 0), new Quaternion());
         g.name = m_slug.name;
         float speed = g.GetComponent<SlugCommonScript>().m_speed;
         // The prefab speed is taken as a magnitude and multiplied by faceT, so a prefab with a
@@ -533,13 +533,13 @@ public class EnemyCommonScript : ItemCommonScript
                 if (m_destroyEffect)
                 {
                     Vector2 v = gameObject.transform.position;
-                    GameObject another = (GameObject)Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                    GameObject another = Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
 
                     for (int i = 0; i < 0; i++)
                     {
                         v.x = this.transform.position.x - m_sRender.bounds.size.x / 2 + m_sRender.bounds.size.x * Random.Range(1, 100) / 100;
                         v.y = this.transform.position.y - m_sRender.bounds.size.y / 2 + m_sRender.bounds.size.y * Random.Range(1, 100) / 100;
-                        GameObject another1 = (GameObject)Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                        GameObject another1 = Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
                     }
                 }
                 if (m_box2d)
@@ -564,13 +564,13 @@ public class EnemyCommonScript : ItemCommonScript
                 if (m_destroyEffect)
                 {
                     Vector2 v = gameObject.transform.position;
-                    GameObject another = (GameObject)Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                    GameObject another = Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
 
                     for (int i = 0; i < 0; i++)
                     {
                         v.x = this.transform.position.x - m_sRender.bounds.size.x / 2 + m_sRender.bounds.size.x * Random.Range(1, 100) / 100;
                         v.y = this.transform.position.y - m_sRender.bounds.size.y / 2 + m_sRender.bounds.size.y * Random.Range(1, 100) / 100;
-                        GameObject another1 = (GameObject)Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                        GameObject another1 = Instantiate(m_destroyEffect, new Vector3(v.x, v.y, -1.0F), transform.rotation);
                     }
                 }
                 if (m_box2d)
@@ -612,7 +612,7 @@ public class EnemyCommonScript : ItemCommonScript
                 GameObject go;
                 // The first reward pops straight up; each extra one gets a random sideways push of
                 // -399 to +399.
-                go = (GameObject)Instantiate(m_reward, new Vector3(transform.position.x, transform.position.y, 0), transform.rotation);
+                go = Instantiate(m_reward, new Vector3(transform.position.x, transform.position.y, 0), transform.rotation);
                 go.SetActive(true);
                 Rigidbody2D rigidbody2D = go.GetComponent<Rigidbody2D>();
                 if (rigidbody2D)
@@ -625,7 +625,7 @@ public class EnemyCommonScript : ItemCommonScript
 
                 for (int i = 1; i < m_rewardCount; i++)
                 {
-                    go = (GameObject)Instantiate(m_reward, new Vector3(transform.position.x, transform.position.y, 0), transform.rotation);
+                    go = Instantiate(m_reward, new Vector3(transform.position.x, transform.position.y, 0), transform.rotation);
                     go.SetActive(true);
                     rigidbody2D = go.GetComponent<Rigidbody2D>();
                     go.name = m_reward.name;
@@ -654,7 +654,7 @@ public class EnemyCommonScript : ItemCommonScript
                     Vector2 v;
                     v.x = this.transform.position.x - m_sRender.bounds.size.x / 2 + m_sRender.bounds.size.x * Random.Range(1, 100) / 100;
                     v.y = this.transform.position.y - m_sRender.bounds.size.y / 2 + m_sRender.bounds.size.y * Random.Range(1, 100) / 100;
-                    GameObject dust = (GameObject)Instantiate(m_dustMin, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                    GameObject dust = Instantiate(m_dustMin, new Vector3(v.x, v.y, -1.0F), transform.rotation);
                     if (m_dustMinAutoScale)
                     {
                         if (Random.Range(0, 100) > 50)
@@ -735,7 +735,7 @@ public class EnemyCommonScript : ItemCommonScript
                     float xLen = 1;
                     v.x = this.transform.position.x - xLen / 2 + xLen * Random.Range(1, 100) / 100;
                     v.y = this.transform.position.y - xLen / 2 + xLen * Random.Range(1, 100) / 100;
-                    GameObject dust = (GameObject)Instantiate(m_dustMin, new Vector3(v.x, v.y, -1.0F), transform.rotation);
+                    GameObject dust = Instantiate(m_dustMin, new Vector3(v.x, v.y, -1.0F), transform.rotation);
                     if (m_dustMinAutoScale)
                     {
 

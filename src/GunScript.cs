@@ -270,7 +270,7 @@ public class GunScript : MonoBehaviour {
 			if (transform.lossyScale.x < 0) {
 				num = -1;
 			}
-			bullets.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 ((Random.Range (1, 40) * num) *-1, (float)Random.Range (30, 60)), new Vector2 (transform.position.x + (0.5f * num), transform.position.y + 0.01f));
+			bullets.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 ((Random.Range (1, 40) * num) *-1, Random.Range (30, 60)), new Vector2 (transform.position.x + (0.5f * num), transform.position.y + 0.01f));
 
 			Destroy (bullets, 1);
 		}

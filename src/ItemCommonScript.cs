@@ -175,7 +175,7 @@ public class ItemCommonScript : MonoBehaviour {
 
 	public virtual void showUnatkEffect(Vector3 c_pos , float c_angle) {
 		if (m_unattackEffect) {
-			GameObject bullets = (GameObject)Instantiate (m_unattackEffect, new Vector3(c_pos.x,c_pos.y,-8), new Quaternion ());
+			GameObject bullets = Instantiate (m_unattackEffect, new Vector3(c_pos.x,c_pos.y,-8), new Quaternion ());
 			Destroy (bullets, 5);
 		}
 
@@ -194,7 +194,7 @@ public class ItemCommonScript : MonoBehaviour {
 			if (GDataClassScript.Instance.m_rewardSound) {
 				GDataClassScript.Instance.m_rewardSound.Play ();
 			}
-			var c = (GameObject)Instantiate (m_reward, new Vector3(transform.position.x,transform.position.y,0), transform.rotation);
+			var c = Instantiate (m_reward, new Vector3(transform.position.x,transform.position.y,0), transform.rotation);
 			c.SetActive (true);
 			Rigidbody2D rig = c.GetComponent<Rigidbody2D> ();
 			if (rig) {
@@ -205,7 +205,7 @@ public class ItemCommonScript : MonoBehaviour {
 			// The first reward is thrown straight up and the rest get a random sideways push
 			// between -399 and 399.
 			for (int i = 1; i < m_rewardCount; i++) {
-				c = (GameObject)Instantiate (m_reward, new Vector3(transform.position.x,transform.position.y,0), transform.rotation);
+				c = Instantiate (m_reward, new Vector3(transform.position.x,transform.position.y,0), transform.rotation);
 				c.SetActive (true);
 				rig = c.GetComponent<Rigidbody2D> ();
 				c.name =  m_reward.name;

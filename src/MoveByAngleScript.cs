@@ -21,7 +21,7 @@ public class MoveByAngleScript : MonoBehaviour {
 		// object's position.
 		Destroy (gameObject);
 		if (m_effect) {
-			GameObject bullets = (GameObject)Instantiate (m_effect, transform.position,transform.rotation);
+			GameObject bullets = Instantiate (m_effect, transform.position,transform.rotation);
 			Destroy (bullets, 3);
 		}
 	}

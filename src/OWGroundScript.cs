@@ -63,7 +63,7 @@ public class OWGroundScript : MonoBehaviour
         PolygonCollider2D[] c1 =  c_obj.GetComponents<PolygonCollider2D>();
         foreach(PolygonCollider2D i in c1)
         {
-            Physics2D.IgnoreCollision((PolygonCollider2D)i, m_ground, true);
+            Physics2D.IgnoreCollision(i, m_ground, true);
         }
     }
 
@@ -87,7 +87,7 @@ public class OWGroundScript : MonoBehaviour
         PolygonCollider2D[] c1 =  c_obj.GetComponents<PolygonCollider2D>();
         foreach(PolygonCollider2D i in c1)
         {
-            Physics2D.IgnoreCollision((PolygonCollider2D)i, m_ground, false);
+            Physics2D.IgnoreCollision(i, m_ground, false);
         }
     }
 }

@@ -410,7 +410,7 @@ public class PlayerConScript : MonoBehaviour
 			GameObject item = (GameObject)Resources.Load(path, typeof(GameObject));
 			if(item)
 			{
-				setupItem((GameObject)Instantiate(item));
+				setupItem(Instantiate(item));
 				m_itemSword = path;
 			}
 		}
@@ -420,7 +420,7 @@ public class PlayerConScript : MonoBehaviour
 			GameObject item = (GameObject)Resources.Load(path, typeof(GameObject));
 			if(item)
 			{
-				setupItem((GameObject)Instantiate(item));
+				setupItem(Instantiate(item));
 				m_itemShield = path;
 			}
 		}
@@ -736,7 +736,7 @@ public class PlayerConScript : MonoBehaviour
 			{
 				if(m_runDustCount<1)
 				{
-					GameObject obj = (GameObject)Instantiate(m_runDust,transform.position + new Vector3(0,-0.8f,1),transform.rotation);
+					GameObject obj = Instantiate(m_runDust,transform.position + new Vector3(0,-0.8f,1),transform.rotation);
 					m_runDustCount = 15;
 				}
 			}
@@ -817,7 +817,7 @@ public class PlayerConScript : MonoBehaviour
 								// nonzero to 0, not every grounded frame.
 								if(jumping != 0 && m_runDust)
 								{
-									GameObject obj = (GameObject)Instantiate(m_runDust,new Vector3(curP.x, curP.y, 1),transform.rotation);
+									GameObject obj = Instantiate(m_runDust,new Vector3(curP.x, curP.y, 1),transform.rotation);
 								}
 								jumping = 0;
 							}
@@ -861,7 +861,7 @@ public class PlayerConScript : MonoBehaviour
 				// the size.
 				nPos.x = transform.position.x - sr.bounds.size.x/4 +  sr.bounds.size.x * UnityEngine.Random.Range(0,50) /100;
 				nPos.y = transform.position.y - sr.bounds.size.y/4 +  sr.bounds.size.y * UnityEngine.Random.Range(0,50) /100;
-				GameObject obj = (GameObject)Instantiate(m_dust,new Vector3(nPos.x,nPos.y,-1),transform.rotation);
+				GameObject obj = Instantiate(m_dust,new Vector3(nPos.x,nPos.y,-1),transform.rotation);
 				if(Random.Range(0,100) > 50)
 				{
 					Vector3 objScale = obj.transform.localScale;
@@ -952,7 +952,7 @@ public class PlayerConScript : MonoBehaviour
 								+  m_sr.bounds.size.x *(UnityEngine.Random.Range(0,70) /100f + 0.15f);
 							nPos.y = obj.contacts[0].point.y;
 							
-							GameObject obj1 = (GameObject)Instantiate(m_rainDust,new Vector3(nPos.x,nPos.y,-1),transform.rotation);
+							GameObject obj1 = Instantiate(m_rainDust,new Vector3(nPos.x,nPos.y,-1),transform.rotation);
 							if(Random.Range(0,100) > 50)
 							{
 								Vector3 objScale = obj1.transform.localScale;
@@ -1176,7 +1176,7 @@ public class PlayerConScript : MonoBehaviour
 				}
 				if(rs.m_effect)
 				{
-					GameObject obj = (GameObject)Instantiate(rs.m_effect,other.gameObject.transform.position+new Vector3(0,0,-8),transform.rotation);
+					GameObject obj = Instantiate(rs.m_effect,other.gameObject.transform.position+new Vector3(0,0,-8),transform.rotation);
 				}
 				if(rs.m_canEat)
 				{

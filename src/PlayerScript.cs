@@ -570,7 +570,7 @@ public class PlayerScript : MonoBehaviour {
             GameObject item = Resources.Load(itemPath, typeof(GameObject)) as GameObject;
             if (item)
             {
-                setupItem((GameObject)Instantiate(item));
+                setupItem(Instantiate(item));
                 m_itemSword = itemPath;
             }
         }
@@ -581,7 +581,7 @@ public class PlayerScript : MonoBehaviour {
             GameObject item = Resources.Load(itemPath, typeof(GameObject)) as GameObject;
             if (item)
             {
-                setupItem((GameObject)Instantiate(item));
+                setupItem(Instantiate(item));
                 m_itemShield = itemPath;
             }
         }
@@ -978,7 +978,7 @@ public class PlayerScript : MonoBehaviour {
 			// Run dust and the run sound are limited to once every 15 steps while running.
 			if (m_runDust && m_runDustCount < 1) {
 				GameObject runEffect = Instantiate (m_runDust, 
-				    transform.position+new Vector3(0, -0, 1), transform.rotation) as GameObject;
+				    transform.position+new Vector3(0, -0, 1), transform.rotation);
 				if(m_runSound!=null){
 					m_runSound.Play();
 				}
@@ -1149,8 +1149,8 @@ public class PlayerScript : MonoBehaviour {
 				curFallPos.x = transform.position.x - sr.bounds.size.x / 4 + sr.bounds.size.x * Random.Range (0, 50) / 100;
 				curFallPos.y = transform.position.y - sr.bounds.size.y / 4 + sr.bounds.size.y * Random.Range(0, 50) / 100;
 				
-				GameObject newDust=((GameObject)Instantiate (m_dust, 
-				                                             new Vector3 (curFallPos.x, curFallPos.y, -1), transform.rotation));
+				GameObject newDust=Instantiate (m_dust, 
+				                                             new Vector3 (curFallPos.x, curFallPos.y, -1), transform.rotation);
 				if(Random.Range(0, 100)>50){
 					Vector3 scale=newDust.transform.localScale;
 					scale.x=8;
@@ -1216,9 +1216,9 @@ public class PlayerScript : MonoBehaviour {
 			for(int i=0;i<tGotBonusCount;++i){
 				GameObject tItemInfo=(GameObject)Resources.Load("item/reward/coinsA");
 				MoveByAngleScript tConf=tItemInfo.GetComponent<MoveByAngleScript>();
-				( (MoveByAngleScript)tConf).m_moveAngle=360/tGotBonusCount*i;
+				tConf.m_moveAngle=360/tGotBonusCount*i;
 				
-				tItemInfo=(GameObject)GameObject.Instantiate(tItemInfo);
+				tItemInfo=GameObject.Instantiate(tItemInfo);
 				tItemInfo.transform.position=transform.position;
 			}
 			GDataClassScript.Instance.m_sceneCoinsCount=0;
@@ -1250,8 +1250,8 @@ public class PlayerScript : MonoBehaviour {
 					pos.x = transform.position.x - m_sr.bounds.size.x / 2 + m_sr.bounds.size.x * Random.Range (1, 100) / 100;
 					pos.y = transform.position.y - m_sr.bounds.size.y / 2 + m_sr.bounds.size.y * Random.Range(1, 100) / 100;
 					
-					GameObject newDestoryE=((GameObject)Instantiate(m_destroyEffect, 
-					                                             new Vector3 (pos.x, pos.y, -1), transform.rotation));
+					GameObject newDestoryE=Instantiate(m_destroyEffect, 
+					                                             new Vector3 (pos.x, pos.y, -1), transform.rotation);
 				}
 				
 			}
@@ -1262,7 +1262,7 @@ public class PlayerScript : MonoBehaviour {
 				cameraScript.showThisUI(aMapInfo.m_testModeEndUI);
 				break;
 			default:
-				(Camera.main.GetComponent <CameraConMainScript> () as CameraConMainScript).onButtonGameOver(null);
+				Camera.main.GetComponent <CameraConMainScript> ().onButtonGameOver(null);
 				Destroy (gameObject);
 				break;
 			}
@@ -1296,8 +1296,8 @@ public class PlayerScript : MonoBehaviour {
 								// over the middle 70% of the sprite width.
 								curFallPos.y = obj.contacts[0].point.y;
 								
-								GameObject newDust=((GameObject)Instantiate (m_rainDust, 
-								                                             new Vector3 (curFallPos.x, curFallPos.y, -1), transform.rotation));
+								GameObject newDust=Instantiate (m_rainDust, 
+								                                             new Vector3 (curFallPos.x, curFallPos.y, -1), transform.rotation);
 								if(Random.Range(0, 100)>50){
 									Vector3 scale=newDust.transform.localScale;
 									scale.x=8;
@@ -1571,8 +1571,8 @@ public class PlayerScript : MonoBehaviour {
 				
 				//effect
 				if (tRCSc.m_effect) {
-					GameObject newDust=((GameObject)Instantiate(tRCSc.m_effect, 
-					                                                other.gameObject.transform.position+new Vector3(0,0,-8), transform.rotation));
+					GameObject newDust=Instantiate(tRCSc.m_effect, 
+					                                                other.gameObject.transform.position+new Vector3(0,0,-8), transform.rotation);
 				}
 				
 				//destroy reward
@@ -1595,7 +1595,7 @@ public class PlayerScript : MonoBehaviour {
 				foreach (CircleCollider2D col in cols)
 				{
 					if(!col.isTrigger){
-						Physics2D.IgnoreCollision((Collider2D)col, (Collider2D)other.gameObject.GetComponent<PolygonCollider2D>());
+						Physics2D.IgnoreCollision(col, other.gameObject.GetComponent<PolygonCollider2D>());
 					}
 				}
 			}
@@ -1623,7 +1623,7 @@ public class PlayerScript : MonoBehaviour {
 			foreach (CircleCollider2D col in cols)
 			{
 				if(!col.isTrigger){
-					Physics2D.IgnoreCollision((Collider2D)col, (Collider2D)other.gameObject.GetComponent<PolygonCollider2D>(),false);
+					Physics2D.IgnoreCollision(col, other.gameObject.GetComponent<PolygonCollider2D>(),false);
 				}
 			}
 			m_canVehicle=null;

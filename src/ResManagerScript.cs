@@ -546,7 +546,7 @@ public class ResManagerScript : MonoBehaviour {
 			// Resources.Load returns null for an unknown path, and Instantiate then fails, so
 			// every prefab path listed must exist under a Resources folder.
 			GameObject preObj = (GameObject) Resources.Load(file);
-			preObj = Instantiate(preObj) as GameObject;	    		    
+			preObj = Instantiate(preObj);	    		    
 			DrawableItemScript script = preObj.GetComponent<DrawableItemScript>();
 			if(script == null)
 			{
@@ -578,7 +578,7 @@ public class ResManagerScript : MonoBehaviour {
 		else if(resType == "preTex")
 		{
 			GameObject preObj = (GameObject) Resources.Load(file);
-			preObj = Instantiate(preObj) as GameObject;	    		    
+			preObj = Instantiate(preObj);	    		    
 			DrawableItemScript script = preObj.GetComponent<DrawableItemScript>();
 			if(script == null)
 			{

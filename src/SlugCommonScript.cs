@@ -56,7 +56,7 @@ public class SlugCommonScript : MonoBehaviour
 		if(!other.collider.isTrigger)
 		{
 			if(m_explosion){
-				GameObject	obj = (GameObject)Instantiate(m_explosion,new Vector3(other.contacts[0].point.x,other.contacts[0].point.y,-8.0F),new Quaternion());
+				GameObject	obj = Instantiate(m_explosion,new Vector3(other.contacts[0].point.x,other.contacts[0].point.y,-8.0F),new Quaternion());
 				Destroy(obj,5.0F);
 			}
 
@@ -115,7 +115,7 @@ public class SlugCommonScript : MonoBehaviour
 			if(other.gameObject.layer == LayerMask.NameToLayer("enemy") && m_fixed == false){
 
 				if(m_explosion){
-					GameObject	obj = (GameObject)Instantiate(m_explosion,new Vector3(transform.position.x,transform.position.y,-8.0F),new Quaternion());
+					GameObject	obj = Instantiate(m_explosion,new Vector3(transform.position.x,transform.position.y,-8.0F),new Quaternion());
 					Destroy(obj,5.0F);
 				}
 
@@ -130,7 +130,7 @@ public class SlugCommonScript : MonoBehaviour
 		}
 		else{
 			if(m_explosion){
-				GameObject	obj = (GameObject)Instantiate(m_explosion,new Vector3(transform.position.x,transform.position.y,-8.0F),new Quaternion());
+				GameObject	obj = Instantiate(m_explosion,new Vector3(transform.position.x,transform.position.y,-8.0F),new Quaternion());
 				Destroy(obj,5.0F);
 			}
 

@@ -43,7 +43,7 @@ public class SwordScript : SlugCommonScript
 
 		if(m_effect){
 		
-			GameObject	obj = (GameObject)Instantiate(m_effect,new Vector3(gameObject.transform.position.x +  (m_effectAddr.x * m_face),gameObject.transform.position.y + m_effectAddr.y,gameObject.transform.position.z + m_effectAddr.z),new Quaternion());
+			GameObject	obj = Instantiate(m_effect,new Vector3(gameObject.transform.position.x +  (m_effectAddr.x * m_face),gameObject.transform.position.y + m_effectAddr.y,gameObject.transform.position.z + m_effectAddr.z),new Quaternion());
 
 			Vector3	scale = obj.transform.localScale;
 
@@ -95,7 +95,7 @@ public class SwordScript : SlugCommonScript
 
 		if(m_effectAttack){
 
-			GameObject	effectAttackObj = (GameObject)Instantiate(m_effectAttack,
+			GameObject	effectAttackObj = Instantiate(m_effectAttack,
 				new Vector3(obj.contacts[0].point.x,
 				            obj.contacts[0].point.y,
 				            gameObject.transform.position.z - 4.0F),

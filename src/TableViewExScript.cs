@@ -113,7 +113,7 @@ public class TableViewExScript : MonoBehaviour {
 	/// through reloadButtons.
 	/// </summary>
 	public void onButtonDown(BaseEventData arg0) {
-		GameObject goChild = (GameObject)arg0.selectedObject;
+		GameObject goChild = arg0.selectedObject;
 		ButtonInfoScript buttonInfo = goChild.GetComponent<ButtonInfoScript>();
 
 		m_buttonList.m_list = m_resManager.getResInTheme(buttonInfo.m_buttonID);
@@ -131,7 +131,7 @@ public class TableViewExScript : MonoBehaviour {
 		// The guard keeps an empty list or a stale index from throwing; the palette is then left
 		// unchanged.
 		if( m_curIndex >= 0 && m_curIndex < m_list.Count ) {
-			GameObject goChild = m_list[m_curIndex] as GameObject;
+			GameObject goChild = m_list[m_curIndex];
 			ButtonInfoScript buttonInfo = goChild.GetComponent<ButtonInfoScript>();
 			if (buttonInfo) {
 				if (buttonInfo.m_buttonID == "common" ) { // Common

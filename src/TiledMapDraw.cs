@@ -261,7 +261,7 @@ public class TiledMapDraw : MonoBehaviour
         {
             Debug.Log("c_prefab == null");
             if (m_tiled0MM == null) return;
-            cloneObject = (GameObject)Instantiate(m_tiled0MM, vPos,this.transform.rotation);
+            cloneObject = Instantiate(m_tiled0MM, vPos,this.transform.rotation);
         }
         else
         {
