@@ -178,8 +178,6 @@ public partial class AutoMapShowScript : MonoBehaviour
             m_mapTheme = sf.m_theme;
         }
 
-        ResManagerScript rm = this.GetComponent<ResManagerScript>();
-
         m_resList = new List<GameObject>();
         m_curResList = new List<int>();
 
@@ -272,8 +270,6 @@ public partial class AutoMapShowScript : MonoBehaviour
         float bnSz = Screen.height / 16;
 
 
-        float noteH = toolsH;
-        float noteY = -toolsH;
         GameObject ff = this.m_sceneNoteUI;
         if (ff)
         {
