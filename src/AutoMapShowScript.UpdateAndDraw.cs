@@ -800,8 +800,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	/// cleared unconditionally.
 	/// </summary>
 	private void clearThisTiled(int c_x,int c_y){
-		int len_x = c_x;
-		int len_y = c_y;
 		int isClean = 0;
 		for (int len_a = m_layerCount - 1; len_a >= 0; len_a--) {
 
@@ -814,7 +812,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 				isClean = 1;
 				break;
 			}
-			if (clearThisTiledAtLayer (len_a, len_x, len_y, 0)) {
+			if (clearThisTiledAtLayer (len_a, c_x, c_y, 0)) {
 				isClean = 1;
 				break;
 			}
@@ -831,7 +829,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		}
 		if (isClean == 0) {
 			// layer 0 items
-			clearThisTiledAtLayer (m_mainLayer, len_x, len_y,1);
+			clearThisTiledAtLayer (m_mainLayer, c_x, c_y,1);
 			isClean = 1;
 		}
 		if (isClean == 1) {

@@ -211,26 +211,25 @@ public partial class AutoMapShowScript : MonoBehaviour
         m_layerConfig = new Dictionary<string, string>[m_layerCount, m_width, m_width];
         if (sf)
         {
-            SceneLoadConfigScript c = sf;
-            if (c!=null)
+            if (sf!=null)
             {
-                if (c.m_mapFolder!= null && c.m_mapFolder.Length>0)
+                if (sf.m_mapFolder!= null && sf.m_mapFolder.Length>0)
                 {
-                    m_folder = c.m_mapFolder;
+                    m_folder = sf.m_mapFolder;
                 }
-                if (c.m_mapName != null && c.m_mapName.Length > 0)
+                if (sf.m_mapName != null && sf.m_mapName.Length > 0)
                 {
-                    m_filename = c.m_mapName;
+                    m_filename = sf.m_mapName;
                 }
             }
             // The command decides the start mode: searchMode fetches a remote map, rewardMode and
             // every other command load the local file first and fall back to a fresh map when
             // loading does not return 1.
-            if (c.m_command == "searchMode")
+            if (sf.m_command == "searchMode")
             {
                 searchMap();
             }
-            else if (c.m_command == "rewardMode")
+            else if (sf.m_command == "rewardMode")
             {
                 if (loadFormPath(m_folder + m_filename) != 1)
                 {//if load error
@@ -609,15 +608,12 @@ public partial class AutoMapShowScript : MonoBehaviour
                 }
             }
 
-            int ly;
-            ly = yy;
-
-            putItemAt(xx+1, ly, "player");
+            putItemAt(xx+1, yy, "player");
 
             // Both items go on the same cell; they sit on different layers only if their layer
             // offsets differ.
-            putItemAt(xx + 6, ly, "gr");
-            putItemAt(xx + 6, ly, "c");
+            putItemAt(xx + 6, yy, "gr");
+            putItemAt(xx + 6, yy, "c");
 
             for (int i = 0; i < m_width; i = i + 1)
             {
@@ -927,7 +923,6 @@ public partial class AutoMapShowScript : MonoBehaviour
                 foreach (var todo in todos)
                 {
 
-                    AVObject nc = todo;
                     string userId = todo.Get<string>("userid");
                     // Maps with no user id are skipped, and the first map not shown before is
                     // taken.
@@ -936,7 +931,7 @@ public partial class AutoMapShowScript : MonoBehaviour
                             bool isInList = false;
                             foreach(string ii in m_showedWhenSearch)
                             {
-                                if(nc.ObjectId == ii)
+                                if(todo.ObjectId == ii)
                                 {
                                     isInList = true;
                                 }
@@ -946,9 +941,9 @@ public partial class AutoMapShowScript : MonoBehaviour
                                 continue;
                             }
 
-                            this.m_showedWhenSearch.Add(nc.ObjectId);
+                            this.m_showedWhenSearch.Add(todo.ObjectId);
                         this.m_userid = userId;
-                        this.m_mapid = nc.ObjectId;
+                        this.m_mapid = todo.ObjectId;
                         this.m_username = todo.Get<string>("username");
                         this.m_fileUrl = todo.Get<string>("fileurl");
                         m_avobj = todo;
