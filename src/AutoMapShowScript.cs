@@ -332,12 +332,12 @@ public partial class AutoMapShowScript : MonoBehaviour
             {
                 addToRes(base.GetComponent<ResManagerScript>().makeObjectByLid(lid));
             }
-            int g = isResAddedByLid(lid);
-            if (g>-1)
+            int resIndex = isResAddedByLid(lid);
+            if (resIndex>-1)
             {
-                int l =  getResLayerByLid(lid);
-                m_layerArray[m_mainLayer + l, c_x, c_y] = g;
-                setUse(m_mainLayer+l, c_x, c_y, 5);
+                int layerOffset =  getResLayerByLid(lid);
+                m_layerArray[m_mainLayer + layerOffset, c_x, c_y] = resIndex;
+                setUse(m_mainLayer+layerOffset, c_x, c_y, 5);
             }
 
         }
@@ -894,9 +894,9 @@ public partial class AutoMapShowScript : MonoBehaviour
             maxNumber = GDataClassScript.Instance.m_mapCount;
 		}
 
-		int r1 = UnityEngine.Random.Range((int)minNumber, (int)maxNumber);
+		int startNumber = UnityEngine.Random.Range((int)minNumber, (int)maxNumber);
 
-		UnityEngine.Debug.Log("pos: " + r1);
+		UnityEngine.Debug.Log("pos: " + startNumber);
 
         // Matches running maps built with an app version no newer than this one, made by another
         // user, starting at the random map number; the version is read with a point for its
@@ -905,7 +905,7 @@ public partial class AutoMapShowScript : MonoBehaviour
             .WhereLessThanOrEqualTo("makever", float.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture))
 				.WhereEqualTo("status", "run")
             .WhereNotEqualTo("userid", GDataClassScript.Instance.m_curUserID)
-				.WhereGreaterThanOrEqualTo("mapNumber", r1);
+				.WhereGreaterThanOrEqualTo("mapNumber", startNumber);
         if (m_showedWhenSearch.Count>0)
             {
                 // The server query excludes only the most recent shown id; the loop below skips
@@ -919,7 +919,7 @@ public partial class AutoMapShowScript : MonoBehaviour
             if(!t.IsFaulted)
             {
                 IEnumerable<AVObject> todos = t.Result;
-                int k = 0;
+                int found = 0;
                 foreach (var todo in todos)
                 {
 
@@ -1003,14 +1003,14 @@ public partial class AutoMapShowScript : MonoBehaviour
                             });
 
                             });
-                        k = 1;
+                        found = 1;
                         break;
                     }
                 }
 
                 // No usable map in the 30 results clears the shown list, so the next search can
                 // show those maps again.
-                if(k==0)
+                if(found==0)
                 {
                     this.m_loadTag = -1;
                     this.m_showedWhenSearch.Clear();
