@@ -20,7 +20,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         // originxt is a cursor running left to right. Each item that is placed moves it on by its
         // width plus one wu gap. Items that are missing are skipped, and the rest close up.
         float originxt = wu;
-        float originxt2 = -wu;
+        float originyt = -wu;
 
         //Pause button
         GameObject o = GameObject.Find("ButtonPause");
@@ -28,7 +28,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3, objsize3);
-                t.anchoredPosition = new Vector2(-wu, originxt2);
+                t.anchoredPosition = new Vector2(-wu, originyt);
             }
         }
 
@@ -38,7 +38,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
                 originxt += t.sizeDelta.x + wu;
             }
         }
@@ -48,7 +48,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3 * 3.0f, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
             }
             // This runs outside the if (t) check, so it reads t even when t is null.
             originxt += t.sizeDelta.x + wu;
@@ -61,7 +61,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
                 originxt += t.sizeDelta.x + wu;
             }
         }
@@ -71,7 +71,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3 * 3.0f, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
             }
             originxt += t.sizeDelta.x + wu;
             o.GetComponent<UnityEngine.UI.Text>().fontSize = (int)(objsize3 * 0.5f);
@@ -85,7 +85,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
                 t.sizeDelta = new Vector2(objsize3 * 3.0f, objsize3);
                 // The timer is set at x = 0 on its anchor and does not use the cursor. The advance
                 // on the next lines has no effect on anything later.
-                t.anchoredPosition = new Vector2(0, originxt2);
+                t.anchoredPosition = new Vector2(0, originyt);
             }
             originxt += t.sizeDelta.x + wu;
             o.GetComponent<UnityEngine.UI.Text>().fontSize = (int)(objsize3 * 0.5f);
@@ -99,7 +99,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
                 t.sizeDelta = new Vector2(objsize3 * 6.0f, objsize3);
                 // Placed to the left of the pause button: one icon width plus two gaps in from the
                 // right anchor.
-                t.anchoredPosition = new Vector2(-objsize3-wu*2, originxt2);
+                t.anchoredPosition = new Vector2(-objsize3-wu*2, originyt);
             }
             o.GetComponent<UnityEngine.UI.Text>().fontSize = (int)(objsize3 * 0.5f);
         }
@@ -514,7 +514,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
         m_resUI.GetComponent<RectTransform>().sizeDelta = new Vector2(targetWidth, targetHeight);
 
         float originxt = wu;
-        float originxt2 = -wu;
+        float originyt = -wu;
 
         //Editor Menu
         GameObject o = GameObject.Find("EditorModeSysMenusButton");
@@ -522,7 +522,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3, objsize3);
-                t.anchoredPosition = new Vector2(-wu, originxt2);
+                t.anchoredPosition = new Vector2(-wu, originyt);
             }
         }
         //Gem icon
@@ -531,7 +531,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
                 originxt += t.sizeDelta.x + wu;
             }
         }
@@ -541,7 +541,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3 * 3.0f, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
             }
             originxt += t.sizeDelta.x + wu;
             o.GetComponent<UnityEngine.UI.Text>().fontSize = (int)(objsize3 * 0.5f);
@@ -552,7 +552,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
                 originxt += t.sizeDelta.x + wu;
             }
         }
@@ -562,7 +562,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
             RectTransform t = o.GetComponent<RectTransform>();
             if (t) {
                 t.sizeDelta = new Vector2(objsize3 * 3.0f, objsize3);
-                t.anchoredPosition = new Vector2(originxt, originxt2);
+                t.anchoredPosition = new Vector2(originxt, originyt);
             }
             originxt += t.sizeDelta.x + wu;
             o.GetComponent<UnityEngine.UI.Text>().fontSize = (int)(objsize3 * 0.5f);
