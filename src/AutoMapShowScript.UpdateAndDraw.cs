@@ -122,8 +122,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			if (m_coinsBagsListLoaded == 1) {
 				m_coinsBagsListLoaded = 0;
 				foreach (Dictionary<string,string> coinsBag in m_coinsBagsList) {
-					GameObject coinsBagPrefab = (GameObject)Resources.Load ("item/reward/coinsBag");
-					coinsBagPrefab = Instantiate (coinsBagPrefab);
+					GameObject coinsBagObj = (GameObject)Resources.Load ("item/reward/coinsBag");
+					coinsBagObj = Instantiate (coinsBagObj);
 
 					string pos_x;
 					coinsBag.TryGetValue ("x", out pos_x);
@@ -136,9 +136,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					// Each bag entry must carry "x", "y", "count" and "itemid"; a missing "count",
 					// "x" or "y" leaves null and Parse throws. Positions are tile indices
 					// converted to the tile's centre, at z = -1 so the bag is drawn in front.
-					coinsBagPrefab.GetComponent<RewardCommonScript> ().m_count = long.Parse (count);
-					coinsBagPrefab.GetComponent<RewardCommonScript> ().m_serverItemID = coinsBagServerID;
-					coinsBagPrefab.transform.position = new Vector3 (float.Parse (pos_x) * m_tiledWdith + m_tiledWdith / 2, float.Parse (pos_y) * m_tiledHeight + m_tiledHeight / 2, -1);
+					coinsBagObj.GetComponent<RewardCommonScript> ().m_count = long.Parse (count);
+					coinsBagObj.GetComponent<RewardCommonScript> ().m_serverItemID = coinsBagServerID;
+					coinsBagObj.transform.position = new Vector3 (float.Parse (pos_x) * m_tiledWdith + m_tiledWdith / 2, float.Parse (pos_y) * m_tiledHeight + m_tiledHeight / 2, -1);
 				}
 			}
 		}
@@ -418,9 +418,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public string configGet(int c_layer, int c_x,int c_y,string c_key){
 		if (m_layerConfig [c_layer, c_x,c_y] != null) {
 			Dictionary<string,string> dictT = m_layerConfig [c_layer, c_x,c_y];
-			string c_val = null;
-			dictT.TryGetValue (c_key, out c_val);
-			return c_val;
+			string val = null;
+			dictT.TryGetValue (c_key, out val);
+			return val;
 		}
 		return null;
 	}
