@@ -615,29 +615,29 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			}
 			// pen size
 			if (drawableItemScript && drawableItemScript.m_canUsePenSize!=0) {
-				int len_xs = 0, len_ys = 0;
-				// Odd sizes are centred on the tap: size 3 gives len_xs = len_ys = 1, a 3x3
+				int len_low = 0, len_high = 0;
+				// Odd sizes are centred on the tap: size 3 gives len_low = len_high = 1, a 3x3
 				// square.
 				if (m_penSize % 2 == 1) {
-					len_xs = m_penSize / 2;
-					if (len_xs < 0)
-						len_xs = 0;
-					len_ys = m_penSize / 2;
-					if (len_ys < 0)
-						len_ys = 0;
+					len_low = m_penSize / 2;
+					if (len_low < 0)
+						len_low = 0;
+					len_high = m_penSize / 2;
+					if (len_high < 0)
+						len_high = 0;
 				}else{
-					len_xs = m_penSize / 2-1;
-					if (len_xs < 0)
-						len_xs = 0;
-					len_ys = m_penSize / 2;
-					if (len_ys < 0)
-						len_ys = 0;
+					len_low = m_penSize / 2-1;
+					if (len_low < 0)
+						len_low = 0;
+					len_high = m_penSize / 2;
+					if (len_high < 0)
+						len_high = 0;
 				}
-				// The loops run from len_xs below to len_ys above the tapped tile, so an even size
-				// is off-centre: size 4 gives len_xs = 1 and len_ys = 2, covering rows and columns
+				// The loops run from len_low below to len_high above the tapped tile, so an even size
+				// is off-centre: size 4 gives len_low = 1 and len_high = 2, covering rows and columns
 				// -1..+2 around the tap.
-				for (int len_a = len_y - len_xs; len_a <= len_y + len_ys; len_a++) {
-					for (int len_b = len_x - len_xs; len_b <= len_x + len_ys; len_b++) {
+				for (int len_a = len_y - len_low; len_a <= len_y + len_high; len_a++) {
+					for (int len_b = len_x - len_low; len_b <= len_x + len_high; len_b++) {
 						if (len_b < 0 || len_b >= m_width)
 							continue;
 						if (len_a < 0 || len_a >= m_height)
@@ -759,25 +759,25 @@ public partial class AutoMapShowScript : MonoBehaviour {
 				}
 			}
 			// eraser size
-			int len_xs = 0, len_ys = 0;
+			int len_low = 0, len_high = 0;
 			if (m_eraserSize % 2 == 1) {
-				len_xs = m_eraserSize / 2;
-				if (len_xs < 0)
-					len_xs = 0;
-				len_ys = m_eraserSize / 2;
-				if (len_ys < 0)
-					len_ys = 0;
+				len_low = m_eraserSize / 2;
+				if (len_low < 0)
+					len_low = 0;
+				len_high = m_eraserSize / 2;
+				if (len_high < 0)
+					len_high = 0;
 			}else{
-				len_xs = m_eraserSize / 2-1;
-				if (len_xs < 0)
-					len_xs = 0;
-				len_ys = m_eraserSize / 2;
-				if (len_ys < 0)
-					len_ys = 0;
+				len_low = m_eraserSize / 2-1;
+				if (len_low < 0)
+					len_low = 0;
+				len_high = m_eraserSize / 2;
+				if (len_high < 0)
+					len_high = 0;
 			}
 			// The eraser uses the same off-centre rule for even sizes as the pen.
-			for (int len_a = len_y - len_xs; len_a <= len_y + len_ys; len_a++) {
-				for (int len_b = len_x - len_xs; len_b <= len_x + len_ys; len_b++) {
+			for (int len_a = len_y - len_low; len_a <= len_y + len_high; len_a++) {
+				for (int len_b = len_x - len_low; len_b <= len_x + len_high; len_b++) {
 					if (len_b < 0 || len_b >= m_width)
 						continue;
 					if (len_a < 0 || len_a >= m_height)
