@@ -131,9 +131,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 					// The trigger starts a sixth of a tile below the top, reaches the bottom of
 					// the whole rectangle and sticks out a third of a tile on each side.
 					leftTopp.y = leftTopp.y - m_tiledHeight / 6;
-					leftTopp.y = leftTopp.y ;
-
-					rightBottomm.y = rightBottomm.y;
 					leftTopp.x -= faddX;
 					rightBottomm.x += faddX;
 					leftTopp.x -= m_tiledWdith /3;
@@ -231,9 +228,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 					leftTopp = leftTop;
 					rightBottomm = rightBottom;
 					leftTopp.y = leftTopp.y - m_tiledHeight / 6;
-					leftTopp.y = leftTopp.y ;
-
-					rightBottomm.y = rightBottomm.y;
 					leftTopp.x -= faddX;
 					rightBottomm.x += faddX;
 					leftTopp.x -= m_tiledWdith /3;
