@@ -30,7 +30,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 		float faddY = 0;
 		float fsubY = 0;
 		float faddX = -0.02f;
-		float fsubX = 0;
 		float fwidth = m_tiledWdith;
 		float fheight = m_tiledHeight;
 		for(int x = 0;x<m_width;x++){
@@ -165,7 +164,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 		float faddY = 0;
 		float fsubY = 0;
 		float faddX = -0.02f;
-		float fsubX = 0;
 		float fwidth = m_tiledWdith;
 		float fheight = m_tiledHeight;
 		for(int y = m_height-1;y>=0;y--){
