@@ -88,13 +88,13 @@ public partial class AutoMapShowScript : MonoBehaviour
 					// Extends the rectangle downward one full row at a time and stops at the first
 					// row with any gap or claimed tile.
 					for(int i = y - 1;i>=0;i--){
-						int findedd1 = 0;
+						int rowHasGap = 0;
 						for(int j = x;j<=fx;j++){
 							if(getTiledID(nrealLayer,j,i) != c_target || finded[j,i] != 0){
-								findedd1 = 1;
+								rowHasGap = 1;
 							}
 						}
-						if(findedd1 == 0){
+						if(rowHasGap == 0){
 							for(int j = x;j<=fx;j++){
 								finded[j,i] = 1;
 								autoMake(j,i,c_target,temp);
