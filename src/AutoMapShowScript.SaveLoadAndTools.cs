@@ -369,9 +369,8 @@ public partial class AutoMapShowScript : MonoBehaviour
         {
             if (!coinsT.IsFaulted)
             {
-                foreach (AVObject result in coinsT.Result)
+                foreach (AVObject coinsAVObj in coinsT.Result)
                 {
-                    AVObject coinsAVObj = result;
                     Debug.Log("coinsbag" + coinsAVObj.Get<string>("mapid"));
                     // Only rows of type "coinsBag" are kept. Each becomes a string dictionary with
                     // x, y, count and the backend object id as itemid.

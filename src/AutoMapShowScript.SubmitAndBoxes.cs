@@ -197,8 +197,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 												int added = 0;
 												if(!AppInfor.IsFaulted){
 													IEnumerable<AVObject> infoResults = AppInfor.Result;
-													foreach(AVObject temp in infoResults){
-														AVObject myobj = temp;
+													foreach(AVObject myobj in infoResults){
 														// The counter is stored as a string and is read,
 														// incremented and written back. For example, "41"
 														// becomes "42".
