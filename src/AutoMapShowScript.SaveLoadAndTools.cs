@@ -244,13 +244,13 @@ public partial class AutoMapShowScript : MonoBehaviour
                         // The dictionary is created only when the tile has config children, so
                         // cells without settings keep a null entry. A repeated key would make
                         // Dictionary.Add throw.
-                        foreach (XmlElement xxmlObj in xmlObj.ChildNodes)
+                        foreach (XmlElement xmlConfigItem in xmlObj.ChildNodes)
                         {
                             if (dicr == null)
                             {
                                 dicr = new Dictionary<string, string>();
                             }
-                            dicr.Add(xxmlObj.GetAttribute("key"), xxmlObj.GetAttribute("value"));
+                            dicr.Add(xmlConfigItem.GetAttribute("key"), xmlConfigItem.GetAttribute("value"));
 
                             m_layerConfig[layer, x, y] = dicr;
                         }
