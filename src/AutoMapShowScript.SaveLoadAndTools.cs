@@ -871,8 +871,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 
         float innerI = menuHeight * 0.7f;
 
-        int menuCount = 0;
-
         RectTransform rt = obj.GetComponent<RectTransform>();
         DrawableItemScript ds = null;
 
@@ -892,7 +890,6 @@ public partial class AutoMapShowScript : MonoBehaviour
         bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
         starY -= menuHeight + menuSpacing;
-        menuCount++;
         //zoomSubtract
         obj = createButton(m_objSysToolsMenu, new Vector2(starX, starY), new Vector2(menuHeight, menuHeight), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonUP), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonDown));
         objSprite = new Sprite();
@@ -907,7 +904,6 @@ public partial class AutoMapShowScript : MonoBehaviour
         bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
         starY -= menuHeight + menuSpacing;
-        menuCount++;
 
 
         if (m_curResIndex >= 0 && m_curResIndex < m_resList.Count)
@@ -933,7 +929,6 @@ public partial class AutoMapShowScript : MonoBehaviour
             bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
             starY -= menuHeight + menuSpacing;
-            menuCount++;
 
             //penSizeSubtract
             obj = createButton(m_objSysToolsMenu, new Vector2(starX, starY), new Vector2(menuHeight, menuHeight), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonUP), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonDown));
@@ -949,7 +944,6 @@ public partial class AutoMapShowScript : MonoBehaviour
             bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
             starY -= menuHeight + menuSpacing;
-            menuCount++;
         }
         // Final height fits the buttons. With menuHeight 60 and four buttons, starY ends at -10 -
         // 4 * 70 = -290, giving a height of 300.
