@@ -620,7 +620,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			MoveToScriptForUI mui = btnbar.AddComponent<MoveToScriptForUI>();
 			 
 			float screenW = Screen.width;
-			float screenH = Screen.height;
 			
 			float CS = screenW / 60;
 			// CT is half the bar height, H/14. For example, H=700 gives CT=50, which makes 250x50
@@ -632,8 +631,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			mui.m_dest = new Vector2(0,0);
 			
 			//
-			float px = CS;
-			float py = -CS;
 			
 			//
 			GameObject go = GameObject.Find("BackButton");
