@@ -77,18 +77,18 @@ public partial class AutoMapShowScript : MonoBehaviour {
 
 		///////////
 
-		GameObject o0 = m_themeListUI;
-		if(o0){
-			rt = o0.GetComponent<RectTransform>();
+		GameObject listUI = m_themeListUI;
+		if(listUI){
+			rt = listUI.GetComponent<RectTransform>();
 			// The theme list takes the left fifth of the screen and the lower half. Its y of -(H -
 			// H/2) puts its top at mid-screen.
 			rt.sizeDelta = new Vector2(screenW/5, screenH/2);
 			rt.anchoredPosition = new Vector2(0, -( screenH-rt.sizeDelta.y) );
 		}
 
-		o0 = m_resListUI;
-		if(o0){
-			rt = o0.GetComponent<RectTransform>();
+		listUI = m_resListUI;
+		if(listUI){
+			rt = listUI.GetComponent<RectTransform>();
 			// The resource list starts where the theme list ends (x = W/5) and fills the remaining
 			// width.
 			rt.sizeDelta = new Vector2(screenW-screenW/5, screenH/2);
