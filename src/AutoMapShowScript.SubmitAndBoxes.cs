@@ -526,7 +526,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	/// </summary>
 	private void autoMakeBoxByLayerMask(int c_layer,int c_mask){
 		// create boxes by mask
-		int tmp_layer = c_layer;
 		
 		var oldObj = GameObject.Find ("Layer"+c_layer+LayerMask.LayerToName(c_mask));
 		if (oldObj) {
@@ -554,7 +553,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		for (int x = 0; x < m_width; x++) {
 			// Scanning runs from the top row down, so each rectangle grows downward from its seed.
 			for (var y = m_height-1; y >= 0; y--) {
-				if (tiledBoxTest (tmp_layer, x, y,c_mask) && hasUsed [x, y] == 0) {
+				if (tiledBoxTest (c_layer, x, y,c_mask) && hasUsed [x, y] == 0) {
 					// At most 81 rectangles are built. Tiles after that get no collider.
 					if (total > 80) {
 						return;
@@ -604,7 +603,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					hasUsed [x, y] = 1;
 					int i = x+1;
 					for (i = x+1; i < m_width; i++) {
-						if (tiledBoxTest (tmp_layer, i, y,c_mask) && hasUsed [i, y] == 0) {
+						if (tiledBoxTest (c_layer, i, y,c_mask) && hasUsed [i, y] == 0) {
 							// ok.
 							colVec.x += m_tiledWdith;
 							offVec.x += m_tiledWdith / 2;
@@ -626,7 +625,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 						for (int k = x; k <= i; k++) {
 							// A lower row joins only if every column from x to i matches and is
 							// unused. This keeps the shape a solid rectangle.
-							if (!(tiledBoxTest (tmp_layer, k, z,c_mask) && hasUsed [k, z] == 0)) {
+							if (!(tiledBoxTest (c_layer, k, z,c_mask) && hasUsed [k, z] == 0)) {
 								skip = 1;
 							}
 						}
@@ -669,7 +668,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		}
 		gameObject.layer = LayerMask.NameToLayer ("ground");
 		gameObject.tag = "ground";
-		int c = c_targtV;
 		int total = 0;
 		float offX = 0.02f;
 		float offY = 0f;
@@ -681,25 +679,25 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		}
 		for (int x = 0; x < m_width; x++) {
 			for (var y = m_height-1; y >= 0; y--) {
-				if (getTiledID (tmp_layer, x, y) == c && hasUsed [x, y] == 0) {
+				if (getTiledID (tmp_layer, x, y) == c_targtV && hasUsed [x, y] == 0) {
 					if (total > 80) {
 						return;
 					}
 					total++;
-					var obj = GameObject.Find ("Layer"+c+"_"+x+"_"+y);
+					var obj = GameObject.Find ("Layer"+c_targtV+"_"+x+"_"+y);
 					if (obj == null) {
-						GameObject staticObj = GameObject.Find ("Layer"+c); 
+						GameObject staticObj = GameObject.Find ("Layer"+c_targtV); 
 						if (staticObj == null) {
 							staticObj = new GameObject ();
 							staticObj.transform.position = gameObject.transform.position
-							+ new Vector3 (0, 0, 10f*c);
+							+ new Vector3 (0, 0, 10f*c_targtV);
 							staticObj.transform.parent = gameObject.transform;
-							staticObj.name = "Layer"+c;
+							staticObj.name = "Layer"+c_targtV;
 						}
 						obj = new GameObject ();
 						obj.transform.position = staticObj.transform.position;
 						obj.transform.parent = staticObj.transform;
-						obj.name = "Layer"+c+"_"+x+"_"+y;
+						obj.name = "Layer"+c_targtV+"_"+x+"_"+y;
 						// The resource for c_targtV must exist. Its type decides whether the
 						// colliders are water triggers or solid ground.
 						if(getResByIndex (c_targtV).GetComponent<DrawableItemScript>().m_type=="water")
@@ -718,15 +716,15 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					Vector2 offVec = new Vector2 (x * m_tiledWdith + m_tiledWdith / 2, y * m_tiledHeight + m_tiledHeight / 2);
 					Vector2 colVec = new Vector2 (m_tiledWdith, m_tiledHeight);
 					hasUsed [x, y] = 1;
-					autoMake (x,y,c,obj);
+					autoMake (x,y,c_targtV,obj);
 					int i = x+1;
 					for (i = x+1; i < m_width; i++) {
-						if (getTiledID (tmp_layer, i, y) == c && hasUsed [i, y] == 0) {
+						if (getTiledID (tmp_layer, i, y) == c_targtV && hasUsed [i, y] == 0) {
 							// ok.
 							colVec.x += m_tiledWdith;
 							offVec.x += m_tiledWdith / 2;
 							hasUsed [i, y] = 1;
-							autoMake (i, y,c,obj);
+							autoMake (i, y,c_targtV,obj);
 						} else {
 							i--;
 							break;
@@ -738,14 +736,14 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					for (int z = y-1; z >= 0; z--) {
 						int skip = 0;
 						for (int k = x; k <= i; k++) {
-							if (!(getTiledID (tmp_layer, k, z) == c && hasUsed [k, z] == 0)) {
+							if (!(getTiledID (tmp_layer, k, z) == c_targtV && hasUsed [k, z] == 0)) {
 								skip = 1;
 							}
 						}
 						if (skip == 0) {
 							for (int k = x; k <= i; k++) {
 								hasUsed [k, z] = 1;
-								autoMake (k, z,c,obj);
+								autoMake (k, z,c_targtV,obj);
 							}
 							colVec.y += m_tiledHeight;
 							offVec.y -= m_tiledHeight / 2;
