@@ -30,7 +30,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 		float faddY = 0;
 		float fsubY = 0;
 		float faddX = -0.02f;
-		float fsubX = 0;
 		float fwidth = m_tiledWdith;
 		float fheight = m_tiledHeight;
 		for(int x = 0;x<m_width;x++){
@@ -89,13 +88,13 @@ public partial class AutoMapShowScript : MonoBehaviour
 					// Extends the rectangle downward one full row at a time and stops at the first
 					// row with any gap or claimed tile.
 					for(int i = y - 1;i>=0;i--){
-						int findedd1 = 0;
+						int rowHasGap = 0;
 						for(int j = x;j<=fx;j++){
 							if(getTiledID(nrealLayer,j,i) != c_target || finded[j,i] != 0){
-								findedd1 = 1;
+								rowHasGap = 1;
 							}
 						}
-						if(findedd1 == 0){
+						if(rowHasGap == 0){
 							for(int j = x;j<=fx;j++){
 								finded[j,i] = 1;
 								autoMake(j,i,c_target,temp);
@@ -131,9 +130,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 					// The trigger starts a sixth of a tile below the top, reaches the bottom of
 					// the whole rectangle and sticks out a third of a tile on each side.
 					leftTopp.y = leftTopp.y - m_tiledHeight / 6;
-					leftTopp.y = leftTopp.y ;
-
-					rightBottomm.y = rightBottomm.y;
 					leftTopp.x -= faddX;
 					rightBottomm.x += faddX;
 					leftTopp.x -= m_tiledWdith /3;
@@ -168,7 +164,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 		float faddY = 0;
 		float fsubY = 0;
 		float faddX = -0.02f;
-		float fsubX = 0;
 		float fwidth = m_tiledWdith;
 		float fheight = m_tiledHeight;
 		for(int y = m_height-1;y>=0;y--){
@@ -231,9 +226,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 					leftTopp = leftTop;
 					rightBottomm = rightBottom;
 					leftTopp.y = leftTopp.y - m_tiledHeight / 6;
-					leftTopp.y = leftTopp.y ;
-
-					rightBottomm.y = rightBottomm.y;
 					leftTopp.x -= faddX;
 					rightBottomm.x += faddX;
 					leftTopp.x -= m_tiledWdith /3;

@@ -77,18 +77,18 @@ public partial class AutoMapShowScript : MonoBehaviour {
 
 		///////////
 
-		GameObject o0 = m_themeListUI;
-		if(o0){
-			rt = o0.GetComponent<RectTransform>();
+		GameObject listUI = m_themeListUI;
+		if(listUI){
+			rt = listUI.GetComponent<RectTransform>();
 			// The theme list takes the left fifth of the screen and the lower half. Its y of -(H -
 			// H/2) puts its top at mid-screen.
 			rt.sizeDelta = new Vector2(screenW/5, screenH/2);
 			rt.anchoredPosition = new Vector2(0, -( screenH-rt.sizeDelta.y) );
 		}
 
-		o0 = m_resListUI;
-		if(o0){
-			rt = o0.GetComponent<RectTransform>();
+		listUI = m_resListUI;
+		if(listUI){
+			rt = listUI.GetComponent<RectTransform>();
 			// The resource list starts where the theme list ends (x = W/5) and fills the remaining
 			// width.
 			rt.sizeDelta = new Vector2(screenW-screenW/5, screenH/2);
@@ -620,7 +620,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			MoveToScriptForUI mui = btnbar.AddComponent<MoveToScriptForUI>();
 			 
 			float screenW = Screen.width;
-			float screenH = Screen.height;
 			
 			float CS = screenW / 60;
 			// CT is half the bar height, H/14. For example, H=700 gives CT=50, which makes 250x50
@@ -632,8 +631,6 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			mui.m_dest = new Vector2(0,0);
 			
 			//
-			float px = CS;
-			float py = -CS;
 			
 			//
 			GameObject go = GameObject.Find("BackButton");

@@ -244,13 +244,13 @@ public partial class AutoMapShowScript : MonoBehaviour
                         // The dictionary is created only when the tile has config children, so
                         // cells without settings keep a null entry. A repeated key would make
                         // Dictionary.Add throw.
-                        foreach (XmlElement xxmlObj in xmlObj.ChildNodes)
+                        foreach (XmlElement xmlConfigItem in xmlObj.ChildNodes)
                         {
                             if (dicr == null)
                             {
                                 dicr = new Dictionary<string, string>();
                             }
-                            dicr.Add(xxmlObj.GetAttribute("key"), xxmlObj.GetAttribute("value"));
+                            dicr.Add(xmlConfigItem.GetAttribute("key"), xmlConfigItem.GetAttribute("value"));
 
                             m_layerConfig[layer, x, y] = dicr;
                         }
@@ -369,9 +369,8 @@ public partial class AutoMapShowScript : MonoBehaviour
         {
             if (!coinsT.IsFaulted)
             {
-                foreach (AVObject result in coinsT.Result)
+                foreach (AVObject coinsAVObj in coinsT.Result)
                 {
-                    AVObject coinsAVObj = result;
                     Debug.Log("coinsbag" + coinsAVObj.Get<string>("mapid"));
                     // Only rows of type "coinsBag" are kept. Each becomes a string dictionary with
                     // x, y, count and the backend object id as itemid.
@@ -872,8 +871,6 @@ public partial class AutoMapShowScript : MonoBehaviour
 
         float innerI = menuHeight * 0.7f;
 
-        int menuCount = 0;
-
         RectTransform rt = obj.GetComponent<RectTransform>();
         DrawableItemScript ds = null;
 
@@ -893,7 +890,6 @@ public partial class AutoMapShowScript : MonoBehaviour
         bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
         starY -= menuHeight + menuSpacing;
-        menuCount++;
         //zoomSubtract
         obj = createButton(m_objSysToolsMenu, new Vector2(starX, starY), new Vector2(menuHeight, menuHeight), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonUP), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonDown));
         objSprite = new Sprite();
@@ -908,7 +904,6 @@ public partial class AutoMapShowScript : MonoBehaviour
         bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
         starY -= menuHeight + menuSpacing;
-        menuCount++;
 
 
         if (m_curResIndex >= 0 && m_curResIndex < m_resList.Count)
@@ -934,7 +929,6 @@ public partial class AutoMapShowScript : MonoBehaviour
             bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
             starY -= menuHeight + menuSpacing;
-            menuCount++;
 
             //penSizeSubtract
             obj = createButton(m_objSysToolsMenu, new Vector2(starX, starY), new Vector2(menuHeight, menuHeight), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonUP), new UnityEngine.Events.UnityAction<UnityEngine.EventSystems.BaseEventData>(onButtonDown));
@@ -950,7 +944,6 @@ public partial class AutoMapShowScript : MonoBehaviour
             bisa.m_image.GetComponent<RectTransform>().sizeDelta = new Vector2(innerI, innerI);
 
             starY -= menuHeight + menuSpacing;
-            menuCount++;
         }
         // Final height fits the buttons. With menuHeight 60 and four buttons, starY ends at -10 -
         // 4 * 70 = -290, giving a height of 300.
