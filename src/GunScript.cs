@@ -266,11 +266,11 @@ public class GunScript : MonoBehaviour {
 		if(m_slugDust)
 		{
 			var bullets = GameObject.Instantiate (m_slugDust, GDataClassScript.Instance.GetFixedPos(gameObject ,m_dustPos)+ transform.position, q);
-			float num = 1;
+			float dir = 1;
 			if (transform.lossyScale.x < 0) {
-				num = -1;
+				dir = -1;
 			}
-			bullets.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 ((Random.Range (1, 40) * num) *-1, Random.Range (30, 60)), new Vector2 (transform.position.x + (0.5f * num), transform.position.y + 0.01f));
+			bullets.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 ((Random.Range (1, 40) * dir) *-1, Random.Range (30, 60)), new Vector2 (transform.position.x + (0.5f * dir), transform.position.y + 0.01f));
 
 			Destroy (bullets, 1);
 		}
