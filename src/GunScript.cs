@@ -259,20 +259,20 @@ public class GunScript : MonoBehaviour {
 		if (m_fire) {
 			Quaternion qf = new Quaternion ();
 			qf.eulerAngles = angle - new Vector3(0,0,90);
-			var bullets = GameObject.Instantiate (m_fire, pos, qf);
-			Destroy (bullets, 2);
+			var fireEffect = GameObject.Instantiate (m_fire, pos, qf);
+			Destroy (fireEffect, 2);
 		}
 
 		if(m_slugDust)
 		{
-			var bullets = GameObject.Instantiate (m_slugDust, GDataClassScript.Instance.GetFixedPos(gameObject ,m_dustPos)+ transform.position, q);
+			var dust = GameObject.Instantiate (m_slugDust, GDataClassScript.Instance.GetFixedPos(gameObject ,m_dustPos)+ transform.position, q);
 			float dir = 1;
 			if (transform.lossyScale.x < 0) {
 				dir = -1;
 			}
-			bullets.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 ((Random.Range (1, 40) * dir) *-1, Random.Range (30, 60)), new Vector2 (transform.position.x + (0.5f * dir), transform.position.y + 0.01f));
+			dust.GetComponent<Rigidbody2D> ().AddForceAtPosition (new Vector2 ((Random.Range (1, 40) * dir) *-1, Random.Range (30, 60)), new Vector2 (transform.position.x + (0.5f * dir), transform.position.y + 0.01f));
 
-			Destroy (bullets, 1);
+			Destroy (dust, 1);
 		}
 
 
