@@ -315,7 +315,6 @@ public class GunScript : MonoBehaviour {
 
 		SlugCommonScript s = slug.GetComponent<SlugCommonScript> ();
 
-		float spd = s.m_speed;
 		s.m_speed = m_slugSpeed;
 		s.m_atk = m_slugAtk;
 		m_baseSpeed.y = 0;
