@@ -389,7 +389,6 @@ public class PlayerScript : MonoBehaviour {
         {
             if (hit && !hit.collider.isTrigger)
             {
-                Vector2 acTestColPos = hit.point;
                 OWGroundScript ownGroundScript = hit.collider.gameObject.GetComponent<OWGroundScript>();
                 if (ownGroundScript)
                 {
