@@ -1175,9 +1175,9 @@ public class PlayerScript : MonoBehaviour {
 			}
 		}
 		if (c_obj.tag == "enemy") {
-			EnemyCommonScript slugScript=c_obj.GetComponent<EnemyCommonScript>();
-			if(slugScript){
-				tAtk=slugScript.m_atk;
+			EnemyCommonScript enemyScript=c_obj.GetComponent<EnemyCommonScript>();
+			if(enemyScript){
+				tAtk=enemyScript.m_atk;
 			}
 		}
 		unAtk(tAtk);
