@@ -1570,7 +1570,7 @@ public class PlayerScript : MonoBehaviour {
 				
 				//effect
 				if (tRCSc.m_effect) {
-					GameObject newDust=Instantiate(tRCSc.m_effect, 
+					GameObject newEffect=Instantiate(tRCSc.m_effect, 
 					                                                other.gameObject.transform.position+new Vector3(0,0,-8), transform.rotation);
 				}
 				
