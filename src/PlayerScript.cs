@@ -22,7 +22,7 @@ public class PlayerScript : MonoBehaviour {
 	public int m_buttonXT;
 	public int m_buttonLT;
 	public int m_buttonRT;
-	int m_buttonCPassed;
+	int m_buttonXCooldown;
 	public int jumpButtonT;
 	public int jumpForceT;
 	public float speed = 0.1f;
@@ -367,12 +367,12 @@ public class PlayerScript : MonoBehaviour {
             return;
 
         // There is a 10-step cooldown between presses. It is counted down in FixedUpdate.
-        if (m_buttonCPassed > 0)
+        if (m_buttonXCooldown > 0)
         {
             return;
         }
 
-        m_buttonCPassed = 10;
+        m_buttonXCooldown = 10;
 
         // The check looks 1 unit straight down. Each OWGroundScript found there is told to ignore
         // the player, so the player can drop through one-way ground. Trigger colliders are
@@ -873,8 +873,8 @@ public class PlayerScript : MonoBehaviour {
 			return;
 		}
 
-		if(m_buttonCPassed>0){
-			m_buttonCPassed--;
+		if(m_buttonXCooldown>0){
+			m_buttonXCooldown--;
 		}
 
 		// Invulnerability after a hit lasts 100 steps. Sprites alternate between opaque (count %
