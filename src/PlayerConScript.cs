@@ -952,24 +952,24 @@ public class PlayerConScript : MonoBehaviour
 								+  m_sr.bounds.size.x *(UnityEngine.Random.Range(0,70) /100f + 0.15f);
 							nPos.y = obj.contacts[0].point.y;
 							
-							GameObject obj1 = Instantiate(m_rainDust,new Vector3(nPos.x,nPos.y,-1),transform.rotation);
+							GameObject newDust = Instantiate(m_rainDust,new Vector3(nPos.x,nPos.y,-1),transform.rotation);
 							if(Random.Range(0,100) > 50)
 							{
-								Vector3 objScale = obj1.transform.localScale;
+								Vector3 objScale = newDust.transform.localScale;
 								objScale.x = 8;
 								objScale.y = 8;
-								obj1.transform.localScale = objScale;
-								obj1.GetComponent<Rigidbody2D>().AddForceAtPosition(
+								newDust.transform.localScale = objScale;
+								newDust.GetComponent<Rigidbody2D>().AddForceAtPosition(
 									new Vector2(0, UnityEngine.Random.Range(20,60)),
 									new Vector2(transform.position.x + 0.01f, transform.position.y + 0.01f));
 							}
 							else
 							{
-								Vector3 objScale = obj1.transform.localScale;
+								Vector3 objScale = newDust.transform.localScale;
 								objScale.x = 16;
 								objScale.y = 16;
-								obj1.transform.localScale = objScale;
-								obj1.GetComponent<Rigidbody2D>().AddForceAtPosition(
+								newDust.transform.localScale = objScale;
+								newDust.GetComponent<Rigidbody2D>().AddForceAtPosition(
 									new Vector2(0, UnityEngine.Random.Range(10,40)),
 									new Vector2(transform.position.x + 0.01f, transform.position.y + 0.01f));
 							}
