@@ -152,15 +152,15 @@ public class AniScript : MonoBehaviour {
 	}
 
 	public void abc(){
-		SpriteRenderer name = m_h.GetComponent<SpriteRenderer>();	//获得游戏对象的SpriteRenderer组建
+		SpriteRenderer sr = m_h.GetComponent<SpriteRenderer>();	//获得游戏对象的SpriteRenderer组建
 
 		var sprites = Resources.LoadAll<Sprite>("Player/PlayerA");
 
-		Debug.Log ("..."+ name);
+		Debug.Log ("..."+ sr);
 		foreach (var sprite in sprites)
 		{
 			Debug.Log(sprite.name);
-			name.sprite = sprite;
+			sr.sprite = sprite;
 		}
 	}
 

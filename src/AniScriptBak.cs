@@ -165,17 +165,17 @@ public class AniScriptBak : MonoBehaviour {
     public void abc()
     {
         // m_h is already a SpriteRenderer, so this returns a renderer on the same object.
-        SpriteRenderer name = m_h.GetComponent<SpriteRenderer>();	//获得游戏对象的SpriteRenderer组建
+        SpriteRenderer sr = m_h.GetComponent<SpriteRenderer>();	//获得游戏对象的SpriteRenderer组建
 
         var sprites = Resources.LoadAll<Sprite>("Player/PlayerA");
 
-        Debug.Log("..." + name);
+        Debug.Log("..." + sr);
         // Each sprite overwrites the last, so the renderer ends up showing the final sprite in the
         // sheet.
         foreach (var sprite in sprites)
         {
             Debug.Log(sprite.name);
-            name.sprite = sprite;
+            sr.sprite = sprite;
         }
     }
 
