@@ -702,28 +702,14 @@ public class DrawableItemScript : MonoBehaviour {
 
 	public void set3x2TiledByArray(AutoMapShowScript c_map, int c_layer, int c_x, int c_y, int c_target, int c_mode)
 	{
-		int p1 = -1;
-		int p2 = -1;
 		int p3 = -1;
 		int p4 = -1;
-		int p5 = -1;
-		int p6 = -1;
-		int p7 = -1;
-		int p8 = -1;
 
-		p1 = c_map.getTiledID(c_layer, c_x, c_y+1);
-		p2 = c_map.getTiledID(c_layer, c_x, c_y-1);
 		p3 = c_map.getTiledID(c_layer, c_x-1, c_y);
 		p4 = c_map.getTiledID(c_layer, c_x+1, c_y);
-		
-		p5 = c_map.getTiledID(c_layer, c_x-1, c_y+1);
-		p6 = c_map.getTiledID(c_layer, c_x+1, c_y+1);
-		p7 = c_map.getTiledID(c_layer, c_x-1, c_y-1);
-		p8 = c_map.getTiledID(c_layer, c_x+1, c_y-1);
 
-		// Only the left and right neighbours matter here; p1, p2 and p5 to p8 are read but never
-		// tested. If exactly one side is missing, the end piece uses row 1 when that side holds a
-		// "ground" item and row 0 otherwise.
+		// Only the left and right neighbours matter here. If exactly one side is missing, the end
+		// piece uses row 1 when that side holds a "ground" item and row 0 otherwise.
 		if(p3 != c_target && p4 == c_target)
 		{
 			if(m_map == null)
@@ -774,22 +760,9 @@ public class DrawableItemScript : MonoBehaviour {
 	{
 		int p1 = -1;
 		int p2 = -1;
-		int p3 = -1;
-		int p4 = -1;
-		int p5 = -1;
-		int p6 = -1;
-		int p7 = -1;
-		int p8 = -1;
 		
 		p1 = c_map.getTiledID(c_layer, c_x, c_y+1);
 		p2 = c_map.getTiledID(c_layer, c_x, c_y-1);
-		p3 = c_map.getTiledID(c_layer, c_x-1, c_y);
-		p4 = c_map.getTiledID(c_layer, c_x+1, c_y);
-		
-		p5 = c_map.getTiledID(c_layer, c_x-1, c_y+1);
-		p6 = c_map.getTiledID(c_layer, c_x+1, c_y+1);
-		p7 = c_map.getTiledID(c_layer, c_x-1, c_y-1);
-		p8 = c_map.getTiledID(c_layer, c_x+1, c_y-1);
 		
 		// Only the up and down neighbours are tested. An isolated piece falls through to the
 		// middle cell (0,1).
@@ -812,24 +785,11 @@ public class DrawableItemScript : MonoBehaviour {
 
 	public void set3x1TiledByArray(AutoMapShowScript c_map, int c_layer, int c_x, int c_y, int c_target, int c_mode)
 	{
-		int p1 = -1;
-		int p2 = -1;
 		int p3 = -1;
 		int p4 = -1;
-		int p5 = -1;
-		int p6 = -1;
-		int p7 = -1;
-		int p8 = -1;
 		
-		p1 = c_map.getTiledID(c_layer, c_x, c_y+1);
-		p2 = c_map.getTiledID(c_layer, c_x, c_y-1);
 		p3 = c_map.getTiledID(c_layer, c_x-1, c_y);
 		p4 = c_map.getTiledID(c_layer, c_x+1, c_y);
-		
-		p5 = c_map.getTiledID(c_layer, c_x-1, c_y+1);
-		p6 = c_map.getTiledID(c_layer, c_x+1, c_y+1);
-		p7 = c_map.getTiledID(c_layer, c_x-1, c_y-1);
-		p8 = c_map.getTiledID(c_layer, c_x+1, c_y-1);
 		
 		// Only the left and right neighbours are tested. An isolated piece falls through to the
 		// middle cell (1,0).
