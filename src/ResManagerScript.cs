@@ -418,7 +418,6 @@ public class ResManagerScript : MonoBehaviour {
 		string id = string.Empty;
 		string type = string.Empty;
 		string layer = string.Empty;
-		string locale = string.Empty;
 		
 		string resType = string.Empty;
 		string parameterA = string.Empty;
@@ -431,7 +430,6 @@ public class ResManagerScript : MonoBehaviour {
 		dict.TryGetValue("id",out id);
 		dict.TryGetValue("type",out type);
 		dict.TryGetValue("layer",out layer);
-		dict.TryGetValue("locale",out locale);
 		
 		dict.TryGetValue("restype",out resType);
 		dict.TryGetValue("parametera",out parameterA);
