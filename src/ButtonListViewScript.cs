@@ -22,8 +22,7 @@ public class ButtonListViewScript : MonoBehaviour
 
 	public void onButtonDown(GameObject c_obj)
 	{
-		GameObject a_obj = c_obj;
-		ButtonInfoScript a_con = a_obj.GetComponent<ButtonInfoScript> ();
+		ButtonInfoScript a_con = c_obj.GetComponent<ButtonInfoScript> ();
 		DrawableItemScript drawableItem = a_con.m_obj.GetComponent<DrawableItemScript> ();
 		if (drawableItem == null)
 			return;

@@ -155,15 +155,13 @@ public class DrawableItemScript : MonoBehaviour {
 		EventTrigger.Entry pointerDown = new EventTrigger.Entry();
 		pointerDown.eventID = EventTriggerType.PointerDown;
 		pointerDown.callback = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> tmp = c_downCallback;
-		pointerDown.callback.AddListener (tmp);
+		pointerDown.callback.AddListener (c_downCallback);
 		eventTrigger.triggers.Add(pointerDown);
 
 		EventTrigger.Entry pETry = new EventTrigger.Entry();
 		pETry.eventID = EventTriggerType.PointerUp;
 		pETry.callback = new EventTrigger.TriggerEvent ();       
-		tmp = c_upCallback;          
-		pETry.callback.AddListener (tmp);        
+		pETry.callback.AddListener (c_upCallback);        
 		eventTrigger.triggers.Add (pETry);
 
 		pETry = new EventTrigger.Entry();

@@ -99,8 +99,7 @@ public class TableViewExScript : MonoBehaviour {
 	
 	// cell on button down
 	public void onButtonDown(GameObject c_obj) {
-	     GameObject goChild = c_obj;
-		ButtonInfoScript buttonInfo = goChild.GetComponent<ButtonInfoScript>();
+		ButtonInfoScript buttonInfo = c_obj.GetComponent<ButtonInfoScript>();
 		m_curIndex = buttonInfo.m_buttonIndex;
 		updateButtonColor();
 
