@@ -141,9 +141,9 @@ public class DrawableItemScript : MonoBehaviour {
 		cc = Instantiate(cc);
 		cc.transform.parent = c_root.transform;
 
-		RectTransform sto = cc.GetComponent<RectTransform>();
-		sto.anchoredPosition = c_pos;
-		sto.sizeDelta = c_size;
+		RectTransform rt = cc.GetComponent<RectTransform>();
+		rt.anchoredPosition = c_pos;
+		rt.sizeDelta = c_size;
 
 		EventTrigger eventTrigger = cc.GetComponent<EventTrigger>();
 		if(eventTrigger == null){
@@ -1382,20 +1382,20 @@ public class DrawableItemScript : MonoBehaviour {
 				{
 					for(int k = 0;k < 16;k++)
 					{
-						XmlElement txnode = XmlDoc.CreateElement("c");
-						txnode.SetAttribute("x",k.ToString());
-						txnode.SetAttribute("y",j.ToString());
+						XmlElement pixelNode = XmlDoc.CreateElement("c");
+						pixelNode.SetAttribute("x",k.ToString());
+						pixelNode.SetAttribute("y",j.ToString());
 						Color sc = tex.GetPixel(k,j);
-						txnode.SetAttribute("r",sc.r.ToString());
-						txnode.SetAttribute("g",sc.g.ToString());
-						txnode.SetAttribute("b",sc.b.ToString());
-						txnode.SetAttribute("a",sc.a.ToString());
+						pixelNode.SetAttribute("r",sc.r.ToString());
+						pixelNode.SetAttribute("g",sc.g.ToString());
+						pixelNode.SetAttribute("b",sc.b.ToString());
+						pixelNode.SetAttribute("a",sc.a.ToString());
 
 						// Transparent pixels are left out to keep the file small. The loader
 						// rebuilds them by clearing every texture first.
 						if(sc.a > 0)
 						{
-							txNode.AppendChild(txnode);
+							txNode.AppendChild(pixelNode);
 						}
 					}
 				}
@@ -1421,9 +1421,9 @@ public class DrawableItemScript : MonoBehaviour {
 		// The visible world width is the aspect ratio times twice orthographicSize. For example,
 		// at 1920x1080 with a size of 5 it is about 17.78 units, so screen x 0 maps to about -8.89
 		// plus the camera x.
-		float sevenw = sw/sh*(osize*2);
+		float widthInGame = sw/sh*(osize*2);
 		
-		return (c_x)/Screen.width*sevenw-sevenw/2+Camera.main.GetComponent<Camera>().transform.position.x;
+		return (c_x)/Screen.width*widthInGame-widthInGame/2+Camera.main.GetComponent<Camera>().transform.position.x;
 	}
 
 	float screenYtoGame(float c_y)
@@ -1442,11 +1442,11 @@ public class DrawableItemScript : MonoBehaviour {
 		
 		float sw = Screen.width;
 		float sh = Screen.height;
-		float sevenw = sw/sh*(osize*2);
+		float widthInGame = sw/sh*(osize*2);
 		
 		// This is the inverse of screenXtoGame. Pixels per unit is
 		// Screen.height/(2*orthographicSize), which equals the width-based ratio.
-		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + sevenw/2)*(Screen.height / (osize*2));
+		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + widthInGame/2)*(Screen.height / (osize*2));
 	}
 	
 	float gameYtoScreen(float c_y)
@@ -1462,9 +1462,9 @@ public class DrawableItemScript : MonoBehaviour {
 		
 		float sw = Screen.width;
 		float sh = Screen.height;
-		float sevenw = sw/sh*(osize*2);
+		float widthInGame = sw/sh*(osize*2);
 		
-		return sevenw;
+		return widthInGame;
 	}
 	
 	float getScreenHeightInGame()
