@@ -91,8 +91,8 @@ public class ButtonListViewScript : MonoBehaviour
 	{
 		// GetComponentsInChildren also returns m_content's own RectTransform, so that one is
 		// skipped. Destroy is deferred, so the old buttons linger until the frame ends.
-		RectTransform[]	m_subs = m_content.GetComponentsInChildren<RectTransform> ();
-		foreach (RectTransform k in m_subs)
+		RectTransform[]	a_subs = m_content.GetComponentsInChildren<RectTransform> ();
+		foreach (RectTransform k in a_subs)
 		{
 			GameObject	a_obj = k.gameObject;
 			if ( a_obj && (a_obj != m_content) )
@@ -102,19 +102,19 @@ public class ButtonListViewScript : MonoBehaviour
 		RectTransform	a_cont_rect = m_content.GetComponent<RectTransform>();
 		a_cont_rect.anchoredPosition = new Vector2 ( 0, 0 );
 		a_cont_rect.sizeDelta = gameObject.GetComponent<RectTransform> ().sizeDelta;
-		float	c_off = 3;	//margin
-		// The icon takes a seventh of the usable width. c_num then fits as many icons as leave
+		float	margin = 3;	//margin
+		// The icon takes a seventh of the usable width. columns then fits as many icons as leave
 		// gaps of at least 4 px, which gives six columns once the width exceeds 202. For example,
-		// at width 706 the icon is 100, c_num is 6 and each gap is (700-600)/7, about 14.3.
-		float	icon_size = (a_cont_rect.sizeDelta.x - c_off * 2 ) / 7.0f;
+		// at width 706 the icon is 100, columns is 6 and each gap is (700-600)/7, about 14.3.
+		float	icon_size = (a_cont_rect.sizeDelta.x - margin * 2 ) / 7.0f;
 		float	iconOffSizeHalf = icon_size * 0.5f;
 		float	iconOffSize = 4;
-		int		c_num = (int)((a_cont_rect.sizeDelta.x - c_off * 2) / (icon_size + iconOffSize));
-		// Spreads the leftover width evenly over c_num+1 gaps, both edges included.
-		iconOffSize = (a_cont_rect.sizeDelta.x - c_off * 2 - c_num * icon_size) / (c_num + 1);
-		float	cur_posx = iconOffSize + c_off;
+		int		columns = (int)((a_cont_rect.sizeDelta.x - margin * 2) / (icon_size + iconOffSize));
+		// Spreads the leftover width evenly over columns+1 gaps, both edges included.
+		iconOffSize = (a_cont_rect.sizeDelta.x - margin * 2 - columns * icon_size) / (columns + 1);
+		float	cur_posx = iconOffSize + margin;
 		// y is negative, so rows run downward from the top.
-		float	cur_posy = 0 - iconOffSize - c_off;
+		float	cur_posy = 0 - iconOffSize - margin;
 
 		foreach (GameObject a in m_list)
 		{
@@ -177,7 +177,7 @@ public class ButtonListViewScript : MonoBehaviour
 			// after the sixth button.
 			if ( cur_posx + icon_size + iconOffSize > a_cont_rect.sizeDelta.x )
 			{
-				cur_posx = iconOffSize + c_off;
+				cur_posx = iconOffSize + margin;
 				cur_posy -= icon_size + iconOffSize;
 			}
 			obj.GetComponent<ResButtonClickScript>().m_info = this;
