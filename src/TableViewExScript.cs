@@ -213,18 +213,18 @@ public class TableViewExScript : MonoBehaviour {
 
 	// Add cell to content view
 	private void addCell(string str, string c_group) {
-		GameObject objCellPrefab = (GameObject)Resources.Load("TableViewCell");
-		objCellPrefab = Instantiate(objCellPrefab);
-		objCellPrefab.transform.parent = m_content.transform;
-		RectTransform objRectTransform = objCellPrefab.GetComponent<RectTransform>();
+		GameObject objCell = (GameObject)Resources.Load("TableViewCell");
+		objCell = Instantiate(objCell);
+		objCell.transform.parent = m_content.transform;
+		RectTransform objRectTransform = objCell.GetComponent<RectTransform>();
 		
 		// Cells stack downward: cell n sits n * m_cellHeight below the top, e.g. the third cell (n
 		// = 2) is at -132 with the default height of 66.
 		objRectTransform.anchoredPosition = new Vector3(0,-m_list.Count * m_cellHeight, 0);
 	    objRectTransform.sizeDelta = new Vector2 (Screen.width / 5, m_cellHeight);
 		
-		objCellPrefab.GetComponentInChildren<Text>().fontSize = (int)(m_cellHeight * 0.5f);
-		objCellPrefab.GetComponentInChildren<Text>().text = str;
+		objCell.GetComponentInChildren<Text>().fontSize = (int)(m_cellHeight * 0.5f);
+		objCell.GetComponentInChildren<Text>().text = str;
 
 		// The content grows to hold every cell, including this one, so the scroll view can reach
 		// the last cell.
@@ -232,12 +232,12 @@ public class TableViewExScript : MonoBehaviour {
 
 		// The index is set before m_list.Add, so it equals the cell's position in m_list, which
 		// reloadButtons relies on.
-		objCellPrefab.GetComponent<ButtonInfoScript>().m_buttonIndex = m_list.Count;
-		objCellPrefab.GetComponent<ButtonInfoScript>().m_buttonID = c_group;
+		objCell.GetComponent<ButtonInfoScript>().m_buttonIndex = m_list.Count;
+		objCell.GetComponent<ButtonInfoScript>().m_buttonID = c_group;
 		
 		//添加回调
-		objCellPrefab.GetComponent<TableViewCellClickScript>().m_info = this;
+		objCell.GetComponent<TableViewCellClickScript>().m_info = this;
 		
-		m_list.Add(objCellPrefab);
+		m_list.Add(objCell);
 	}
 }
