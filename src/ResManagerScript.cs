@@ -728,7 +728,7 @@ public class ResManagerScript : MonoBehaviour {
 	/// An empty c_mat ignores material; otherwise theme, id and material must all match. Several
 	/// entries share id "b", so the material picks between them.
 	/// </summary>
-	public int getIndexByTheme(string c_theme,string c_index,string c_mat="")
+	public int getIndexByTheme(string c_theme,string c_id,string c_mat="")
 	{
 		loadRes();
 		for(int i=0;i<m_list.Count;i++)
@@ -736,20 +736,20 @@ public class ResManagerScript : MonoBehaviour {
 			Dictionary<string,string> dict = m_list[i];
 			string theme = string.Empty;
 			dict.TryGetValue("theme",out theme);
-			string iindex = string.Empty;
-			dict.TryGetValue("id",out iindex);
+			string id = string.Empty;
+			dict.TryGetValue("id",out id);
 			string mat = string.Empty;
 			dict.TryGetValue("mat",out mat);
 			if(c_mat.Length > 0)
 			{
-				if(theme == c_theme && iindex == c_index && mat == c_mat)
+				if(theme == c_theme && id == c_id && mat == c_mat)
 				{
 					return i;
 				}
 			}
 			else
 			{
-				if(theme == c_theme && iindex == c_index)
+				if(theme == c_theme && id == c_id)
 				{
 					return i;
 				}
@@ -761,7 +761,7 @@ public class ResManagerScript : MonoBehaviour {
 	/// <summary>
 	/// Returns the lid of the first entry matching theme and id, or null.
 	/// </summary>
-	public string getLidByTheme(string c_theme,string c_index)
+	public string getLidByTheme(string c_theme,string c_id)
 	{
 		loadRes();
 		for(int i=0;i<m_list.Count;i++)
@@ -769,9 +769,9 @@ public class ResManagerScript : MonoBehaviour {
 			Dictionary<string,string> dict = m_list[i];
 			string theme = string.Empty;
 			dict.TryGetValue("theme",out theme);
-			string iindex = string.Empty;
-			dict.TryGetValue("id",out iindex);
-			if(theme == c_theme && iindex == c_index)
+			string id = string.Empty;
+			dict.TryGetValue("id",out id);
+			if(theme == c_theme && id == c_id)
 			{
 				string lid = null;
 				dict.TryGetValue("lid",out lid);
