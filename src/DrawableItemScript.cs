@@ -141,9 +141,9 @@ public class DrawableItemScript : MonoBehaviour {
 		cc = Instantiate(cc);
 		cc.transform.parent = c_root.transform;
 
-		RectTransform sto = cc.GetComponent<RectTransform>();
-		sto.anchoredPosition = c_pos;
-		sto.sizeDelta = c_size;
+		RectTransform rt = cc.GetComponent<RectTransform>();
+		rt.anchoredPosition = c_pos;
+		rt.sizeDelta = c_size;
 
 		EventTrigger eventTrigger = cc.GetComponent<EventTrigger>();
 		if(eventTrigger == null){
@@ -155,15 +155,13 @@ public class DrawableItemScript : MonoBehaviour {
 		EventTrigger.Entry pointerDown = new EventTrigger.Entry();
 		pointerDown.eventID = EventTriggerType.PointerDown;
 		pointerDown.callback = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> tmp = c_downCallback;
-		pointerDown.callback.AddListener (tmp);
+		pointerDown.callback.AddListener (c_downCallback);
 		eventTrigger.triggers.Add(pointerDown);
 
 		EventTrigger.Entry pETry = new EventTrigger.Entry();
 		pETry.eventID = EventTriggerType.PointerUp;
 		pETry.callback = new EventTrigger.TriggerEvent ();       
-		tmp = c_upCallback;          
-		pETry.callback.AddListener (tmp);        
+		pETry.callback.AddListener (c_upCallback);        
 		eventTrigger.triggers.Add (pETry);
 
 		pETry = new EventTrigger.Entry();
@@ -702,28 +700,14 @@ public class DrawableItemScript : MonoBehaviour {
 
 	public void set3x2TiledByArray(AutoMapShowScript c_map, int c_layer, int c_x, int c_y, int c_target, int c_mode)
 	{
-		int p1 = -1;
-		int p2 = -1;
 		int p3 = -1;
 		int p4 = -1;
-		int p5 = -1;
-		int p6 = -1;
-		int p7 = -1;
-		int p8 = -1;
 
-		p1 = c_map.getTiledID(c_layer, c_x, c_y+1);
-		p2 = c_map.getTiledID(c_layer, c_x, c_y-1);
 		p3 = c_map.getTiledID(c_layer, c_x-1, c_y);
 		p4 = c_map.getTiledID(c_layer, c_x+1, c_y);
-		
-		p5 = c_map.getTiledID(c_layer, c_x-1, c_y+1);
-		p6 = c_map.getTiledID(c_layer, c_x+1, c_y+1);
-		p7 = c_map.getTiledID(c_layer, c_x-1, c_y-1);
-		p8 = c_map.getTiledID(c_layer, c_x+1, c_y-1);
 
-		// Only the left and right neighbours matter here; p1, p2 and p5 to p8 are read but never
-		// tested. If exactly one side is missing, the end piece uses row 1 when that side holds a
-		// "ground" item and row 0 otherwise.
+		// Only the left and right neighbours matter here. If exactly one side is missing, the end
+		// piece uses row 1 when that side holds a "ground" item and row 0 otherwise.
 		if(p3 != c_target && p4 == c_target)
 		{
 			if(m_map == null)
@@ -774,22 +758,9 @@ public class DrawableItemScript : MonoBehaviour {
 	{
 		int p1 = -1;
 		int p2 = -1;
-		int p3 = -1;
-		int p4 = -1;
-		int p5 = -1;
-		int p6 = -1;
-		int p7 = -1;
-		int p8 = -1;
 		
 		p1 = c_map.getTiledID(c_layer, c_x, c_y+1);
 		p2 = c_map.getTiledID(c_layer, c_x, c_y-1);
-		p3 = c_map.getTiledID(c_layer, c_x-1, c_y);
-		p4 = c_map.getTiledID(c_layer, c_x+1, c_y);
-		
-		p5 = c_map.getTiledID(c_layer, c_x-1, c_y+1);
-		p6 = c_map.getTiledID(c_layer, c_x+1, c_y+1);
-		p7 = c_map.getTiledID(c_layer, c_x-1, c_y-1);
-		p8 = c_map.getTiledID(c_layer, c_x+1, c_y-1);
 		
 		// Only the up and down neighbours are tested. An isolated piece falls through to the
 		// middle cell (0,1).
@@ -812,24 +783,11 @@ public class DrawableItemScript : MonoBehaviour {
 
 	public void set3x1TiledByArray(AutoMapShowScript c_map, int c_layer, int c_x, int c_y, int c_target, int c_mode)
 	{
-		int p1 = -1;
-		int p2 = -1;
 		int p3 = -1;
 		int p4 = -1;
-		int p5 = -1;
-		int p6 = -1;
-		int p7 = -1;
-		int p8 = -1;
 		
-		p1 = c_map.getTiledID(c_layer, c_x, c_y+1);
-		p2 = c_map.getTiledID(c_layer, c_x, c_y-1);
 		p3 = c_map.getTiledID(c_layer, c_x-1, c_y);
 		p4 = c_map.getTiledID(c_layer, c_x+1, c_y);
-		
-		p5 = c_map.getTiledID(c_layer, c_x-1, c_y+1);
-		p6 = c_map.getTiledID(c_layer, c_x+1, c_y+1);
-		p7 = c_map.getTiledID(c_layer, c_x-1, c_y-1);
-		p8 = c_map.getTiledID(c_layer, c_x+1, c_y-1);
 		
 		// Only the left and right neighbours are tested. An isolated piece falls through to the
 		// middle cell (1,0).
@@ -1424,20 +1382,20 @@ public class DrawableItemScript : MonoBehaviour {
 				{
 					for(int k = 0;k < 16;k++)
 					{
-						XmlElement txnode = XmlDoc.CreateElement("c");
-						txnode.SetAttribute("x",k.ToString());
-						txnode.SetAttribute("y",j.ToString());
+						XmlElement pixelNode = XmlDoc.CreateElement("c");
+						pixelNode.SetAttribute("x",k.ToString());
+						pixelNode.SetAttribute("y",j.ToString());
 						Color sc = tex.GetPixel(k,j);
-						txnode.SetAttribute("r",sc.r.ToString());
-						txnode.SetAttribute("g",sc.g.ToString());
-						txnode.SetAttribute("b",sc.b.ToString());
-						txnode.SetAttribute("a",sc.a.ToString());
+						pixelNode.SetAttribute("r",sc.r.ToString());
+						pixelNode.SetAttribute("g",sc.g.ToString());
+						pixelNode.SetAttribute("b",sc.b.ToString());
+						pixelNode.SetAttribute("a",sc.a.ToString());
 
 						// Transparent pixels are left out to keep the file small. The loader
 						// rebuilds them by clearing every texture first.
 						if(sc.a > 0)
 						{
-							txNode.AppendChild(txnode);
+							txNode.AppendChild(pixelNode);
 						}
 					}
 				}
@@ -1463,9 +1421,9 @@ public class DrawableItemScript : MonoBehaviour {
 		// The visible world width is the aspect ratio times twice orthographicSize. For example,
 		// at 1920x1080 with a size of 5 it is about 17.78 units, so screen x 0 maps to about -8.89
 		// plus the camera x.
-		float sevenw = sw/sh*(osize*2);
+		float widthInGame = sw/sh*(osize*2);
 		
-		return (c_x)/Screen.width*sevenw-sevenw/2+Camera.main.GetComponent<Camera>().transform.position.x;
+		return (c_x)/Screen.width*widthInGame-widthInGame/2+Camera.main.GetComponent<Camera>().transform.position.x;
 	}
 
 	float screenYtoGame(float c_y)
@@ -1484,11 +1442,11 @@ public class DrawableItemScript : MonoBehaviour {
 		
 		float sw = Screen.width;
 		float sh = Screen.height;
-		float sevenw = sw/sh*(osize*2);
+		float widthInGame = sw/sh*(osize*2);
 		
 		// This is the inverse of screenXtoGame. Pixels per unit is
 		// Screen.height/(2*orthographicSize), which equals the width-based ratio.
-		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + sevenw/2)*(Screen.height / (osize*2));
+		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + widthInGame/2)*(Screen.height / (osize*2));
 	}
 	
 	float gameYtoScreen(float c_y)
@@ -1504,9 +1462,9 @@ public class DrawableItemScript : MonoBehaviour {
 		
 		float sw = Screen.width;
 		float sh = Screen.height;
-		float sevenw = sw/sh*(osize*2);
+		float widthInGame = sw/sh*(osize*2);
 		
-		return sevenw;
+		return widthInGame;
 	}
 	
 	float getScreenHeightInGame()

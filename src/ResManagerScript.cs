@@ -418,7 +418,6 @@ public class ResManagerScript : MonoBehaviour {
 		string id = string.Empty;
 		string type = string.Empty;
 		string layer = string.Empty;
-		string locale = string.Empty;
 		
 		string resType = string.Empty;
 		string parameterA = string.Empty;
@@ -431,7 +430,6 @@ public class ResManagerScript : MonoBehaviour {
 		dict.TryGetValue("id",out id);
 		dict.TryGetValue("type",out type);
 		dict.TryGetValue("layer",out layer);
-		dict.TryGetValue("locale",out locale);
 		
 		dict.TryGetValue("restype",out resType);
 		dict.TryGetValue("parametera",out parameterA);
@@ -730,7 +728,7 @@ public class ResManagerScript : MonoBehaviour {
 	/// An empty c_mat ignores material; otherwise theme, id and material must all match. Several
 	/// entries share id "b", so the material picks between them.
 	/// </summary>
-	public int getIndexByTheme(string c_theme,string c_index,string c_mat="")
+	public int getIndexByTheme(string c_theme,string c_id,string c_mat="")
 	{
 		loadRes();
 		for(int i=0;i<m_list.Count;i++)
@@ -738,20 +736,20 @@ public class ResManagerScript : MonoBehaviour {
 			Dictionary<string,string> dict = m_list[i];
 			string theme = string.Empty;
 			dict.TryGetValue("theme",out theme);
-			string iindex = string.Empty;
-			dict.TryGetValue("id",out iindex);
+			string id = string.Empty;
+			dict.TryGetValue("id",out id);
 			string mat = string.Empty;
 			dict.TryGetValue("mat",out mat);
 			if(c_mat.Length > 0)
 			{
-				if(theme == c_theme && iindex == c_index && mat == c_mat)
+				if(theme == c_theme && id == c_id && mat == c_mat)
 				{
 					return i;
 				}
 			}
 			else
 			{
-				if(theme == c_theme && iindex == c_index)
+				if(theme == c_theme && id == c_id)
 				{
 					return i;
 				}
@@ -763,7 +761,7 @@ public class ResManagerScript : MonoBehaviour {
 	/// <summary>
 	/// Returns the lid of the first entry matching theme and id, or null.
 	/// </summary>
-	public string getLidByTheme(string c_theme,string c_index)
+	public string getLidByTheme(string c_theme,string c_id)
 	{
 		loadRes();
 		for(int i=0;i<m_list.Count;i++)
@@ -771,9 +769,9 @@ public class ResManagerScript : MonoBehaviour {
 			Dictionary<string,string> dict = m_list[i];
 			string theme = string.Empty;
 			dict.TryGetValue("theme",out theme);
-			string iindex = string.Empty;
-			dict.TryGetValue("id",out iindex);
-			if(theme == c_theme && iindex == c_index)
+			string id = string.Empty;
+			dict.TryGetValue("id",out id);
+			if(theme == c_theme && id == c_id)
 			{
 				string lid = null;
 				dict.TryGetValue("lid",out lid);
