@@ -206,7 +206,6 @@ public class EnemyCommonScript : ItemCommonScript
             {
                 if (hit && (!hit.collider.isTrigger) && (hit.collider.gameObject.tag != "bground"))
                 {
-                    Vector2 point = hit.point;
                     isColliderBox = true;
                     break;
                 }
@@ -289,7 +288,6 @@ public class EnemyCommonScript : ItemCommonScript
     {   //只有动画组件会导致这个
         faceT = faceT * -1;
         Flip(faceT);
-        Animator ani = GetComponent<Animator>();
     }
 
     /// <summary>
@@ -501,7 +499,6 @@ public class EnemyCommonScript : ItemCommonScript
             m_expReward = 3;
             if (m_expReward > 0)
             {
-                GameObject go = GameObject.Find("Player");
             }
 
             // killedT by death type: 0 removes next frame, 1 stays as a corpse, 2 to 4 fall for
