@@ -202,19 +202,19 @@ public class ObjEnterScript : MonoBehaviour
                 {
                     if(m_objBLast >= m_objBTime)
                     {
-                        GameObject nA = Instantiate(m_objB, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
+                        GameObject nB = Instantiate(m_objB, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
                         if(!m_randomPos)
                         {
-                            nA.transform.position = gameObject.transform.position;
+                            nB.transform.position = gameObject.transform.position;
                         }
-                        nA.transform.position +=  new Vector3(0, 0, 0.01f *m_objBCount);
+                        nB.transform.position +=  new Vector3(0, 0, 0.01f *m_objBCount);
                         m_objBLast =0;
                         m_objBCount -=1;
                         
-                        ItemCommonScript it = nA.GetComponent<ItemCommonScript>();
+                        ItemCommonScript it = nB.GetComponent<ItemCommonScript>();
                         if(it == null)
                         {
-                            it = nA.GetComponentInChildren<ItemCommonScript>();
+                            it = nB.GetComponentInChildren<ItemCommonScript>();
                         }
                         if(it)
                         {
@@ -243,7 +243,7 @@ public class ObjEnterScript : MonoBehaviour
 
                         if(m_manager)
                         {
-                            m_manager.addEnemy(nA);
+                            m_manager.addEnemy(nB);
                         }
                     }
                     m_objBLast +=1;
@@ -257,19 +257,19 @@ public class ObjEnterScript : MonoBehaviour
                 {
                     if(m_objCLast >= m_objCTime)
                     {
-                        GameObject nA = Instantiate(m_objC, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
+                        GameObject nC = Instantiate(m_objC, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
                         if(!m_randomPos)
                         {
-                            nA.transform.position = gameObject.transform.position;
+                            nC.transform.position = gameObject.transform.position;
                         }
-                        nA.transform.position +=  new Vector3(0, 0, 0.01f *m_objCCount);
+                        nC.transform.position +=  new Vector3(0, 0, 0.01f *m_objCCount);
                         m_objCLast =0;
                         m_objCCount -=1;
 
-                        ItemCommonScript it = nA.GetComponent<ItemCommonScript>();
+                        ItemCommonScript it = nC.GetComponent<ItemCommonScript>();
                         if(it == null)
                         {
-                            it = nA.GetComponentInChildren<ItemCommonScript>();
+                            it = nC.GetComponentInChildren<ItemCommonScript>();
                         }
                         if(it)
                         {
@@ -298,7 +298,7 @@ public class ObjEnterScript : MonoBehaviour
 
                         if(m_manager)
                         {
-                            m_manager.addEnemy(nA);
+                            m_manager.addEnemy(nC);
                         }
                     }
                     m_objCLast +=1;
