@@ -131,7 +131,7 @@ public class ObjEnterScript : MonoBehaviour
             // first active step.
             m_time +=1;
             // Stays false only when no type has a prefab with a count left, which ends the wave.
-            bool all=false;
+            bool anyLeft=false;
             if(m_objA && m_objACount>0)
             {
                 if(m_time>= m_objAStart)
@@ -193,7 +193,7 @@ public class ObjEnterScript : MonoBehaviour
                     }
                     m_objALast +=1;
                 }
-                all = true;
+                anyLeft = true;
             }
 
             if(m_objB && m_objBCount>0)
@@ -248,7 +248,7 @@ public class ObjEnterScript : MonoBehaviour
                     }
                     m_objBLast +=1;
                 }
-                all = true;
+                anyLeft = true;
             }
 
             if(m_objC && m_objCCount>0)
@@ -303,11 +303,11 @@ public class ObjEnterScript : MonoBehaviour
                     }
                     m_objCLast +=1;
                 }
-                all = true;
+                anyLeft = true;
             }
 
             // Auto-delete happens only without a manager; a manager can still poll isAllEnter.
-            if(!all)
+            if(!anyLeft)
             {
                 if(m_manager ==null && m_autoDelete)
                 {
