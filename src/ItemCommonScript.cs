@@ -175,8 +175,8 @@ public class ItemCommonScript : MonoBehaviour {
 
 	public virtual void showUnatkEffect(Vector3 c_pos , float c_angle) {
 		if (m_unattackEffect) {
-			GameObject bullets = Instantiate (m_unattackEffect, new Vector3(c_pos.x,c_pos.y,-8), new Quaternion ());
-			Destroy (bullets, 5);
+			GameObject effect = Instantiate (m_unattackEffect, new Vector3(c_pos.x,c_pos.y,-8), new Quaternion ());
+			Destroy (effect, 5);
 		}
 
 	}
