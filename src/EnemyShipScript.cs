@@ -74,7 +74,7 @@ public class EnemyShipScript : ItemCommonScript
         {
             return;
         }
-        Vector3 speed2 = m_target.transform.position - m_lastTargetPos;
+        Vector3 targetSpeed = m_target.transform.position - m_lastTargetPos;
 
         // Pins y to the starting height so physics forces never move the boat vertically.
         transform.position = new Vector3(transform.position.x, m_startPos.y, transform.position.z);
@@ -106,7 +106,7 @@ public class EnemyShipScript : ItemCommonScript
             {
                 // Too close: speeds up only if it isn't already moving right faster than the
                 // player since last frame.
-                if (speed.x <= speed2.x)
+                if (speed.x <= targetSpeed.x)
                     m_body.AddForce(new Vector2(30, 0));
             }
             else if (d > m_distance)
