@@ -224,16 +224,16 @@ public class EnemyCommonScript : ItemCommonScript
                 new Vector2(gameObject.transform.position.x + faceT * m_width / 2 * 1.5f, gameObject.transform.position.y - m_walkHight),
                 1 << LayerMask.NameToLayer("ground") | 1 << LayerMask.NameToLayer("bground") | 1 << LayerMask.NameToLayer("box") | 1 << LayerMask.NameToLayer("dbox"));
 
-            int lin = 0;
+            int groundAhead = 0;
             foreach (RaycastHit2D hit in hit2)
             {
                 if (hit && (!hit.collider.isTrigger))
                 {   //判断前方脚下有没有轨迹
-                    lin = 1;
+                    groundAhead = 1;
                     break;
                 }
             }
-            if (lin == 0)
+            if (groundAhead == 0)
             {
                 isWalk = 0;
                 standT = standTime;
