@@ -106,44 +106,44 @@ public class EnemyManagerScript : MonoBehaviour {
 				if (getEnemyCount () <= 0) {
 					if (m_action == 1) {
 						if (Camera.main) {
-							// bt becomes 1 when some entry group is still starting or entering; A
+							// pending becomes 1 when some entry group is still starting or entering; A
 							// to D are checked in order and only the first pending one is started
 							// this time.
-							int bt = 0;
-							if ((bt == 0) && (m_enterA != null)) {
+							int pending = 0;
+							if ((pending == 0) && (m_enterA != null)) {
 								if (m_enterA.m_action == 0) {
 									m_enterA.actionThis (this);
-									bt = 1;
+									pending = 1;
 								} else if (m_enterA.isAllEnter () == 0) {
-									bt = 1;
+									pending = 1;
 								}
 							}
 
-							if ((bt == 0) && (m_enterB != null)){
+							if ((pending == 0) && (m_enterB != null)){
 								if (m_enterB.m_action == 0) {
 									m_enterB.actionThis (this);
-									bt = 1;
+									pending = 1;
 								} else if (m_enterB.isAllEnter () == 0) {
-									bt = 1;
+									pending = 1;
 								}
 							}
 
-							Debug.Log ("woiruwoeur :" + bt);
-							if ((bt == 0) && (m_enterC != null)){
+							Debug.Log ("woiruwoeur :" + pending);
+							if ((pending == 0) && (m_enterC != null)){
 								if (m_enterC.m_action == 0) {
 									m_enterC.actionThis (this);
-									bt = 1;
+									pending = 1;
 								} else if (m_enterC.isAllEnter () == 0) {
-									bt = 1;
+									pending = 1;
 								}
 							}
 
-							if ((bt == 0) && (m_enterD != null)){
+							if ((pending == 0) && (m_enterD != null)){
 								if (m_enterD.m_action == 0) {
 									m_enterD.actionThis (this);
-									bt = 1;
+									pending = 1;
 								} else if (m_enterD.isAllEnter () == 0) {
-									bt = 1;
+									pending = 1;
 								}
 							}
 
@@ -151,7 +151,7 @@ public class EnemyManagerScript : MonoBehaviour {
 
 							// All entry groups done: unlock the camera, optionally slow time, and
 							// leave.
-							if (bt==0) {
+							if (pending==0) {
 								Camera.main.GetComponent<CameraConMainScript> ().m_enemyCommon = null;
 								if (m_timeScaleWhenClear) {
 									Camera.main.GetComponent<CameraConMainScript> ().setTimeScale (0.1f, 100);
