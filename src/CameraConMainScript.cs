@@ -661,11 +661,11 @@ public class CameraConMainScript : MonoBehaviour
 			}
 			
 			if(m_mode == 3){
-				Vector3 oldPo = targetObj.transform.position;
-				oldPo.z = transform.position.z;
+				Vector3 newTargetPos = targetObj.transform.position;
+				newTargetPos.z = transform.position.z;
 	            float followSpeed = 0.01f;
 	            Vector3 vel = Vector3.zero;
-	            oldPos = Vector3.SmoothDamp(transform.position, oldPo, ref vel, followSpeed);
+	            oldPos = Vector3.SmoothDamp(transform.position, newTargetPos, ref vel, followSpeed);
 			}
 			
 			// Mode 4 is mode 0 with a latch. The first time the player leaves the outer box while
