@@ -977,36 +977,36 @@ public class CameraConMainScript : MonoBehaviour
 	
 	private float screenXtoGame(float c_x)
 	{
-		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		float aspect = Screen.width;
-		float aspect2 = Screen.height;
+		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
+		float pixelWidth = Screen.width;
+		float pixelHeight = Screen.height;
 		// This is the visible world width: the aspect ratio times the full height. For example,
 		// 1920x1080 with size 6 gives 1.778 x 12 ≈ 21.3 units.
-		float wwidth = (float)(aspect / aspect2) * (setCameraFOV * 2.0f);
+		float wwidth = (float)(pixelWidth / pixelHeight) * (orthoSize * 2.0f);
 		return c_x / Screen.width * wwidth - wwidth/2 + Camera.main.GetComponent<Camera>().transform.position.x;
 	}
 	
 	private float screenYtoGame(float c_y)
 	{
-		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		return c_y / Screen.height*setCameraFOV*2.0f - setCameraFOV + Camera.main.GetComponent<Camera>().transform.position.y;
+		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
+		return c_y / Screen.height*orthoSize*2.0f - orthoSize + Camera.main.GetComponent<Camera>().transform.position.y;
 	}
 	
 	private float gameXtoScreen(float c_x)
 	{
-		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		float aspect = Screen.width;
-		float aspect2 = Screen.height;
-		float wwidth = (float)(aspect / aspect2) * (setCameraFOV * 2.0f);
+		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
+		float pixelWidth = Screen.width;
+		float pixelHeight = Screen.height;
+		float wwidth = (float)(pixelWidth / pixelHeight) * (orthoSize * 2.0f);
 		// This uses pixels per world unit taken from the height. That is equal to the width's
 		// ratio because the projection is orthographic.
-		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + wwidth/2) * (Screen.height / (setCameraFOV * 2));
+		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + wwidth/2) * (Screen.height / (orthoSize * 2));
 	}
 	
 	private float gameYtoScreen(float c_y)
 	{
-		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		return (c_y - Camera.main.GetComponent<Camera>().transform.position.y + setCameraFOV)* (Screen.height / (setCameraFOV * 2));
+		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
+		return (c_y - Camera.main.GetComponent<Camera>().transform.position.y + orthoSize)* (Screen.height / (orthoSize * 2));
 	}
 	
 	
@@ -1016,16 +1016,16 @@ public class CameraConMainScript : MonoBehaviour
 	/// </summary>
 	private float getScreenWidthInGame()
 	{
-		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		float aspect = Screen.width;
-		float aspect2 = Screen.height;
-		float wwidth = (float)(aspect / aspect2) * (setCameraFOV * 2.0f);
+		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
+		float pixelWidth = Screen.width;
+		float pixelHeight = Screen.height;
+		float wwidth = (float)(pixelWidth / pixelHeight) * (orthoSize * 2.0f);
 		return wwidth;
 	}
 	
 	private float getScreenHeightInGame()
 	{
-		float setCameraFOV = Camera.main.GetComponent<Camera>().orthographicSize;
-		return setCameraFOV*2.0f;
+		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
+		return orthoSize*2.0f;
 	}
 }
