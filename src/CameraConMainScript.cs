@@ -982,7 +982,7 @@ public class CameraConMainScript : MonoBehaviour
 		float pixelHeight = Screen.height;
 		// This is the visible world width: the aspect ratio times the full height. For example,
 		// 1920x1080 with size 6 gives 1.778 x 12 ≈ 21.3 units.
-		float wwidth = (float)(pixelWidth / pixelHeight) * (orthoSize * 2.0f);
+		float wwidth = (pixelWidth / pixelHeight) * (orthoSize * 2.0f);
 		return c_x / Screen.width * wwidth - wwidth/2 + Camera.main.GetComponent<Camera>().transform.position.x;
 	}
 	
@@ -997,7 +997,7 @@ public class CameraConMainScript : MonoBehaviour
 		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
 		float pixelWidth = Screen.width;
 		float pixelHeight = Screen.height;
-		float wwidth = (float)(pixelWidth / pixelHeight) * (orthoSize * 2.0f);
+		float wwidth = (pixelWidth / pixelHeight) * (orthoSize * 2.0f);
 		// This uses pixels per world unit taken from the height. That is equal to the width's
 		// ratio because the projection is orthographic.
 		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + wwidth/2) * (Screen.height / (orthoSize * 2));
@@ -1019,7 +1019,7 @@ public class CameraConMainScript : MonoBehaviour
 		float orthoSize = Camera.main.GetComponent<Camera>().orthographicSize;
 		float pixelWidth = Screen.width;
 		float pixelHeight = Screen.height;
-		float wwidth = (float)(pixelWidth / pixelHeight) * (orthoSize * 2.0f);
+		float wwidth = (pixelWidth / pixelHeight) * (orthoSize * 2.0f);
 		return wwidth;
 	}
 	
