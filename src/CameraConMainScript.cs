@@ -433,9 +433,9 @@ public class CameraConMainScript : MonoBehaviour
 					// over a settled backdrop. setButtons is then called on its menu script, if it
 					// has one.
 					m_UINeedtoShow.SetActive(true);
-					CommonMenusScript td = m_UINeedtoShow.GetComponent<CommonMenusScript>();
-					if(td){
-						td.setButtons();
+					CommonMenusScript menu = m_UINeedtoShow.GetComponent<CommonMenusScript>();
+					if(menu){
+						menu.setButtons();
 					}
 				}
 			}
