@@ -4,7 +4,7 @@ public class RewardFlashScript : MonoBehaviour
 {
 	private	Material	m_mat;
 	private	float	m_value;
-	private	int	m_d = 0;	
+	private	int	m_dir = 0;	
 	public	Material	m_defMat;
 
 	void Start ()
@@ -22,23 +22,23 @@ public class RewardFlashScript : MonoBehaviour
 			m_mat = GetComponent<SpriteRenderer>().material;
 		}
 
-		if(m_d == 0) {
+		if(m_dir == 0) {
 
 			m_mat.SetFloat("_LightValue",1.3F * (m_value / 100));
 			m_value += 3;
 
 			if(m_value>=100){
-				m_d = 1;
+				m_dir = 1;
 			}
 		}
 
-		if(m_d == 1) {
+		if(m_dir == 1) {
 
 			m_mat.SetFloat("_LightValue",1.3F * (m_value / 100));
 			m_value -= 3;
 
 			if(m_value<=0){
-				m_d = 0;
+				m_dir = 0;
 			}
 		}
 	}
