@@ -206,7 +206,6 @@ public class EnemyCommonScript : ItemCommonScript
             {
                 if (hit && (!hit.collider.isTrigger) && (hit.collider.gameObject.tag != "bground"))
                 {
-                    Vector2 point = hit.point;
                     isColliderBox = true;
                     break;
                 }
@@ -225,16 +224,16 @@ public class EnemyCommonScript : ItemCommonScript
                 new Vector2(gameObject.transform.position.x + faceT * m_width / 2 * 1.5f, gameObject.transform.position.y - m_walkHight),
                 1 << LayerMask.NameToLayer("ground") | 1 << LayerMask.NameToLayer("bground") | 1 << LayerMask.NameToLayer("box") | 1 << LayerMask.NameToLayer("dbox"));
 
-            int lin = 0;
+            int groundAhead = 0;
             foreach (RaycastHit2D hit in hit2)
             {
                 if (hit && (!hit.collider.isTrigger))
                 {   //判断前方脚下有没有轨迹
-                    lin = 1;
+                    groundAhead = 1;
                     break;
                 }
             }
-            if (lin == 0)
+            if (groundAhead == 0)
             {
                 isWalk = 0;
                 standT = standTime;
@@ -289,7 +288,6 @@ public class EnemyCommonScript : ItemCommonScript
     {   //只有动画组件会导致这个
         faceT = faceT * -1;
         Flip(faceT);
-        Animator ani = GetComponent<Animator>();
     }
 
     /// <summary>
@@ -501,7 +499,6 @@ public class EnemyCommonScript : ItemCommonScript
             m_expReward = 3;
             if (m_expReward > 0)
             {
-                GameObject go = GameObject.Find("Player");
             }
 
             // killedT by death type: 0 removes next frame, 1 stays as a corpse, 2 to 4 fall for

@@ -131,7 +131,7 @@ public class ObjEnterScript : MonoBehaviour
             // first active step.
             m_time +=1;
             // Stays false only when no type has a prefab with a count left, which ends the wave.
-            bool all=false;
+            bool anyLeft=false;
             if(m_objA && m_objACount>0)
             {
                 if(m_time>= m_objAStart)
@@ -193,7 +193,7 @@ public class ObjEnterScript : MonoBehaviour
                     }
                     m_objALast +=1;
                 }
-                all = true;
+                anyLeft = true;
             }
 
             if(m_objB && m_objBCount>0)
@@ -202,19 +202,19 @@ public class ObjEnterScript : MonoBehaviour
                 {
                     if(m_objBLast >= m_objBTime)
                     {
-                        GameObject nA = Instantiate(m_objB, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
+                        GameObject nB = Instantiate(m_objB, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
                         if(!m_randomPos)
                         {
-                            nA.transform.position = gameObject.transform.position;
+                            nB.transform.position = gameObject.transform.position;
                         }
-                        nA.transform.position +=  new Vector3(0, 0, 0.01f *m_objBCount);
+                        nB.transform.position +=  new Vector3(0, 0, 0.01f *m_objBCount);
                         m_objBLast =0;
                         m_objBCount -=1;
                         
-                        ItemCommonScript it = nA.GetComponent<ItemCommonScript>();
+                        ItemCommonScript it = nB.GetComponent<ItemCommonScript>();
                         if(it == null)
                         {
-                            it = nA.GetComponentInChildren<ItemCommonScript>();
+                            it = nB.GetComponentInChildren<ItemCommonScript>();
                         }
                         if(it)
                         {
@@ -243,12 +243,12 @@ public class ObjEnterScript : MonoBehaviour
 
                         if(m_manager)
                         {
-                            m_manager.addEnemy(nA);
+                            m_manager.addEnemy(nB);
                         }
                     }
                     m_objBLast +=1;
                 }
-                all = true;
+                anyLeft = true;
             }
 
             if(m_objC && m_objCCount>0)
@@ -257,19 +257,19 @@ public class ObjEnterScript : MonoBehaviour
                 {
                     if(m_objCLast >= m_objCTime)
                     {
-                        GameObject nA = Instantiate(m_objC, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
+                        GameObject nC = Instantiate(m_objC, new Vector3(m_minPos.x + (m_maxPos.x - m_minPos.x) * UnityEngine.Random.Range(1,100)/100f, m_minPos.y + (m_maxPos.y - m_minPos.y) * UnityEngine.Random.Range(1, 100)/100f, -1),transform.rotation);
                         if(!m_randomPos)
                         {
-                            nA.transform.position = gameObject.transform.position;
+                            nC.transform.position = gameObject.transform.position;
                         }
-                        nA.transform.position +=  new Vector3(0, 0, 0.01f *m_objCCount);
+                        nC.transform.position +=  new Vector3(0, 0, 0.01f *m_objCCount);
                         m_objCLast =0;
                         m_objCCount -=1;
 
-                        ItemCommonScript it = nA.GetComponent<ItemCommonScript>();
+                        ItemCommonScript it = nC.GetComponent<ItemCommonScript>();
                         if(it == null)
                         {
-                            it = nA.GetComponentInChildren<ItemCommonScript>();
+                            it = nC.GetComponentInChildren<ItemCommonScript>();
                         }
                         if(it)
                         {
@@ -298,16 +298,16 @@ public class ObjEnterScript : MonoBehaviour
 
                         if(m_manager)
                         {
-                            m_manager.addEnemy(nA);
+                            m_manager.addEnemy(nC);
                         }
                     }
                     m_objCLast +=1;
                 }
-                all = true;
+                anyLeft = true;
             }
 
             // Auto-delete happens only without a manager; a manager can still poll isAllEnter.
-            if(!all)
+            if(!anyLeft)
             {
                 if(m_manager ==null && m_autoDelete)
                 {
