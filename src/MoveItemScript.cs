@@ -161,7 +161,6 @@ public class MoveItemScript : MonoBehaviour
                 // Skips triggers, itself and objects tagged "bground".
                 if (col && col.collider.isTrigger == false && col.collider.gameObject != gameObject && col.collider.gameObject.tag != "bground")
                 {
-                    Vector2 hitpos = col.point;
                     // A trigger-collider platform passes through one-way ground.
                     if (m_box.isTrigger == true && col.collider.gameObject.tag == "owground")
                     {
@@ -281,7 +280,6 @@ public class MoveItemScript : MonoBehaviour
                 {
                     if (col && col.collider.isTrigger == false && col.collider.gameObject != gameObject && col.collider.gameObject.tag != "bground")
                     {
-                        Vector2 hitpos = col.point;
                         if (m_box.isTrigger == true && col.collider.gameObject.tag == "owground")
                         {
                             continue;

@@ -158,7 +158,6 @@ public class RollBallScript : MonoBehaviour {
 					   && hitObj.collider.gameObject.tag != "bground"	
 					   ){
 
-						Vector2	hitPos = hitObj.point;
 
 						BoxScript	boxScript = hitObj.collider.gameObject.GetComponent<BoxScript>();
 

@@ -79,7 +79,6 @@ public class VehicleScript : ItemCommonScript
 		{
 			// Ground probe: a 3-unit downward line cast 2 units ahead of the vehicle in the facing
 			// direction, hitting only ground, box and OWGround layers.
-			Vector2 m_floorVec=hit.point;
 			// While jumpButtonT counts down after a jump, landing is not checked, so the vehicle
 			// cannot count as grounded in the first 6 fixed steps after takeoff.
 			if(jumpButtonT<=0)
