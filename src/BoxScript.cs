@@ -309,18 +309,18 @@ public class BoxScript : ItemCommonScript
                     - c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     + c_realSr.bounds.size.y / 4;
-                GameObject oldTrObj = Instantiate(
+                GameObject topLeftObj = Instantiate(
                     m_dustTL, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
-                if(oldTrObj.layer == LayerMask.NameToLayer("dust"))
+                if(topLeftObj.layer == LayerMask.NameToLayer("dust"))
                 {
-                    oldTrObj.GetComponent<Rigidbody2D>().
+                    topLeftObj.GetComponent<Rigidbody2D>().
                     AddForceAtPosition(
                         new Vector2(0,Random.Range(30,70)),
                         new Vector2(transform.position.x + 0.01f,
                         transform.position.y + 0.01f));
-                    Destroy(oldTrObj,3f);
+                    Destroy(topLeftObj,3f);
                 }
             }
 
@@ -331,16 +331,16 @@ public class BoxScript : ItemCommonScript
                     + c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     + c_realSr.bounds.size.y / 4;
-                GameObject oldTrObj = Instantiate(
+                GameObject topRightObj = Instantiate(
                     m_dustTR, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
-                if(oldTrObj.layer == LayerMask.NameToLayer("dust"))
+                if(topRightObj.layer == LayerMask.NameToLayer("dust"))
                 {
-                    oldTrObj.GetComponent<Rigidbody2D>().AddForceAtPosition(
+                    topRightObj.GetComponent<Rigidbody2D>().AddForceAtPosition(
                         new Vector2(0,Random.Range(30,70)),
                         new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                    Destroy(oldTrObj,3f);
+                    Destroy(topRightObj,3f);
                 }
             }
 
@@ -352,16 +352,16 @@ public class BoxScript : ItemCommonScript
                     - c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     - c_realSr.bounds.size.y / 4;
-                GameObject boldTrObj = Instantiate(
+                GameObject bottomLeftObj = Instantiate(
                     m_dustBL, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
-                if(boldTrObj.layer == LayerMask.NameToLayer("dust"))
+                if(bottomLeftObj.layer == LayerMask.NameToLayer("dust"))
                 {
-                    boldTrObj.GetComponent<Rigidbody2D>().AddForceAtPosition(
+                    bottomLeftObj.GetComponent<Rigidbody2D>().AddForceAtPosition(
                         new Vector2(0,Random.Range(30,70)),
                         new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                    Destroy(boldTrObj,3f);
+                    Destroy(bottomLeftObj,3f);
                 }
             }
 
@@ -372,16 +372,16 @@ public class BoxScript : ItemCommonScript
                     + c_realSr.bounds.size.x / 4;
                 dustVec.y = transform.position.y
                     - c_realSr.bounds.size.y / 4;
-                GameObject boldTrObj = Instantiate(
+                GameObject bottomRightObj = Instantiate(
                     m_dustBR, 
                     new Vector3(dustVec.x,dustVec.y,-1), 
                     transform.rotation);
-                if(boldTrObj.layer == LayerMask.NameToLayer("dust"))
+                if(bottomRightObj.layer == LayerMask.NameToLayer("dust"))
                 {
-                    boldTrObj.GetComponent<Rigidbody2D>().AddForceAtPosition(
+                    bottomRightObj.GetComponent<Rigidbody2D>().AddForceAtPosition(
                         new Vector2(0,Random.Range(30,70)),
                         new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                    Destroy(boldTrObj,3f);
+                    Destroy(bottomRightObj,3f);
                 }
             }
 
@@ -399,7 +399,7 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject bottomObj = Instantiate(
+                    GameObject minObj = Instantiate(
                         m_dustMin, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);
@@ -410,36 +410,36 @@ public class BoxScript : ItemCommonScript
                         if(Random.Range(0,100) > 50)
                         {
                             
-                            Vector3 scale = bottomObj.transform.localScale;
+                            Vector3 scale = minObj.transform.localScale;
                             scale.x = 4;
                             scale.y = 4;
-                            bottomObj.transform.localScale = scale;
-                            bottomObj.GetComponent<Rigidbody2D>().
+                            minObj.transform.localScale = scale;
+                            minObj.GetComponent<Rigidbody2D>().
                                 AddForceAtPosition(
                                     new Vector2(0,Random.Range(30,70)),
                                     new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                            Destroy(bottomObj,5f);
+                            Destroy(minObj,5f);
                         }
                         else
                         {
-                            Vector3 scale = bottomObj.transform.localScale;
+                            Vector3 scale = minObj.transform.localScale;
                             scale.x = 8;
                             scale.y = 8;
-                            bottomObj.transform.localScale = scale;
-                            bottomObj.GetComponent<Rigidbody2D>().
+                            minObj.transform.localScale = scale;
+                            minObj.GetComponent<Rigidbody2D>().
                                 AddForceAtPosition(
                                     new Vector2(0,Random.Range(10,30)),
                                     new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                            Destroy(bottomObj,5f);
+                            Destroy(minObj,5f);
                         }
                     }   
                     else
                     {
-                        bottomObj.GetComponent<Rigidbody2D>().
+                        minObj.GetComponent<Rigidbody2D>().
                             AddForceAtPosition(
                                 new Vector2(0,Random.Range(10,30)),
                                 new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                        Destroy(bottomObj,5f);
+                        Destroy(minObj,5f);
                     }
                 }
             }
@@ -455,15 +455,15 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject bottomObj = Instantiate(
+                    GameObject midObj = Instantiate(
                         m_dustMid, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);
-                    bottomObj.GetComponent<Rigidbody2D>().
+                    midObj.GetComponent<Rigidbody2D>().
                         AddForceAtPosition(
                                 new Vector2(0,Random.Range(10,30)),
                                 new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                    Destroy(bottomObj,5f);
+                    Destroy(midObj,5f);
                 }
             }
 
@@ -478,15 +478,15 @@ public class BoxScript : ItemCommonScript
                     dustVec.y = transform.position.y
                         - c_realSr.bounds.size.y / 2
                         + m_sRender.bounds.size.y * Random.Range(1, 100)/100;
-                    GameObject bottomObj = Instantiate(
+                    GameObject bigObj = Instantiate(
                         m_dustBig, 
                         new Vector3(dustVec.x,dustVec.y,-1), 
                         transform.rotation);
-                    bottomObj.GetComponent<Rigidbody2D>().
+                    bigObj.GetComponent<Rigidbody2D>().
                         AddForceAtPosition(
                             new Vector2(0,Random.Range(10,30)),
                             new Vector2(transform.position.x + 0.01f,transform.position.y + 0.01f));
-                    Destroy(bottomObj,5f);
+                    Destroy(bigObj,5f);
                 }
             }
 
