@@ -151,7 +151,7 @@ public class MoveItemScript : MonoBehaviour
             }
 
             // Half the collider width: the distance from centre to leading face.
-            float c_a = m_box.bounds.size.x/2f;
+            float halfWidth = m_box.bounds.size.x/2f;
             m_rb.velocity = new Vector2(m_faceT * m_speed, 0f);
             // Casts 60 units ahead from the centre height, against the ground, box and dbox
             // layers.
@@ -167,9 +167,9 @@ public class MoveItemScript : MonoBehaviour
                         continue;
                     }
 
-                    MoveItemScript c_m = col.collider.gameObject.GetComponent<MoveItemScript>();
+                    MoveItemScript otherPlatform = col.collider.gameObject.GetComponent<MoveItemScript>();
                     // Never reverses on another platform if either collider is a trigger.
-                    if(c_m && (m_box.isTrigger == true ||col.collider.isTrigger == true))
+                    if(otherPlatform && (m_box.isTrigger == true ||col.collider.isTrigger == true))
                     {
                         continue;
                     }
@@ -193,7 +193,7 @@ public class MoveItemScript : MonoBehaviour
 
                     // dist > 0 excludes hits exactly at the origin. The loop stops at the first
                     // reversal, so two close hits in one step flip only once.
-                    if (dist >0f && dist <( c_a + space))
+                    if (dist >0f && dist <( halfWidth + space))
                     {
                         m_faceT *= -1f;
                         if(m_waitTime >0)
@@ -259,7 +259,7 @@ public class MoveItemScript : MonoBehaviour
             //vspeed
             m_rb.velocity = new Vector2(0f, m_faceT * m_speed);
 
-            float c_a = m_box.bounds.size.y/2f;
+            float halfHeight = m_box.bounds.size.y/2f;
             // Three rays at 1/4, 2/4 and 3/4 of the width. The loop stops at the first reversal so
             // the flip happens only once per step.
             for(int i=1;i<4;i++)
@@ -287,8 +287,8 @@ public class MoveItemScript : MonoBehaviour
 
                         
 
-                        MoveItemScript c_m = col.collider.gameObject.GetComponent<MoveItemScript>();
-                        if(c_m && (m_box.isTrigger == true ||col.collider.isTrigger == true))
+                        MoveItemScript otherPlatform = col.collider.gameObject.GetComponent<MoveItemScript>();
+                        if(otherPlatform && (m_box.isTrigger == true ||col.collider.isTrigger == true))
                         {
                             continue;
                         }
@@ -306,16 +306,16 @@ public class MoveItemScript : MonoBehaviour
                             space = m_bottomSpace;
                         }
 
-                        if (dist >0 && dist < (c_a + space))
+                        if (dist >0 && dist < (halfHeight + space))
                         {   
                             // Moving down onto a platform that is rising pushes that platform down
                             // and pauses it too, so the two separate.
-                            if(c_m && m_faceT<0 && c_m.m_faceT>0)
+                            if(otherPlatform && m_faceT<0 && otherPlatform.m_faceT>0)
                             {
-                                c_m.m_faceT = -1f;
-                                if(c_m.m_waitTime >0)
+                                otherPlatform.m_faceT = -1f;
+                                if(otherPlatform.m_waitTime >0)
                                 {
-                                    c_m.m_waitTimer = c_m.m_waitTime;   
+                                    otherPlatform.m_waitTimer = otherPlatform.m_waitTime;   
                                 }
 
                             }
