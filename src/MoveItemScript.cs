@@ -275,7 +275,7 @@ public class MoveItemScript : MonoBehaviour
                     hit = Physics2D.LinecastAll(new Vector2(m_box.bounds.min.x + m_box.bounds.size.x/4f *i, this.transform.position.y), new Vector2(m_box.bounds.min.x + m_box.bounds.size.x/4f *i, this.transform.position.y + 60f * m_faceT), 1 << LayerMask.NameToLayer("ground") | 1 << LayerMask.NameToLayer("box"));
                 }
 
-                int ret=0;
+                int reversed=0;
                 foreach(RaycastHit2D col in hit)
                 {
                     if (col && col.collider.isTrigger == false && col.collider.gameObject != gameObject && col.collider.gameObject.tag != "bground")
@@ -324,14 +324,14 @@ public class MoveItemScript : MonoBehaviour
                             {
                                 m_waitTimer = m_waitTime;   
                             }
-                            ret = 1;
+                            reversed = 1;
                             break;
                         }
 
                     }
                 }
 
-                if(ret ==1)
+                if(reversed ==1)
                 {
                     break;
                 }
@@ -351,11 +351,11 @@ public class MoveItemScript : MonoBehaviour
     /// </summary>
     public void startRun()
     {
-        DrawableItemScript d_g = gameObject.GetComponent<DrawableItemScript>();
-        m_info = d_g;
-        if(d_g)
+        DrawableItemScript info = gameObject.GetComponent<DrawableItemScript>();
+        m_info = info;
+        if(info)
         {
-            m_direction = d_g.m_direction;
+            m_direction = info.m_direction;
         }
 
         if(m_info && m_info.m_canSpeedScale==1)
