@@ -19,12 +19,12 @@ public class TraverseCScript : MonoBehaviour
     {
         if (m_itemInfo == null) m_itemInfo = gameObject.GetComponent<DrawableItemScript>();
 
-        // One cycle lasts m_timerStep * m_timerStepCount ticks, 100 with the defaults, and a picks
+        // One cycle lasts m_timerStep * m_timerStepCount ticks, 100 with the defaults, and cycle picks
         // one of four cycles, so the pattern repeats every 400 ticks.
         m_timer = m_timerStep * m_timerStepCount;
 
         long tg_timer = GDataClassScript.Instance.m_timer;
-        int a = (int)(tg_timer / m_timer % 4);
+        int cycle = (int)(tg_timer / m_timer % 4);
 
 
         int tRun = 0;
@@ -33,22 +33,22 @@ public class TraverseCScript : MonoBehaviour
         if (m_itemInfo.m_timerMode == 0) { tRun = 1; }
         if (m_itemInfo.m_timerMode == 1)
         {
-            if (a == 0 || a == 2)
+            if (cycle == 0 || cycle == 2)
             {
                 tRun = 2;
             }
-            if (a == 1 || a == 3)
+            if (cycle == 1 || cycle == 3)
             {
                 tRun = 3;
             }
         }
         if (m_itemInfo.m_timerMode == 2)
         {
-            if (a == 1 || a == 3)
+            if (cycle == 1 || cycle == 3)
             {
                 tRun = 2;
             }
-            if (a == 0 || a == 2)
+            if (cycle == 0 || cycle == 2)
             {
                 tRun = 3;
             }
@@ -56,44 +56,44 @@ public class TraverseCScript : MonoBehaviour
 
         if (m_itemInfo.m_timerMode == 3)
         {
-            if (a == 0)
+            if (cycle == 0)
             {
                 tRun = 2;
             }
-            if (a == 1)
+            if (cycle == 1)
             {
                 tRun = 3;
             }
         }
         if (m_itemInfo.m_timerMode == 4)
         {
-            if (a == 1)
+            if (cycle == 1)
             {
                 tRun = 2;
             }
-            if (a == 2)
+            if (cycle == 2)
             {
                 tRun = 3;
             }
         }
         if (m_itemInfo.m_timerMode == 5)
         {
-            if (a == 2)
+            if (cycle == 2)
             {
                 tRun = 2;
             }
-            if (a == 3)
+            if (cycle == 3)
             {
                 tRun = 3;
             }
         }
         if (m_itemInfo.m_timerMode == 6)
         {
-            if (a == 3)
+            if (cycle == 3)
             {
                 tRun = 2;
             }
-            if (a == 0)
+            if (cycle == 0)
             {
                 tRun = 3;
             }
@@ -105,14 +105,14 @@ public class TraverseCScript : MonoBehaviour
         {
             // Position inside the current cycle; with defaults, mode 0 shows at tick 20 and hides
             // at tick 80.
-            int b = (int)tg_timer % m_timer;
+            int tick = (int)tg_timer % m_timer;
             if (tRun == 1)
             {
-                if (b == m_timerStep)
+                if (tick == m_timerStep)
                 {
                     gameObject.GetComponent<Animator>().SetInteger("status", 1);
                 }
-                if (b == m_timerStep * (m_timerStepCount - 1))
+                if (tick == m_timerStep * (m_timerStepCount - 1))
                 {
                     gameObject.GetComponent<Animator>().SetInteger("status", 2);
                 }
@@ -121,7 +121,7 @@ public class TraverseCScript : MonoBehaviour
             {
                 // Show is signalled on the first three ticks of a cycle, so one skipped fixed step
                 // still catches it.
-                if (b < 3)
+                if (tick < 3)
                 {
                     gameObject.GetComponent<Animator>().SetInteger("status", 1);
                 }
@@ -129,7 +129,7 @@ public class TraverseCScript : MonoBehaviour
             if (tRun == 3)
             {
                 // Hide fires once at tick 40 of the cycle with the default step.
-                if (b == m_timerStep * 2)
+                if (tick == m_timerStep * 2)
                 {
                     gameObject.GetComponent<Animator>().SetInteger("status", 2);
                 }
