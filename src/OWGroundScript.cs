@@ -48,20 +48,20 @@ public class OWGroundScript : MonoBehaviour
     /// </summary>
     public void ignoreThis(GameObject c_obj)
     {
-        BoxCollider2D[] a =  c_obj.GetComponents<BoxCollider2D>();
-        foreach(BoxCollider2D i in a)
+        BoxCollider2D[] boxes =  c_obj.GetComponents<BoxCollider2D>();
+        foreach(BoxCollider2D i in boxes)
         {
             Physics2D.IgnoreCollision(i, m_ground, true);
         }
 
-        CircleCollider2D[] c =  c_obj.GetComponents<CircleCollider2D>();
-        foreach(CircleCollider2D i in c)
+        CircleCollider2D[] circles =  c_obj.GetComponents<CircleCollider2D>();
+        foreach(CircleCollider2D i in circles)
         {
             Physics2D.IgnoreCollision(i, m_ground, true);
         }
 
-        PolygonCollider2D[] c1 =  c_obj.GetComponents<PolygonCollider2D>();
-        foreach(PolygonCollider2D i in c1)
+        PolygonCollider2D[] polygons =  c_obj.GetComponents<PolygonCollider2D>();
+        foreach(PolygonCollider2D i in polygons)
         {
             Physics2D.IgnoreCollision(i, m_ground, true);
         }
@@ -72,20 +72,20 @@ public class OWGroundScript : MonoBehaviour
     /// </summary>
     public void cancelIgnoreThis(GameObject c_obj)
     {
-        BoxCollider2D[] a =  c_obj.GetComponents<BoxCollider2D>();
-        foreach(BoxCollider2D i in a)
+        BoxCollider2D[] boxes =  c_obj.GetComponents<BoxCollider2D>();
+        foreach(BoxCollider2D i in boxes)
         {
             Physics2D.IgnoreCollision(i, m_ground, false);
         }
 
-        CircleCollider2D[] c =  c_obj.GetComponents<CircleCollider2D>();
-        foreach(CircleCollider2D i in c)
+        CircleCollider2D[] circles =  c_obj.GetComponents<CircleCollider2D>();
+        foreach(CircleCollider2D i in circles)
         {
             Physics2D.IgnoreCollision(i, m_ground, false);
         }
 
-        PolygonCollider2D[] c1 =  c_obj.GetComponents<PolygonCollider2D>();
-        foreach(PolygonCollider2D i in c1)
+        PolygonCollider2D[] polygons =  c_obj.GetComponents<PolygonCollider2D>();
+        foreach(PolygonCollider2D i in polygons)
         {
             Physics2D.IgnoreCollision(i, m_ground, false);
         }
