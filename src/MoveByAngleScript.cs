@@ -21,8 +21,8 @@ public class MoveByAngleScript : MonoBehaviour {
 		// object's position.
 		Destroy (gameObject);
 		if (m_effect) {
-			GameObject bullets = Instantiate (m_effect, transform.position,transform.rotation);
-			Destroy (bullets, 3);
+			GameObject effectObj = Instantiate (m_effect, transform.position,transform.rotation);
+			Destroy (effectObj, 3);
 		}
 	}
 
