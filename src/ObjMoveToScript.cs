@@ -16,10 +16,10 @@ public class ObjMoveToScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 a = gameObject.transform.position;
-        if(Vector3.Distance(a, m_dest) > 0.001f)
+        Vector3 pos = gameObject.transform.position;
+        if(Vector3.Distance(pos, m_dest) > 0.001f)
         {
-            gameObject.transform.position = a + (m_dest - a) * 0.5f;
+            gameObject.transform.position = pos + (m_dest - pos) * 0.5f;
         }
         else
         {
