@@ -151,7 +151,7 @@ public class MoveItemScript : MonoBehaviour
             }
 
             // Half the collider width: the distance from centre to leading face.
-            float c_a = m_box.bounds.size.x/2f;
+            float halfWidth = m_box.bounds.size.x/2f;
             m_rb.velocity = new Vector2(m_faceT * m_speed, 0f);
             // Casts 60 units ahead from the centre height, against the ground, box and dbox
             // layers.
@@ -161,16 +161,15 @@ public class MoveItemScript : MonoBehaviour
                 // Skips triggers, itself and objects tagged "bground".
                 if (col && col.collider.isTrigger == false && col.collider.gameObject != gameObject && col.collider.gameObject.tag != "bground")
                 {
-                    Vector2 hitpos = col.point;
                     // A trigger-collider platform passes through one-way ground.
                     if (m_box.isTrigger == true && col.collider.gameObject.tag == "owground")
                     {
                         continue;
                     }
 
-                    MoveItemScript c_m = col.collider.gameObject.GetComponent<MoveItemScript>();
+                    MoveItemScript otherPlatform = col.collider.gameObject.GetComponent<MoveItemScript>();
                     // Never reverses on another platform if either collider is a trigger.
-                    if(c_m && (m_box.isTrigger == true ||col.collider.isTrigger == true))
+                    if(otherPlatform && (m_box.isTrigger == true ||col.collider.isTrigger == true))
                     {
                         continue;
                     }
@@ -194,7 +193,7 @@ public class MoveItemScript : MonoBehaviour
 
                     // dist > 0 excludes hits exactly at the origin. The loop stops at the first
                     // reversal, so two close hits in one step flip only once.
-                    if (dist >0f && dist <( c_a + space))
+                    if (dist >0f && dist <( halfWidth + space))
                     {
                         m_faceT *= -1f;
                         if(m_waitTime >0)
@@ -260,7 +259,7 @@ public class MoveItemScript : MonoBehaviour
             //vspeed
             m_rb.velocity = new Vector2(0f, m_faceT * m_speed);
 
-            float c_a = m_box.bounds.size.y/2f;
+            float halfHeight = m_box.bounds.size.y/2f;
             // Three rays at 1/4, 2/4 and 3/4 of the width. The loop stops at the first reversal so
             // the flip happens only once per step.
             for(int i=1;i<4;i++)
@@ -276,12 +275,11 @@ public class MoveItemScript : MonoBehaviour
                     hit = Physics2D.LinecastAll(new Vector2(m_box.bounds.min.x + m_box.bounds.size.x/4f *i, this.transform.position.y), new Vector2(m_box.bounds.min.x + m_box.bounds.size.x/4f *i, this.transform.position.y + 60f * m_faceT), 1 << LayerMask.NameToLayer("ground") | 1 << LayerMask.NameToLayer("box"));
                 }
 
-                int ret=0;
+                int reversed=0;
                 foreach(RaycastHit2D col in hit)
                 {
                     if (col && col.collider.isTrigger == false && col.collider.gameObject != gameObject && col.collider.gameObject.tag != "bground")
                     {
-                        Vector2 hitpos = col.point;
                         if (m_box.isTrigger == true && col.collider.gameObject.tag == "owground")
                         {
                             continue;
@@ -289,8 +287,8 @@ public class MoveItemScript : MonoBehaviour
 
                         
 
-                        MoveItemScript c_m = col.collider.gameObject.GetComponent<MoveItemScript>();
-                        if(c_m && (m_box.isTrigger == true ||col.collider.isTrigger == true))
+                        MoveItemScript otherPlatform = col.collider.gameObject.GetComponent<MoveItemScript>();
+                        if(otherPlatform && (m_box.isTrigger == true ||col.collider.isTrigger == true))
                         {
                             continue;
                         }
@@ -308,16 +306,16 @@ public class MoveItemScript : MonoBehaviour
                             space = m_bottomSpace;
                         }
 
-                        if (dist >0 && dist < (c_a + space))
+                        if (dist >0 && dist < (halfHeight + space))
                         {   
                             // Moving down onto a platform that is rising pushes that platform down
                             // and pauses it too, so the two separate.
-                            if(c_m && m_faceT<0 && c_m.m_faceT>0)
+                            if(otherPlatform && m_faceT<0 && otherPlatform.m_faceT>0)
                             {
-                                c_m.m_faceT = -1f;
-                                if(c_m.m_waitTime >0)
+                                otherPlatform.m_faceT = -1f;
+                                if(otherPlatform.m_waitTime >0)
                                 {
-                                    c_m.m_waitTimer = c_m.m_waitTime;   
+                                    otherPlatform.m_waitTimer = otherPlatform.m_waitTime;   
                                 }
 
                             }
@@ -326,14 +324,14 @@ public class MoveItemScript : MonoBehaviour
                             {
                                 m_waitTimer = m_waitTime;   
                             }
-                            ret = 1;
+                            reversed = 1;
                             break;
                         }
 
                     }
                 }
 
-                if(ret ==1)
+                if(reversed ==1)
                 {
                     break;
                 }
@@ -353,11 +351,11 @@ public class MoveItemScript : MonoBehaviour
     /// </summary>
     public void startRun()
     {
-        DrawableItemScript d_g = gameObject.GetComponent<DrawableItemScript>();
-        m_info = d_g;
-        if(d_g)
+        DrawableItemScript info = gameObject.GetComponent<DrawableItemScript>();
+        m_info = info;
+        if(info)
         {
-            m_direction = d_g.m_direction;
+            m_direction = info.m_direction;
         }
 
         if(m_info && m_info.m_canSpeedScale==1)
