@@ -101,7 +101,6 @@ public class AVOSCloudTestScript : MonoBehaviour
                                 {
                                     foreach (AVObject todo in t3.Result)
                                     {
-                                        var todoCopy = todo;
                                         print("item: " + todo["count"]);
                                     }
                                 }

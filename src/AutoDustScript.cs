@@ -42,7 +42,6 @@ public class AutoDustScript : MonoBehaviour {
 				// produce dust.
 				if(hit&&hit.collider.isTrigger==false&& hit.collider.gameObject !=this.gameObject){
 					
-					Vector2 groundPoint = hit.point;
 					float val=Mathf.Abs(transform.position.y - hit.point.y);
 					if(val>0){
 						// Spawns only when the hit lies no further below the pivot than the

@@ -59,11 +59,10 @@ public class CommonMenusScript : MonoBehaviour
 					continue;
 				}
 
-				GameObject obj = bo;
-				if (obj) {
-					EventTrigger trigger = obj.GetComponent<EventTrigger> ();
+				if (bo) {
+					EventTrigger trigger = bo.GetComponent<EventTrigger> ();
 					if (trigger == null) {
-						trigger = obj.AddComponent<EventTrigger> ();
+						trigger = bo.AddComponent<EventTrigger> ();
 					}
 
 					// Replacing the list drops any entries set in the editor, so each button fires
