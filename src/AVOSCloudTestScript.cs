@@ -107,14 +107,14 @@ public class AVOSCloudTestScript : MonoBehaviour
                                 else
                                 {
                                     var exception = t3.Exception.Message;
-                                    print("error: " + exception.ToString());
+                                    print("error: " + exception);
                                 }
                             });
                         }
                         else
                         {
                             var exception = t2.Exception.Message;
-                            print("error: " + exception.ToString());
+                            print("error: " + exception);
                         }
                     });
 

@@ -353,7 +353,7 @@ public class AutoFillRectScript : MonoBehaviour {
 		float l_height = Screen.height;
 		// Visible world width is the aspect ratio times the ortho height. At 1920x1080 with size 5
 		// that is 1.777 times 10, about 17.78 units.
-		float l_screenSizeInGame = (float)l_width/l_height * (l_size * 2.0f);
+		float l_screenSizeInGame = l_width/l_height * (l_size * 2.0f);
 		return c_x / Screen.width * l_screenSizeInGame - l_screenSizeInGame/2.0f + Camera.main.GetComponent<Camera>().transform.position.x;
 	}
 	private float screenYtoGame(float c_y) {
@@ -367,7 +367,7 @@ public class AutoFillRectScript : MonoBehaviour {
 		
 		float l_width = Screen.width;
 		float l_height = Screen.height;
-		float l_screenSizeInGame = (float)l_width/l_height * (l_size * 2.0f);
+		float l_screenSizeInGame = l_width/l_height * (l_size * 2.0f);
 		// Both axes use Screen.height over the world height, which works because world units are
 		// square on an orthographic camera.
 		return (c_x - Camera.main.GetComponent<Camera>().transform.position.x + l_screenSizeInGame/2.0f) * (Screen.height / (l_size * 2.0f));
@@ -383,7 +383,7 @@ public class AutoFillRectScript : MonoBehaviour {
 		
 		float l_width = Screen.width;
 		float l_height = Screen.height;
-		float l_screenSizeInGame = (float)l_width/l_height * (l_size * 2.0f);
+		float l_screenSizeInGame = l_width/l_height * (l_size * 2.0f);
 		return l_screenSizeInGame;
 	}
 	private float getScreenHeightInGame() {
