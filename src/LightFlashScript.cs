@@ -16,14 +16,14 @@ public class LightFlashScript : MonoBehaviour {
 		if (step >= time) {
 			// Random float range, so the change lies between 1 - range/2 and range/2; with range 6
 			// that is -2 to 3, clamped to 0..8.
-			float num = m_light.intensity + Random.Range (1, range) - (range / 2);
-			if (num > 8) {
-				num = 8;
+			float newIntensity = m_light.intensity + Random.Range (1, range) - (range / 2);
+			if (newIntensity > 8) {
+				newIntensity = 8;
 			}
-			if (num < 0) {
-				num = 0;
+			if (newIntensity < 0) {
+				newIntensity = 0;
 			}
-			m_light.intensity = num;
+			m_light.intensity = newIntensity;
 			step = 0;
 		}
 		step++;
