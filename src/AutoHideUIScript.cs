@@ -38,7 +38,7 @@ public class AutoHideUIScript : MonoBehaviour {
 		}
 		
 		// This stays 0 only when no element is still above m_dest, which ends the fade.
-		int iseee = 0;
+		int stillFading = 0;
 		
 		Image[] childrenRendererList = this.gameObject.GetComponentsInChildren<Image>();
 		foreach (Image childRenderer in childrenRendererList)
@@ -56,7 +56,7 @@ public class AutoHideUIScript : MonoBehaviour {
 				if(color.a <= m_dest) {
 					color.a = m_dest;
 				}else {
-					iseee = 1;
+					stillFading = 1;
 				}
 				childRenderer.color = new Color(color.r, color.g, color.b, color.a);
 			}
@@ -76,14 +76,14 @@ public class AutoHideUIScript : MonoBehaviour {
 				if(color.a <= m_dest) {
 					color.a = m_dest;
 				}else {
-					iseee = 1;
+					stillFading = 1;
 				}
 				childRenderer.color = new Color(color.r, color.g, color.b, color.a);
 			}
 		}
 		
 		// With no Image or Text at all this path runs on the first frame after the timer runs out.
-		if(iseee == 0) {
+		if(stillFading == 0) {
 			if(m_delWhenHide) {
 				Destroy(this.gameObject);
 			}else {
