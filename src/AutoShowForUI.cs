@@ -19,7 +19,7 @@ public class AutoShowForUI : MonoBehaviour
 		if(m_r == null){
 			m_r = GetComponent<Image>();
 		}
-		int nchange = 0;
+		int stillFading = 0;
 		Image[] icomps = gameObject.GetComponentsInChildren<Image>();
 		foreach(Image i in icomps){
 			GameObject go = i.gameObject;
@@ -36,7 +36,7 @@ public class AutoShowForUI : MonoBehaviour
 				}else{
 					// Any element still below m_dest keeps the fade running; once all reach it the
 					// component removes itself.
-					nchange = 1;
+					stillFading = 1;
 				}
 				i.color = new Color(cc.r,cc.g,cc.b,cc.a);
 			}
@@ -53,12 +53,12 @@ public class AutoShowForUI : MonoBehaviour
 				if(cc.a >= m_dest){
 					cc.a = m_dest;
 				}else{
-					nchange = 1;
+					stillFading = 1;
 				}
 				i.color = new Color(cc.r,cc.g,cc.b,cc.a);
 			}
 		}
-		if(nchange == 0){
+		if(stillFading == 0){
 			Destroy(this);
 		}
 	}
