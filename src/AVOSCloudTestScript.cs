@@ -69,8 +69,8 @@ public class AVOSCloudTestScript : MonoBehaviour
                 {
                     // Only faults carry an exception; on a cancelled task t1.Exception is null and
                     // this line throws.
-                    var exception = t1.Exception.Message;
-                    print("error: " + exception);
+                    var message = t1.Exception.Message;
+                    print("error: " + message);
                 }
                 else
                 {
@@ -106,15 +106,15 @@ public class AVOSCloudTestScript : MonoBehaviour
                                 }
                                 else
                                 {
-                                    var exception = t3.Exception.Message;
-                                    print("error: " + exception);
+                                    var message = t3.Exception.Message;
+                                    print("error: " + message);
                                 }
                             });
                         }
                         else
                         {
-                            var exception = t2.Exception.Message;
-                            print("error: " + exception);
+                            var message = t2.Exception.Message;
+                            print("error: " + message);
                         }
                     });
 
