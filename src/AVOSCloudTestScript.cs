@@ -94,14 +94,14 @@ public class AVOSCloudTestScript : MonoBehaviour
                             // The query is built only after the save succeeds, so the new record
                             // can be among the results; earlier saves by the same user also match,
                             // giving one line per record.
-                            AVQuery<AVObject> query2 = new AVQuery<AVObject>("items").WhereEqualTo("itemid", "coins").WhereEqualTo("userid", AVUser.CurrentUser.ObjectId);
-                            query2.FindAsync().ContinueWith(t3 =>
+                            AVQuery<AVObject> query = new AVQuery<AVObject>("items").WhereEqualTo("itemid", "coins").WhereEqualTo("userid", AVUser.CurrentUser.ObjectId);
+                            query.FindAsync().ContinueWith(t3 =>
                             {
                                 if (!t3.IsFaulted)
                                 {
-                                    foreach (AVObject todo in t3.Result)
+                                    foreach (AVObject item in t3.Result)
                                     {
-                                        print("item: " + todo["count"]);
+                                        print("item: " + item["count"]);
                                     }
                                 }
                                 else
