@@ -66,14 +66,14 @@ public class CommonMenusScript : MonoBehaviour
 					}
 
 					// Replacing the list drops any entries set in the editor, so each button fires
-					// only onButtonClose.
+					// only onButtonClick.
 					trigger.triggers = new List<EventTrigger.Entry> ();
 
 					EventTrigger.Entry entry = new EventTrigger.Entry ();
 					entry.eventID = EventTriggerType.PointerClick;
 					entry.callback = new EventTrigger.TriggerEvent ();
 
-					UnityEngine.Events.UnityAction<BaseEventData> callback = new UnityEngine.Events.UnityAction<BaseEventData> (onButtonClose);
+					UnityEngine.Events.UnityAction<BaseEventData> callback = new UnityEngine.Events.UnityAction<BaseEventData> (onButtonClick);
 					entry.callback.AddListener (callback);
 
 					trigger.triggers.Add (entry);
@@ -85,7 +85,7 @@ public class CommonMenusScript : MonoBehaviour
 		}
 	}
 
-	void onButtonClose (BaseEventData arg0)
+	void onButtonClick (BaseEventData arg0)
 	{
 	
 		// While onWait is active all clicks are ignored until onWaitEnd.
