@@ -85,7 +85,7 @@ public class CommonMenusScript : MonoBehaviour
 		}
 	}
 
-	void onButtonClick (BaseEventData arg0)
+	void onButtonClick (BaseEventData eventData)
 	{
 	
 		// While onWait is active all clicks are ignored until onWaitEnd.
@@ -95,7 +95,7 @@ public class CommonMenusScript : MonoBehaviour
 
 		// The clicked button is taken from selectedObject, so its GameObject name must match the
 		// strings below exactly.
-		GameObject obj = arg0.selectedObject;
+		GameObject obj = eventData.selectedObject;
 
 		if (obj) {
 			Debug.Log ("button: " + obj.name);
