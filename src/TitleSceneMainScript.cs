@@ -37,11 +37,11 @@ public class TitleSceneMainScript : MonoBehaviour
         else
         {
 
-            string name = PlayerPrefs.GetString("username");
-            if (name == null) name = string.Empty;
+            string savedName = PlayerPrefs.GetString("username");
+            if (savedName == null) savedName = string.Empty;
             // A saved nickname skips the dialog; with none, the dialog is slid to (0, 80) and the
             // wait panel hidden until the player answers.
-            if (name != null && name.Length > 0)
+            if (savedName != null && savedName.Length > 0)
             {
                 Destroy(m_dlg);
             }
