@@ -42,11 +42,11 @@ public class AutoDustScript : MonoBehaviour {
 				// produce dust.
 				if(hit&&hit.collider.isTrigger==false&& hit.collider.gameObject !=this.gameObject){
 					
-					float val=Mathf.Abs(transform.position.y - hit.point.y);
-					if(val>0){
+					float hitDepth=Mathf.Abs(transform.position.y - hit.point.y);
+					if(hitDepth>0){
 						// Spawns only when the hit lies no further below the pivot than the
 						// sprite's bottom edge plus 0.5 units, so a high jump gives no dust.
-						if(val <(transform.position.y - m_sr.bounds.min.y)+0.5f ){
+						if(hitDepth <(transform.position.y - m_sr.bounds.min.y)+0.5f ){
 							// z is pulled 0.1 toward the camera so the dust draws in front of the
 							// character.
 							GameObject dust=Instantiate (m_effect, new Vector3(hit.point.x, hit.point.y, this.gameObject.transform.position.z-0.1f), default(Quaternion));
