@@ -16,12 +16,12 @@ public class AutoFaceScript : MonoBehaviour
     void FixedUpdate()
     {
         this.gameObject.transform.eulerAngles = new Vector3(0, 0, 0);
-        GameObject newPlayer = Instantiate(this.gameObject, this.gameObject.transform.position, this.gameObject.transform.rotation);
-        newPlayer.transform.localScale = new Vector3(8, 8, 0);
+        GameObject afterimage = Instantiate(this.gameObject, this.gameObject.transform.position, this.gameObject.transform.rotation);
+        afterimage.transform.localScale = new Vector3(8, 8, 0);
         // The script is removed from the copy, otherwise every copy would spawn its own copies
         // each step.
-        Destroy(newPlayer.GetComponent<AutoFaceScript>());
-        AutoHideAndDeleteScript sc = newPlayer.AddComponent<AutoHideAndDeleteScript>();
+        Destroy(afterimage.GetComponent<AutoFaceScript>());
+        AutoHideAndDeleteScript sc = afterimage.AddComponent<AutoHideAndDeleteScript>();
         sc.setTime(2);
     }
 }
