@@ -69,8 +69,8 @@ public class AVOSCloudTestScript : MonoBehaviour
                 {
                     // Only faults carry an exception; on a cancelled task t1.Exception is null and
                     // this line throws.
-                    var exception = t1.Exception.Message;
-                    print("error: " + exception);
+                    var message = t1.Exception.Message;
+                    print("error: " + message);
                 }
                 else
                 {
@@ -94,28 +94,27 @@ public class AVOSCloudTestScript : MonoBehaviour
                             // The query is built only after the save succeeds, so the new record
                             // can be among the results; earlier saves by the same user also match,
                             // giving one line per record.
-                            AVQuery<AVObject> query2 = new AVQuery<AVObject>("items").WhereEqualTo("itemid", "coins").WhereEqualTo("userid", AVUser.CurrentUser.ObjectId);
-                            query2.FindAsync().ContinueWith(t3 =>
+                            AVQuery<AVObject> query = new AVQuery<AVObject>("items").WhereEqualTo("itemid", "coins").WhereEqualTo("userid", AVUser.CurrentUser.ObjectId);
+                            query.FindAsync().ContinueWith(t3 =>
                             {
                                 if (!t3.IsFaulted)
                                 {
-                                    foreach (AVObject todo in t3.Result)
+                                    foreach (AVObject item in t3.Result)
                                     {
-                                        var todoCopy = todo;
-                                        print("item: " + todo["count"]);
+                                        print("item: " + item["count"]);
                                     }
                                 }
                                 else
                                 {
-                                    var exception = t3.Exception.Message;
-                                    print("error: " + exception.ToString());
+                                    var message = t3.Exception.Message;
+                                    print("error: " + message);
                                 }
                             });
                         }
                         else
                         {
-                            var exception = t2.Exception.Message;
-                            print("error: " + exception.ToString());
+                            var message = t2.Exception.Message;
+                            print("error: " + message);
                         }
                     });
 

@@ -59,22 +59,21 @@ public class CommonMenusScript : MonoBehaviour
 					continue;
 				}
 
-				GameObject obj = bo;
-				if (obj) {
-					EventTrigger trigger = obj.GetComponent<EventTrigger> ();
+				if (bo) {
+					EventTrigger trigger = bo.GetComponent<EventTrigger> ();
 					if (trigger == null) {
-						trigger = obj.AddComponent<EventTrigger> ();
+						trigger = bo.AddComponent<EventTrigger> ();
 					}
 
 					// Replacing the list drops any entries set in the editor, so each button fires
-					// only onButtonClose.
+					// only onButtonClick.
 					trigger.triggers = new List<EventTrigger.Entry> ();
 
 					EventTrigger.Entry entry = new EventTrigger.Entry ();
 					entry.eventID = EventTriggerType.PointerClick;
 					entry.callback = new EventTrigger.TriggerEvent ();
 
-					UnityEngine.Events.UnityAction<BaseEventData> callback = new UnityEngine.Events.UnityAction<BaseEventData> (onButtonClose);
+					UnityEngine.Events.UnityAction<BaseEventData> callback = new UnityEngine.Events.UnityAction<BaseEventData> (onButtonClick);
 					entry.callback.AddListener (callback);
 
 					trigger.triggers.Add (entry);
@@ -86,7 +85,7 @@ public class CommonMenusScript : MonoBehaviour
 		}
 	}
 
-	void onButtonClose (BaseEventData arg0)
+	void onButtonClick (BaseEventData eventData)
 	{
 	
 		// While onWait is active all clicks are ignored until onWaitEnd.
@@ -96,7 +95,7 @@ public class CommonMenusScript : MonoBehaviour
 
 		// The clicked button is taken from selectedObject, so its GameObject name must match the
 		// strings below exactly.
-		GameObject obj = arg0.selectedObject;
+		GameObject obj = eventData.selectedObject;
 
 		if (obj) {
 			Debug.Log ("button: " + obj.name);
