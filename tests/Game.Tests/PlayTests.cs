@@ -62,7 +62,7 @@ namespace Game.Tests
 		[Fact]
 		public void WalkingIntoTheCoinCountsItAndShowsIt()
 		{
-			PlayerScript p = testPlay();
+			testPlay();
 			GDataClassScript g = GDataClassScript.Instance;
 			Commands.run("key D 70");
 			Assert.Equal(1, g.m_sceneCoinsCount);
