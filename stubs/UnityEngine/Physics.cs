@@ -268,10 +268,10 @@ namespace UnityEngine
 				c.collider = other; c.rigidbody = other.attachedRigidbody;
 				Rigidbody2D mine = self.attachedRigidbody;
 				c.relativeVelocity = (c.rigidbody != null ? c.rigidbody.velocity : Vector2.zero) - (mine != null ? mine.velocity : Vector2.zero);
-				Bounds x = self.bounds, y = other.bounds;
+				Bounds a = self.bounds, b = other.bounds;
 				ContactPoint2D cp = new ContactPoint2D();
-				cp.point = new Vector2((Mathf.Max(x.min.x, y.min.x) + Mathf.Min(x.max.x, y.max.x)) / 2, (Mathf.Max(x.min.y, y.min.y) + Mathf.Min(x.max.y, y.max.y)) / 2);
-				cp.normal = ((Vector2)(x.center - y.center)).normalized;
+				cp.point = new Vector2((Mathf.Max(a.min.x, b.min.x) + Mathf.Min(a.max.x, b.max.x)) / 2, (Mathf.Max(a.min.y, b.min.y) + Mathf.Min(a.max.y, b.max.y)) / 2);
+				cp.normal = ((Vector2)(a.center - b.center)).normalized;
 				c.contacts = new ContactPoint2D[] { cp };
 				arg = c;
 			}
