@@ -497,9 +497,6 @@ public class EnemyCommonScript : ItemCommonScript
 
             //奖励
             m_expReward = 3;
-            if (m_expReward > 0)
-            {
-            }
 
             // killedT by death type: 0 removes next frame, 1 stays as a corpse, 2 to 4 fall for
             // 100 frames; Destroy(gameObject, 5) below still applies.
