@@ -211,11 +211,11 @@ public partial class AutoMapShowScript : MonoBehaviour {
                 ps.m_jumpCount = 0;
             }
         }
-        GameObject moo = GameObject.Find("mainMenu");
-        if (moo) {
+        GameObject mainMenu = GameObject.Find("mainMenu");
+        if (mainMenu) {
             // DestroyImmediate is used so that a later GameObject.Find in the same frame can no
             // longer find the menu.
-            DestroyImmediate(moo);
+            DestroyImmediate(mainMenu);
         }
         int coinsTiled = getItemCountinScene("c");
         // The coin total for the level is set and the collected count is reset to zero before the
@@ -284,10 +284,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
             Debug.Log("find player");
             playerObj.GetComponent<PlayerScript>().enabled = true;
         }
-        GameObject moo = GameObject.Find("mainMenu");
-        if (moo)
+        GameObject mainMenu = GameObject.Find("mainMenu");
+        if (mainMenu)
         {
-            DestroyImmediate(moo);
+            DestroyImmediate(mainMenu);
         }
         GDataClassScript.Instance.m_timer = 0;
     }
@@ -337,10 +337,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
         if (playerObj) {
             playerObj.GetComponent<PlayerScript>().enabled = true;
         }
-        GameObject moo = GameObject.Find("mainMenu");
-        // If "mainMenu" is not found, moo is null and is passed straight to DestroyImmediate. The
-        // same happens at 362.
-        DestroyImmediate(moo);
+        GameObject mainMenu = GameObject.Find("mainMenu");
+        // If "mainMenu" is not found, mainMenu is null and is passed straight to DestroyImmediate. The
+        // same happens in gotoRewardMode.
+        DestroyImmediate(mainMenu);
         // The coin count is taken after confirmTiled and clearObj, so coins removed by those steps
         // are not counted.
         int coinsTiled = getItemCountinScene("c");
@@ -414,8 +414,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
         {
             playerObj.GetComponent<PlayerScript>().enabled=true;
         }
-        GameObject moo = GameObject.Find("mainMenu");
-        DestroyImmediate(moo);
+        GameObject mainMenu = GameObject.Find("mainMenu");
+        DestroyImmediate(mainMenu);
 
         GameObject redel = GameObject.Find("Coins");
         if (redel) {
