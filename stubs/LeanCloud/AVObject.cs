@@ -70,11 +70,6 @@ namespace LeanCloud
 			}
 		}
 
-		/// <summary>
-		/// The value of key as T: a stored number converts to any number type (int, long, float,
-		/// double...), other values must already be a T (a string for Get&lt;string&gt;). A missing
-		/// key throws KeyNotFoundException, a value of another kind InvalidCastException.
-		/// </summary>
 		public bool ContainsKey(string key)
 		{
 			lock (m_mutex)
@@ -88,6 +83,11 @@ namespace LeanCloud
 			get { lock (m_mutex) { return new List<string>(m_data.Keys); } }
 		}
 
+		/// <summary>
+		/// The value of key as T: a stored number converts to any number type (int, long, float,
+		/// double...), other values must already be a T (a string for Get&lt;string&gt;). A missing
+		/// key throws KeyNotFoundException, a value of another kind InvalidCastException.
+		/// </summary>
 		public T Get<T>(string key)
 		{
 			object value = this[key];
