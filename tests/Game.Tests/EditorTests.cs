@@ -224,8 +224,6 @@ namespace Game.Tests
 			click(button("direction"));
 			click(button("speed"));
 			Assert.Equal(1, System.Linq.Enumerable.Count(map.m_layerObjs[3, x + 2, y + 2].GetComponentsInChildren<SpriteRenderer>(), r => r.name == "NoteArrow(Clone)"));
-			System.Console.WriteLine(string.Join("\n", Engine.log));
-			foreach (System.Exception e in Engine.exceptions) System.Console.WriteLine(e);
 			Assert.Equal("90", map.configGet(3, x, y, "angle"));
 			Assert.Equal("2", map.configGet(3, x, y, "timerMode"));
 			Assert.Equal("1", map.configGet(3, x + 2, y + 2, "direction"));
