@@ -33,8 +33,7 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		if(m_obj)
 		{
 			// Keeps the fill's left end on this bar's left edge in case the bar moves.
-			RectTransform parentRect = GetComponent<RectTransform>();
-			m_obj.GetComponent<RectTransform>().position = parentRect.position - new Vector3(parentRect.pivot.x * parentRect.sizeDelta.x * parentRect.lossyScale.x, 0, 0);
+			m_obj.GetComponent<RectTransform>().position = leftEdge(GetComponent<RectTransform>());
 		}
 		if(showTime >= 0)
 		{
@@ -93,7 +92,7 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		RectTransform parentRect = GetComponent<RectTransform>();
 		// The fill's pivot is its left end, put on this bar's left edge whatever this bar's pivot.
 		p.pivot = new Vector2(0, parentRect.pivot.y);
-		p.position = parentRect.position - new Vector3(parentRect.pivot.x * parentRect.sizeDelta.x * parentRect.lossyScale.x, 0, 0);
+		p.position = leftEdge(parentRect);
 		p.localScale = new Vector3(1,1,1);
 		p.sizeDelta = parentRect.sizeDelta;
 		// SetNativeSize sizes the fill from its cropped sprite, replacing the sizeDelta copied
@@ -110,5 +109,10 @@ public class ProgressUIForCanvasScript : MonoBehaviour {
 		{
 			Destroy(m_obj);
 		}
+	}
+
+	// The world position of the bar's left edge, whatever its pivot.
+	Vector3 leftEdge(RectTransform c_rect) {
+		return c_rect.position - new Vector3(c_rect.pivot.x * c_rect.sizeDelta.x * c_rect.lossyScale.x, 0, 0);
 	}
 }
