@@ -343,7 +343,7 @@ namespace Game.Tests
 			tap(map, x, y);
 			Assert.Equal("7", map.configGet(3, x, y, "reward"));
 			Assert.Equal(2, g.m_sceneCoinsCount);
-			for (int i = 0; i < 97; i++) map.m_layerArray[3, i, 20 + i % 2 * 20] = 7;
+			for (int i = 0; i < 97; i++) map.m_layerArray[3, i, 45 + i % 2 * 2] = 7;
 			tap(map, x + 1, y);
 			Assert.Equal(100, g.m_sceneCoinsCount);
 			tap(map, x + 2, y);
